@@ -1,0 +1,12 @@
+using UnityEngine;
+
+namespace Cameras
+{
+    /// <summary>
+    /// Empty component with no fields or methods, so it adds no behaviour.
+    /// </summary>
+    public class CameraRenderer : MonoBehaviour
+    {
+
+    }
+}

@@ -1,0 +1,21 @@
+using Cooking.Audio;
+using UnityEngine;
+
+namespace Cooking
+{
+    public enum SlotType
+    {
+        RightFront,
+        RightBack,
+        LeftFront,
+        LeftBack
+    }
+
+    /// <summary>
+    /// Marks a transform as one of the four hand slots.
+    /// </summary>
+    public class HandSlotComponent : MonoBehaviour
+    {
+        public SlotType slotType;
+    }
+}
