@@ -34,6 +34,8 @@ public struct Layers
     public const int Fridge = 22;
     public const int PhoneUI = 23;
     public const int Poster = 24;
+    public const int Wok = FryPan;
+    public const int BackgroundTarget = 25;
 
     /// <summary>
     /// Each mask is 1 &lt;&lt; layer, e.g. Food is layer 13, so 1 &lt;&lt; 13 = 8192. Masks can be

@@ -4,6 +4,7 @@ using Cooking;
 using DG.Tweening;
 using Mai;
 using Mai.Runtime.Render;
+using Range = Mai.Range;
 using Swarm;
 using UnityEngine;
 using UnityEngine.Rendering.PostProcessing;

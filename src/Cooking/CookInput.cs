@@ -9,6 +9,15 @@ namespace Cooking
         /// Player stays null until Start runs, so calls made before then have no player to query.
         /// </summary>
         public static Player Player;
+        public const int Drag = RewiredConsts.Action.Pick;
+        public const int Rotate = RewiredConsts.Action.Rotate;
+
+        public static class GameAction
+        {
+            public const int Back = RewiredConsts.Action.Unfocus;
+            public const int Phone = RewiredConsts.Action.Menu;
+        }
+
         void Start()
         {
             Player = ReInput.players.GetPlayer(0);

@@ -3,7 +3,6 @@ using Mai.Async;
 using Mai.Extensions;
 using Mai.MaiVisual;
 using Mai.Reflection;
-using TextTyper;
 using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.UI;

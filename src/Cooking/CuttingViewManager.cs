@@ -92,15 +92,15 @@ namespace Cooking
 			// Cutting holds back navigation and all interactions and shows chop and put-down
 			// prompts; Cutting_Exit releases each of these with the same owner.
 			MonoSingleton<ViewsManager>.Instance.backBlocker.Set(this);
-			MonoSingleton<HudController>.Instance.SetOperation(OperationButton.Left, toActive: true, this, "Chop");
-			MonoSingleton<HudController>.Instance.SetOperation(OperationButton.Right, toActive: true, this, "Put down");
+			MonoSingleton<HudController>.Instance.SetOperation(OperationButton.Left, toEnable: true, this, "Chop");
+			MonoSingleton<HudController>.Instance.SetOperation(OperationButton.Right, toEnable: true, this, "Put down");
 			MonoSingleton<InteractionManager>.Instance.allBlocker.Set(this);
 		}
 
 		private void Cutting_Exit(CuttingViewState nextState)
 		{
-			MonoSingleton<HudController>.Instance.SetOperation(OperationButton.Left, toActive: false, this, "Chop");
-			MonoSingleton<HudController>.Instance.SetOperation(OperationButton.Right, toActive: false, this, "Put down");
+			MonoSingleton<HudController>.Instance.SetOperation(OperationButton.Left, toEnable: false, this, "Chop");
+			MonoSingleton<HudController>.Instance.SetOperation(OperationButton.Right, toEnable: false, this, "Put down");
 			MonoSingleton<ViewsManager>.Instance.backBlocker.Unset(this);
 			MonoSingleton<InteractionManager>.Instance.allBlocker.Unset(this);
 		}

@@ -1,6 +1,6 @@
 using Cinemachine;
 using Cinemachine.Utility;
-using Cooking.Cameras;
+using Cameras;
 using Cooking.Classes;
 using Cooking.Utils;
 using DG.Tweening;

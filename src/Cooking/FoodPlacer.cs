@@ -8,6 +8,7 @@ using Mai;
 using Mai.Extensions;
 using UnityEngine;
 using Object = UnityEngine.Object;
+using Range = Mai.Range;
 
 namespace Cooking
 {

@@ -3,14 +3,6 @@ using UnityEngine;
 
 namespace Cooking
 {
-    public enum SlotType
-    {
-        RightFront,
-        RightBack,
-        LeftFront,
-        LeftBack
-    }
-
     /// <summary>
     /// Marks a transform as one of the four hand slots.
     /// </summary>

@@ -4,6 +4,7 @@ using System.Linq;
 using Mai;
 using Mai.Extensions;
 using Mai.Xml.Utils;
+using Clone = Mai.Clone;
 using UnityEngine;
 
 namespace Cooking

@@ -1,5 +1,6 @@
 using Cooking.ContextObjects;
 using Cooking.Utilities.Constants;
+using Mai;
 using Mai.Extensions;
 using Mai.Prototype;
 using UnityEngine;

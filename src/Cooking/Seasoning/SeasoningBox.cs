@@ -8,14 +8,6 @@ using Cooking.Classes;
 
 namespace Cooking.Seasoning
 {
-	public enum SeasoningType
-	{
-		Oil,
-		Salt,
-		Water,
-		SoySauce,
-	}
-
 	/// <summary>
 	/// A bottle that can be dragged, tilted to pour particles with sound, and set back on a placer.
 	/// </summary>

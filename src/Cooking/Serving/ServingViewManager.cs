@@ -16,14 +16,6 @@ using Mai.Runtime.Prototype;
 
 namespace Cooking.Serving
 {
-	public enum ServingState
-	{
-		Idle,
-		Started,
-		Half,
-    Done,
-	}
-
 	/// <summary>
 	/// Serving flow: on activation it slides the plated food to the dining table, eats it bite by
 	/// bite, then opens photo selection and loads the next level once the printed photo is placed.

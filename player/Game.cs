@@ -1,0 +1,57 @@
+using System;
+using System.Reflection;
+using Rewired;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+
+namespace GamePlayer
+{
+    /// <summary>
+    /// Does the Unity player's part: the build's scene list, the project's layers and input
+    /// actions, and the frame loop.
+    /// </summary>
+    public static class Game
+    {
+        public static bool Quit;
+        static bool registered;
+
+        /// <summary>Starts the game at the named scene (or build index) from a clean engine.</summary>
+        public static void Boot(string scene)
+        {
+            EngineHost.Reset();
+            ReInput.Reset();
+            Quit = false;
+            Register();
+            int index = int.TryParse(scene, out int i) ? i : SceneManager.BuildIndexOf(scene);
+            SceneManager.LoadImmediately(index);
+        }
+
+        static void Register()
+        {
+            if (registered)
+            {
+                return;
+            }
+            registered = true;
+            SceneManager.RegisterScene(0, "Title", TitleScene.Build);
+            SceneManager.RegisterScene(1, "Kitchen", KitchenScene.Build);
+            foreach (var f in typeof(Layers).GetFields(BindingFlags.Public | BindingFlags.Static))
+            {
+                LayerMask.SetLayerName((int)f.GetValue(null), f.Name);
+            }
+            foreach (var f in typeof(RewiredConsts.Action).GetFields(BindingFlags.Public | BindingFlags.Static))
+            {
+                ReInput.RegisterAction((int)f.GetValue(null), f.Name);
+            }
+        }
+
+        public static void Frames(int count)
+        {
+            for (int i = 0; i < count && !Quit; i++)
+            {
+                EngineHost.Step();
+                Quit |= EngineHost.QuitRequested;
+            }
+        }
+    }
+}

@@ -1,0 +1,149 @@
+using System;
+using System.Collections;
+using Cooking.Phone;
+using UnityEngine;
+using Yarn.Unity;
+
+namespace Cooking.MobileSim
+{
+    /// <summary>
+    /// The chat with Nainai. Her messages arrive after a typing pause and raise
+    /// onReceiveNewMessage; the player's answers, photos and emoji are shown as own messages and
+    /// passed to GameManager.Events. Anything the player sends marks the save slot as having
+    /// used the phone.
+    /// </summary>
+    public class MessageApp : BaseApp
+    {
+        [SerializeField] protected MessagesUI messagesUI;
+        [SerializeField] protected DialogueRunner dialogueRunner;
+        [SerializeField] protected PhoneAPI phoneAPI;
+        [SerializeField] protected float typingDuration = 1f;
+
+        /// <summary>
+        /// Raised when a message from someone else has been shown.
+        /// </summary>
+        public Action onReceiveNewMessage;
+
+        protected override void Awake()
+        {
+            base.Awake();
+            messagesUI.onSelectEmoji += HandleSelectEmoji;
+        }
+
+        /// <summary>
+        /// Runs the dialogue node, stopping any dialogue still running.
+        /// </summary>
+        public void StartDialogue(string node)
+        {
+            if (dialogueRunner.IsDialogueRunning)
+            {
+                dialogueRunner.Stop();
+            }
+            dialogueRunner.StartDialogue(node);
+        }
+
+        /// <summary>
+        /// Shows a message from sender (Message.Me for the player). Yield on the result to wait
+        /// until it is on screen.
+        /// </summary>
+        public Coroutine SendMessage(string sender, string text)
+        {
+            return StartCoroutine(SendMessageCO(new Message { sender = sender, text = text }));
+        }
+
+        /// <summary>
+        /// Offers the options as answers and sends the picked one as the player's message.
+        /// </summary>
+        public Coroutine RunOptions(string[] options)
+        {
+            return RunOptions(options, null, true);
+        }
+
+        /// <summary>
+        /// Offers the options (behind the input button when hideOptions), sends the picked one
+        /// as the player's message, then reports its index to onSelect.
+        /// </summary>
+        public Coroutine RunOptions(string[] options, Action<int> onSelect, bool hideOptions)
+        {
+            return StartCoroutine(RunOptionsCO(options, onSelect, hideOptions));
+        }
+
+        /// <summary>
+        /// Opens the phone camera; a photo taken is sent in the chat, handed to
+        /// Events.onReceivePhoto, and then onSent runs. Closing without a photo sends nothing.
+        /// </summary>
+        public void SendPhoto(Action onSent, bool closeable)
+        {
+            PhoneController.Instance.OpenCamera(photo =>
+            {
+                if (photo != null)
+                {
+                    StartCoroutine(SendPhotoCO(photo, onSent));
+                }
+            }, closeable);
+        }
+
+        private IEnumerator SendMessageCO(Message message)
+        {
+            if (!message.IsFromMe)
+            {
+                yield return messagesUI.SetTyping(true);
+                yield return new WaitForSeconds(typingDuration);
+            }
+
+            yield return messagesUI.AddMessage(message);
+
+            if (message.IsFromMe)
+            {
+                phoneAPI.MessageRing(false);
+                MarkPhoneUsed();
+            }
+            else
+            {
+                phoneAPI.MessageRing(true);
+                onReceiveNewMessage?.Invoke();
+            }
+        }
+
+        private IEnumerator RunOptionsCO(string[] options, Action<int> onSelect, bool hideOptions)
+        {
+            var choices = new Option[options.Length];
+            for (int i = 0; i < options.Length; i++)
+            {
+                choices[i] = new Option(i, options[i]);
+            }
+
+            int selected = -1;
+            messagesUI.SetOptions(choices, id => selected = id, hideOptions);
+            yield return new WaitUntil(() => selected >= 0);
+
+            yield return SendMessage(Message.Me, options[selected]);
+            onSelect?.Invoke(selected);
+        }
+
+        private IEnumerator SendPhotoCO(PhotoInfo photo, Action onSent)
+        {
+            yield return messagesUI.AddMessage(new Message { sender = Message.Me, photo = photo.texture });
+            phoneAPI.MessageRing(false);
+            MarkPhoneUsed();
+            GameManager.Events.onReceivePhoto?.Invoke(photo);
+            onSent?.Invoke();
+        }
+
+        private void HandleSelectEmoji(string emoji)
+        {
+            SendMessage(Message.Me, emoji);
+            GameManager.Events.onReceiveEmoji?.Invoke(emoji);
+        }
+
+        private static void MarkPhoneUsed()
+        {
+            var slot = GameManager.DataManager.GetCurrentSlot();
+            if (!slot.hasUsedPhone)
+            {
+                slot.hasUsedPhone = true;
+                GameManager.DataManager.Save();
+            }
+        }
+    }
+}

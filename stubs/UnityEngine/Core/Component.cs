@@ -1,0 +1,165 @@
+// Stand-in for the Unity engine (UnityEngine.Component, Behaviour, MonoBehaviour): components on a
+// GameObject, enabled with OnEnable/OnDisable, coroutines and Invoke on the frame loop.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+    public class Component : Object
+    {
+        internal GameObject go;
+        internal bool awoken;
+        internal bool enabledCalled;
+        internal bool started;
+        internal int executionOrder;
+
+        public GameObject gameObject => go;
+
+        public Transform transform => go?.transform;
+
+        public override string name
+        {
+            get => go?.name;
+            set
+            {
+                if (go != null)
+                {
+                    go.name = value;
+                }
+            }
+        }
+
+        public string tag
+        {
+            get => go.tag;
+            set => go.tag = value;
+        }
+
+        public bool CompareTag(string t) => go.CompareTag(t);
+
+        public T GetComponent<T>() => go.GetComponent<T>();
+
+        public Component GetComponent(Type type) => go.GetComponent(type);
+
+        public bool TryGetComponent<T>(out T component) => go.TryGetComponent(out component);
+
+        public T[] GetComponents<T>() => go.GetComponents<T>();
+
+        public void GetComponents<T>(List<T> results) => go.GetComponents(results);
+
+        public Component[] GetComponents(Type type) => go.GetComponents(type);
+
+        public T GetComponentInChildren<T>() => go.GetComponentInChildren<T>();
+
+        public T GetComponentInChildren<T>(bool includeInactive) => go.GetComponentInChildren<T>(includeInactive);
+
+        public T[] GetComponentsInChildren<T>() => go.GetComponentsInChildren<T>();
+
+        public T[] GetComponentsInChildren<T>(bool includeInactive) => go.GetComponentsInChildren<T>(includeInactive);
+
+        public void GetComponentsInChildren<T>(bool includeInactive, List<T> results) => go.GetComponentsInChildren(includeInactive, results);
+
+        public T GetComponentInParent<T>() => go.GetComponentInParent<T>();
+
+        public T GetComponentInParent<T>(bool includeInactive) => go.GetComponentInParent<T>(includeInactive);
+
+        public T[] GetComponentsInParent<T>(bool includeInactive = false) => go.GetComponentsInParent<T>(includeInactive);
+
+        public void SendMessage(string methodName) => go.SendMessage(methodName);
+
+        public void SendMessage(string methodName, object value) => go.SendMessage(methodName, value);
+
+        public void SendMessage(string methodName, SendMessageOptions options) => go.SendMessage(methodName, options);
+
+        public void SendMessage(string methodName, object value, SendMessageOptions options) => go.SendMessage(methodName, value, options);
+
+        public void BroadcastMessage(string methodName, object parameter = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
+            => go.BroadcastMessage(methodName, parameter, options);
+    }
+
+    public class Behaviour : Component
+    {
+        bool isEnabled = true;
+
+        public bool enabled
+        {
+            get => isEnabled;
+            set
+            {
+                if (value == isEnabled)
+                {
+                    return;
+                }
+                isEnabled = value;
+                EngineHost.EnabledChanged(this);
+            }
+        }
+
+        public bool isActiveAndEnabled => isEnabled && !destroyed && go != null && go.activeInHierarchy;
+    }
+
+    public class MonoBehaviour : Behaviour
+    {
+        internal readonly List<Coroutine> coroutines = new List<Coroutine>();
+
+        public bool useGUILayout { get; set; } = true;
+
+        public Coroutine StartCoroutine(IEnumerator routine)
+        {
+            if (!gameObject.activeInHierarchy)
+            {
+                Debug.LogError("Coroutine couldn't be started because the game object '" + name + "' is inactive!");
+                return null;
+            }
+            return Coroutines.Start(this, routine);
+        }
+
+        public Coroutine StartCoroutine(string methodName) => StartCoroutine(methodName, null);
+
+        public Coroutine StartCoroutine(string methodName, object value)
+        {
+            var routine = Messages.Invoke(this, methodName, value) as IEnumerator;
+            return routine == null ? null : StartCoroutine(routine);
+        }
+
+        public void StopCoroutine(Coroutine routine)
+        {
+            if (routine != null)
+            {
+                routine.Stop();
+            }
+        }
+
+        public void StopCoroutine(IEnumerator routine)
+        {
+            foreach (var c in coroutines.ToArray())
+            {
+                if (c.root == routine)
+                {
+                    c.Stop();
+                }
+            }
+        }
+
+        public void StopAllCoroutines()
+        {
+            foreach (var c in coroutines.ToArray())
+            {
+                c.Stop();
+            }
+        }
+
+        public void Invoke(string methodName, float time) => EngineHost.AddInvoke(this, methodName, time, -1);
+
+        public void InvokeRepeating(string methodName, float time, float repeatRate) => EngineHost.AddInvoke(this, methodName, time, repeatRate);
+
+        public void CancelInvoke() => EngineHost.CancelInvoke(this, null);
+
+        public void CancelInvoke(string methodName) => EngineHost.CancelInvoke(this, methodName);
+
+        public bool IsInvoking(string methodName) => EngineHost.IsInvoking(this, methodName);
+
+        public static void print(object message) => Debug.Log(message);
+    }
+}

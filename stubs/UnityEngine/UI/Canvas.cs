@@ -1,0 +1,117 @@
+// Stand-in for the Unity engine (UnityEngine.Canvas, RenderMode): holds its render settings; a root
+// canvas in screen space covers the screen (see RectTransform); nothing is drawn.
+namespace UnityEngine
+{
+    public enum RenderMode
+    {
+        ScreenSpaceOverlay = 0,
+        ScreenSpaceCamera = 1,
+        WorldSpace = 2
+    }
+
+    [RequireComponent(typeof(RectTransform))]
+    [DisallowMultipleComponent]
+    public sealed class Canvas : Behaviour
+    {
+        [SerializeField] RenderMode m_RenderMode = RenderMode.ScreenSpaceOverlay;
+        [SerializeField] Camera m_Camera;
+        [SerializeField] int m_SortingOrder;
+        [SerializeField] bool m_OverrideSorting;
+        [SerializeField] float m_ScaleFactor = 1f;
+        [SerializeField] float m_PlaneDistance = 100f;
+
+        public RenderMode renderMode
+        {
+            get => m_RenderMode;
+            set => m_RenderMode = value;
+        }
+
+        public Camera worldCamera
+        {
+            get => m_Camera;
+            set => m_Camera = value;
+        }
+
+        public int sortingOrder
+        {
+            get => isRootCanvas || m_OverrideSorting ? m_SortingOrder : rootCanvas.sortingOrder;
+            set => m_SortingOrder = value;
+        }
+
+        public bool overrideSorting
+        {
+            get => m_OverrideSorting;
+            set => m_OverrideSorting = value;
+        }
+
+        public float scaleFactor
+        {
+            get => m_ScaleFactor;
+            set => m_ScaleFactor = value;
+        }
+
+        public float planeDistance
+        {
+            get => m_PlaneDistance;
+            set => m_PlaneDistance = value;
+        }
+
+        public bool isRootCanvas
+        {
+            get
+            {
+                for (var t = transform.parent; t != null; t = t.parent)
+                {
+                    if (t.GetComponent<Canvas>() != null)
+                    {
+                        return false;
+                    }
+                }
+                return true;
+            }
+        }
+
+        public Canvas rootCanvas
+        {
+            get
+            {
+                Canvas root = this;
+                for (var t = transform.parent; t != null; t = t.parent)
+                {
+                    var c = t.GetComponent<Canvas>();
+                    if (c != null)
+                    {
+                        root = c;
+                    }
+                }
+                return root;
+            }
+        }
+
+        /// <summary>The mode of the root canvas, which nested canvases follow.</summary>
+        internal RenderMode EffectiveRenderMode => rootCanvas.m_RenderMode;
+
+        /// <summary>The camera events are seen through: none for overlay.</summary>
+        internal Camera EventCamera
+        {
+            get
+            {
+                var root = rootCanvas;
+                if (root.m_RenderMode == RenderMode.ScreenSpaceOverlay)
+                {
+                    return null;
+                }
+                if (root.m_RenderMode == RenderMode.ScreenSpaceCamera)
+                {
+                    // Laid out in screen pixels like an overlay (see RectTransform).
+                    return null;
+                }
+                return root.m_Camera != null ? root.m_Camera : Camera.main;
+            }
+        }
+
+        public static void ForceUpdateCanvases()
+        {
+        }
+    }
+}
