@@ -24,6 +24,7 @@ namespace GamePlayer
             Register();
             int index = int.TryParse(scene, out int i) ? i : SceneManager.BuildIndexOf(scene);
             SceneManager.LoadImmediately(index);
+            Frames(1);
         }
 
         static void Register()

@@ -321,6 +321,7 @@ namespace UnityEngine
             Coroutines.Resume(Coroutines.Phase.EndOfFrame);
             RunDestroys();
             SceneManager.EndOfFrame();
+            RunStarts();
         }
 
         public static void Step(int frames)

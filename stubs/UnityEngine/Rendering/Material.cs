@@ -126,6 +126,10 @@ namespace UnityEngine
         /// <summary>The renderer that made this material as its own copy through Renderer.material.</summary>
         [NonSerialized] internal Renderer instanceOwner;
 
+        Material() : this((Shader)null)
+        {
+        }
+
         public Material(Shader shader)
         {
             this.shader = shader;

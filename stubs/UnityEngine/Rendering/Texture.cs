@@ -75,6 +75,10 @@ namespace UnityEngine
     {
         internal Color32[] pixels;
 
+        Texture2D() : this(0, 0)
+        {
+        }
+
         public Texture2D(int width, int height) : this(width, height, TextureFormat.RGBA32, true)
         {
         }
@@ -192,6 +196,10 @@ namespace UnityEngine
 
     public class RenderTexture : Texture
     {
+        RenderTexture() : this(0, 0, 0)
+        {
+        }
+
         public RenderTexture(int width, int height, int depth) : this(width, height, depth, RenderTextureFormat.Default)
         {
         }

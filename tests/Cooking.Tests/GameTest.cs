@@ -1,0 +1,47 @@
+using System;
+using System.IO;
+using GamePlayer;
+using UnityEngine;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace Cooking.Tests
+{
+    /// <summary>
+    /// Starts the player at a scene with the save in a fresh temporary folder, and drives it with
+    /// the player's own commands.
+    /// </summary>
+    public abstract class GameTest : IDisposable
+    {
+        protected readonly string dataPath = Path.Combine(Path.GetTempPath(), "cooking-tests-" + Guid.NewGuid().ToString("N"));
+        readonly Commands commands = new Commands();
+
+        protected GameTest()
+        {
+            Directory.CreateDirectory(dataPath);
+            Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", dataPath);
+        }
+
+        protected void Boot(string scene) => Game.Boot(scene);
+
+        protected string Run(params string[] lines)
+        {
+            string output = null;
+            foreach (var line in lines)
+            {
+                output = commands.Run(line);
+            }
+            return output;
+        }
+
+        protected static T Find<T>() where T : UnityEngine.Object => UnityEngine.Object.FindObjectOfType<T>();
+
+        public void Dispose()
+        {
+            EngineHost.Reset();
+            Directory.Delete(dataPath, true);
+            Assert.Empty(EngineHost.Errors);
+        }
+    }
+}
