@@ -21,7 +21,12 @@ namespace GamePlayer
             EngineHost.Reset();
             ReInput.Reset();
             Quit = false;
+            Input.SetMousePosition(new Vector2(UnityEngine.Screen.width / 2f, UnityEngine.Screen.height / 2f));
             Register();
+            foreach (var f in typeof(RewiredConsts.Action).GetFields(BindingFlags.Public | BindingFlags.Static))
+            {
+                ReInput.RegisterAction((int)f.GetValue(null), f.Name);
+            }
             int index = int.TryParse(scene, out int i) ? i : SceneManager.BuildIndexOf(scene);
             SceneManager.LoadImmediately(index);
             Frames(1);
@@ -36,13 +41,13 @@ namespace GamePlayer
             registered = true;
             SceneManager.RegisterScene(0, "Title", TitleScene.Build);
             SceneManager.RegisterScene(1, "Kitchen", KitchenScene.Build);
+            SceneManager.RegisterScene(2, "Credits", CreditsScene.Build);
+            SceneManager.RegisterScene(3, "FoodLab", FoodLabScene.Build);
+            SceneManager.RegisterScene(4, "GPUGraph", GPUGraphScene.Build);
+            SceneManager.RegisterScene(5, "Demo1", Demo1Scene.Build);
             foreach (var f in typeof(Layers).GetFields(BindingFlags.Public | BindingFlags.Static))
             {
                 LayerMask.SetLayerName((int)f.GetValue(null), f.Name);
-            }
-            foreach (var f in typeof(RewiredConsts.Action).GetFields(BindingFlags.Public | BindingFlags.Static))
-            {
-                ReInput.RegisterAction((int)f.GetValue(null), f.Name);
             }
         }
 

@@ -47,6 +47,11 @@ namespace GamePlayer
             {
                 sb.AppendLine($"text: {text.name} \"{text.text}\"");
             }
+            foreach (var graph in Object.FindObjectsOfType<GPUGraph>())
+            {
+                var from = (bool)graph.Get("transitioning") ? $", morphing from {graph.Get("transitionFunction")}" : "";
+                sb.AppendLine($"graph: {graph.Get("function")}{from}");
+            }
             foreach (var sound in RuntimeManager.TakePlayed())
             {
                 sb.AppendLine("sound: " + sound);

@@ -41,7 +41,7 @@ namespace Cooking
         protected override void OnSetActive(bool toActive)
         {
             // Zero track position is treated as unset, so the cart keeps its place.
-            if (toActive && ViewsManager.Instance.PreviousView.nearestGlobalCamTrackPos > 0)
+            if (toActive && ViewsManager.Instance.PreviousView && ViewsManager.Instance.PreviousView.nearestGlobalCamTrackPos > 0)
             {
                 cmDollyCart.m_Position = ViewsManager.Instance.PreviousView.nearestGlobalCamTrackPos;
             }

@@ -37,6 +37,19 @@ namespace Cooking.Tests
 
         protected static T Find<T>() where T : UnityEngine.Object => UnityEngine.Object.FindObjectOfType<T>();
 
+        /// <summary>Moves the mouse onto a world position, as seen by the main camera.</summary>
+        protected void PointAt(Vector3 world)
+        {
+            var p = Camera.main.WorldToScreenPoint(world);
+            Run(FormattableString.Invariant($"mouse {p.x} {p.y}"));
+        }
+
+        protected static string HudText(OperationButton button)
+        {
+            var root = GameObject.Find(button + "Hint");
+            return root ? root.GetComponentInChildren<TMPro.TMP_Text>().text : null;
+        }
+
         public void Dispose()
         {
             EngineHost.Reset();

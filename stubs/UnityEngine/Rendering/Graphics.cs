@@ -1,6 +1,6 @@
 // Stand-in for the Unity engine (UnityEngine.Graphics, ComputeShader, ComputeBuffer, ScreenCapture,
-// UnityEngine.Rendering.ShadowCastingMode): GPU work is recorded as values and not run; a screen
-// capture writes a blank PNG of the screen's size.
+// UnityEngine.Rendering.ShadowCastingMode): compute-shader values and buffer data are stored; draws,
+// blits and dispatches do nothing; a screen capture writes a blank PNG of the screen's size.
 using System;
 using System.Collections.Generic;
 using System.IO;
