@@ -45,6 +45,7 @@ namespace GamePlayer
             SceneManager.RegisterScene(3, "FoodLab", FoodLabScene.Build);
             SceneManager.RegisterScene(4, "GPUGraph", GPUGraphScene.Build);
             SceneManager.RegisterScene(5, "Demo1", Demo1Scene.Build);
+            SceneManager.RegisterScene(6, "Trailer", KitchenScene.BuildTrailer);
             foreach (var f in typeof(Layers).GetFields(BindingFlags.Public | BindingFlags.Static))
             {
                 LayerMask.SetLayerName((int)f.GetValue(null), f.Name);

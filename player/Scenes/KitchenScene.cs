@@ -4,6 +4,8 @@ using Cinemachine;
 using Cooking;
 using Cooking.Audio;
 using Cooking.BetterOutline;
+using Cooking.Recipe;
+using Cooking.Trailer;
 using Cooking.Seasoning;
 using I2.Loc;
 using Mai;
@@ -56,6 +58,13 @@ namespace GamePlayer
             Chat();
             Fridge();
             worldClick.worldButtons = worldButtons.ToArray();
+        }
+
+        /// <summary>The kitchen as the trailer is shot: no cursor, a plain background.</summary>
+        public static void BuildTrailer()
+        {
+            Build();
+            Wire.Add<TrailerController>("Trailer").cameraColor = new Color(0.9f, 0.85f, 0.8f);
         }
 
         static partial void Food();
@@ -154,7 +163,7 @@ namespace GamePlayer
             foreach (var button in new[] { OperationButton.Left, OperationButton.LeftHold, OperationButton.Right, OperationButton.Middle, OperationButton.LeftDrag })
             {
                 var root = Common.Rect(button + "Hint", hud, new Vector2(-720 + 360 * i++, 0), new Vector2(340, 60));
-                var text = Common.Rect("Text", root, Vector2.zero, new Vector2(340, 60)).gameObject.AddComponent<TextMeshProUGUI>();
+                var text = Common.Rect(button + "Text", root, Vector2.zero, new Vector2(340, 60)).gameObject.AddComponent<TextMeshProUGUI>();
                 operations[button] = new OperationGuideGroup { root = root.gameObject, textComp = text };
             }
             Wire.Add<HudController>("HudController", hud)
@@ -243,7 +252,7 @@ namespace GamePlayer
                 .Set("worldClickManager", worldClick).Set("foodPlacerMovingManager", placerMoving)
                 .Set("cmDollyCart", cart).Set("enableMouseScroll", true);
 
-            var tree = View<BaseView>("TreeView", global, new Vector3(-1.5f, 1.5f, 0.5f), new Vector3(0, -90, 0));
+            var tree = View<BaseView>("TreeView", global, new Vector3(-0.8f, 1.4f, 0.2f), Vector3.zero);
             tree.nearestGlobalCamTrackPos = 0.2f;
             var treeButton = Box("Tree", world, new Vector3(-0.8f, 1.2f, 1f), new Vector3(0.4f, 1.5f, 0.4f)).AddComponent<WorldViewButton>();
             treeButton.targetView = tree;
@@ -254,12 +263,21 @@ namespace GamePlayer
             treeButton.Set("outline", outline);
             worldButtons.Add(treeButton);
 
+            var aim = tree.vCam.gameObject.AddComponent<CMScreenBasedRotation>();
+            aim.Set("horizontalDistance", 20f).Set("verticalDistance", 20f);
+
+            var recipe = View<BaseView>("RecipeView", global, new Vector3(0.4f, 1.2f, 0.6f), new Vector3(10, 0, 0));
+            var paper = Box("RecipePaper", world, new Vector3(0.4f, 1.0f, 1.4f), new Vector3(0.2f, 0.3f, 0.01f)).AddComponent<RecipePaper>();
+            paper.targetView = recipe;
+            paper.interactable = Interactable("Interact/Read");
+            worldButtons.Add(paper);
+
             var eating = View<BaseView>("EatingView", null, new Vector3(0, 1.2f, 2), new Vector3(20, 180, 0));
             views = Wire.Add<ViewsManager>("ViewsManager");
             views.globalViewManager = global;
             views.treeViewManager = tree;
             views.eatingViewManager = eating;
-            views.Set("allViews", new BaseView[] { global, tree, eating });
+            views.Set("allViews", new BaseView[] { global, tree, recipe, eating });
         }
 
         static void Stovetop()
@@ -283,6 +301,7 @@ namespace GamePlayer
                 lines[i].SetActive(false);
             }
             var controller = calendar.AddComponent<CalendarController>().Set("nextLines", lines);
+            Wire.Add<HintDot>("HintDot", calendar.transform);
             controller.nextDayButton = Common.Button("NextDayButton", screen, "Calendar/NextDay", new Vector2(700, -300));
         }
     }

@@ -61,9 +61,9 @@ namespace Cameras
     void Update()
     {
       var deltaTime = Time.deltaTime;
-      // Depth of field and vignette are written only while the blur tween is playing, not on every
-      // frame.
-      if (blurTween != null && blurTween.IsActive() && blurTween.IsPlaying())
+      // Depth of field and vignette follow the blur progress every frame once a blur has started,
+      // so the tween's end value is written too.
+      if (blurTween != null)
       {
 
         depthOfField.focalLength.Override(blurRange.LerpUnclamped(blurProgress));

@@ -157,5 +157,106 @@ namespace Cooking.Tests
             Assert.Equal(1, SceneManager.GetActiveScene().buildIndex);
             Assert.False(GameObject.Find("Calendar").transform.GetChild(0).gameObject.activeSelf);
         }
+
+        [Fact]
+        public void CursorTellsShortPressLongPressAndDragApart()
+        {
+            Boot("Kitchen");
+            var cursor = CursorUIController.Instance;
+            var tap = KitchenScene.Interactable("Tap");
+            var hold = KitchenScene.Interactable("Hold", OperationButton.LeftHold);
+            var drag = KitchenScene.Interactable("Drag", OperationButton.LeftDrag);
+            tap.defaultCursor = new Sprite();
+            cursor.EnterInteractable(tap);
+            Run("frames 1");
+            Assert.Same(tap.defaultCursor, GameObject.Find("Hand").GetComponent<SpriteRenderer>().sprite);
+            Run("press Pick");
+            Assert.True(cursor.IsInteractingThisFrame(tap));
+            Run("release Pick");
+
+            cursor.EnterInteractable(hold);
+            Run("press Pick", "wait 0.3");
+            Assert.False(cursor.IsInteractingThisFrame(hold));
+            bool longPress = false;
+            for (int i = 0; i < 30 && !longPress; i++)
+            {
+                Run("frames 1");
+                longPress = cursor.IsInteractingThisFrame(hold);
+            }
+            Assert.True(longPress);
+            Assert.False(cursor.IsInteractingThisFrame(tap));
+            Run("release Pick");
+
+            cursor.ExitInteractable(hold);
+            cursor.EnterInteractable(drag);
+            Run("press Pick", "mouse 965 540");
+            Assert.False(cursor.IsDragStartThisFrame(drag));
+            Run("mouse 975 540");
+            Assert.True(cursor.IsDragStartThisFrame(drag));
+            Run("release Pick");
+            Assert.True(cursor.IsDragEndThisFrame(drag));
+        }
+
+        [Fact]
+        public void BlurAndExclusiveFocusReachTheirEndValuesAndUndo()
+        {
+            Boot("Kitchen");
+            var effects = MonoSingleton<Cameras.EffectController>.Instance;
+            effects.postProfile.TryGetSettings<UnityEngine.Rendering.PostProcessing.DepthOfField>(out var dof);
+            effects.postProfile.TryGetSettings<UnityEngine.Rendering.PostProcessing.Vignette>(out var vignette);
+            Run("wait 3");
+            effects.SetBlurWithFocus(true, 0.5f, Layers.Masks.Food);
+            Run("wait 0.6");
+            Assert.True(dof.active);
+            Assert.Equal(300, dof.focalLength.value);
+            Assert.Equal(0.9f, vignette.roundness.value, 4);
+            Assert.Equal(Layers.Masks.Default | Layers.Masks.Food, effects.focusCam.cullingMask);
+            effects.SetBlurWithFocus(false, 0.5f);
+            Run("wait 0.6");
+            Assert.False(dof.active);
+            Assert.Equal(1, dof.focalLength.value);
+            Assert.Equal(Layers.Masks.Default, effects.focusCam.cullingMask);
+
+            var cam = GameObject.Find("DollyCart").GetComponentInChildren<CinemachineVirtualCamera>();
+            effects.SetExclusiveFocus(true);
+            Run("wait 1");
+            Assert.Equal(45, cam.m_Lens.FieldOfView, 2);
+            Assert.Equal(0.8f, Find<Mai.Runtime.Render.CameraFader>().fade, 2);
+            effects.SetExclusiveFocus(false);
+            Run("wait 1");
+            Assert.Equal(40, cam.m_Lens.FieldOfView, 2);
+            Assert.Equal(0, Find<Mai.Runtime.Render.CameraFader>().fade, 2);
+        }
+
+        [Fact]
+        public void TreeViewCameraAimsWhereTheCursorIs()
+        {
+            Boot("Kitchen");
+            Views.ChangeView(Views.treeViewManager);
+            Run("mouse 1920 540", "wait 2");
+            var yaw = Camera.main.transform.eulerAngles.y;
+            Assert.Equal(10, Mathf.DeltaAngle(0, yaw), 0);
+            Run("mouse 960 0", "wait 2");
+            Assert.Equal(10, Mathf.DeltaAngle(0, Camera.main.transform.eulerAngles.x), 0);
+        }
+
+        [Fact]
+        public void RecipePaperOpensItsViewAndTrailerHidesTheCursor()
+        {
+            Boot("Kitchen");
+            PointAt(GameObject.Find("RecipePaper").transform.position);
+            Run("wait 0.2");
+            Assert.Equal("Read", HudText(OperationButton.Left));
+            Run("press Pick", "release Pick");
+            Assert.Equal("RecipeView", Views.CurrentView.name);
+            var dot = GameObject.Find("HintDot").transform;
+            Run("wait 0.5");
+            Assert.Equal(1 + Mathf.Sin(Time.time) * 0.1f, dot.localScale.x, 4);
+
+            Boot("Trailer");
+            Run("frames 2");
+            Assert.False(MonoSingleton<BaseCursorManager>.Instance.IsVisible);
+            Assert.Equal(new Color(0.9f, 0.85f, 0.8f), Camera.main.backgroundColor);
+        }
     }
 }
