@@ -46,10 +46,6 @@ namespace GamePlayer
             SceneManager.RegisterScene(4, "GPUGraph", GPUGraphScene.Build);
             SceneManager.RegisterScene(5, "Demo1", Demo1Scene.Build);
             SceneManager.RegisterScene(6, "Trailer", KitchenScene.BuildTrailer);
-            foreach (var f in typeof(Layers).GetFields(BindingFlags.Public | BindingFlags.Static))
-            {
-                LayerMask.SetLayerName((int)f.GetValue(null), f.Name);
-            }
         }
 
         public static void Frames(int count)

@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine (Application, Screen, Debug, JsonUtility, PlayerPrefs, Resources):
+// Stand-in for the Unity engine (Application, Screen, Debug, JsonUtility):
 // persistentDataPath is a folder on this machine (UNITY_PERSISTENT_DATA_PATH points it elsewhere),
 // Quit ends the loop, Debug.Log goes to standard output, JsonUtility hands on to System.Text.Json
 // over public and [SerializeField] fields.
@@ -13,13 +13,6 @@ using System.Text.Json.Nodes;
 
 namespace UnityEngine
 {
-    public enum RuntimePlatform
-    {
-        LinuxPlayer = 13,
-        WindowsPlayer = 2,
-        OSXPlayer = 1
-    }
-
     public static class Application
     {
         public static string persistentDataPath
@@ -36,46 +29,11 @@ namespace UnityEngine
             }
         }
 
-        public static string dataPath => AppContext.BaseDirectory;
-
-        public static string streamingAssetsPath => Path.Combine(AppContext.BaseDirectory, "Data");
-
         public static string version { get; set; } = "0.7.18";
-
-        public static string productName { get; set; } = "Cooking";
 
         public static bool isPlaying => true;
 
-        public static bool isEditor => false;
-
-        public static bool isFocused => true;
-
-        public static RuntimePlatform platform => RuntimePlatform.LinuxPlayer;
-
-        public static int targetFrameRate { get; set; } = -1;
-
-        public static string systemLanguage => "English";
-
         public static void Quit() => EngineHost.Quit();
-
-        public static void Quit(int exitCode) => EngineHost.Quit();
-
-        public static void OpenURL(string url) => Debug.Log("OpenURL " + url);
-    }
-
-    public enum FullScreenMode
-    {
-        ExclusiveFullScreen = 0,
-        FullScreenWindow = 1,
-        MaximizedWindow = 2,
-        Windowed = 3
-    }
-
-    public struct Resolution
-    {
-        public int width;
-        public int height;
-        public int refreshRate;
     }
 
     public static class Screen
@@ -84,15 +42,7 @@ namespace UnityEngine
 
         public static int height { get; private set; } = 1080;
 
-        public static float dpi => 96;
-
         public static bool fullScreen { get; set; } = true;
-
-        public static FullScreenMode fullScreenMode { get; set; } = FullScreenMode.FullScreenWindow;
-
-        public static Resolution currentResolution => new Resolution { width = width, height = height, refreshRate = 60 };
-
-        public static Resolution[] resolutions => new[] { currentResolution };
 
         public static void SetResolution(int w, int h, bool fullscreen)
         {
@@ -101,54 +51,24 @@ namespace UnityEngine
             fullScreen = fullscreen;
         }
 
-        public static void SetResolution(int w, int h, FullScreenMode mode)
-        {
-            width = w;
-            height = h;
-            fullScreenMode = mode;
-        }
-    }
-
-    public enum LogType
-    {
-        Error = 0,
-        Assert = 1,
-        Warning = 2,
-        Log = 3,
-        Exception = 4
     }
 
     public static class Debug
     {
-        /// <summary>Every line logged, for a run or a test to read.</summary>
-        public static readonly List<string> Lines = new List<string>();
-
-        public static bool isDebugBuild => false;
-
         static void Write(string prefix, object message)
         {
-            string line = prefix + message;
-            Lines.Add(line);
-            Console.WriteLine(line);
+            Console.WriteLine(prefix + message);
         }
 
         public static void Log(object message) => Write("", message);
-
-        public static void Log(object message, Object context) => Write("", message);
-
-        public static void LogFormat(string format, params object[] args) => Write("", string.Format(format, args));
 
         public static void LogWarning(object message) => Write("Warning: ", message);
 
         public static void LogWarning(object message, Object context) => Write("Warning: ", message);
 
-        public static void LogWarningFormat(string format, params object[] args) => Write("Warning: ", string.Format(format, args));
-
         public static void LogError(object message) => Write("Error: ", message);
 
         public static void LogError(object message, Object context) => Write("Error: ", message);
-
-        public static void LogErrorFormat(string format, params object[] args) => Write("Error: ", string.Format(format, args));
 
         public static void LogException(Exception exception)
         {
@@ -156,23 +76,7 @@ namespace UnityEngine
             Write("Exception: ", exception);
         }
 
-        public static void LogException(Exception exception, Object context) => LogException(exception);
 
-        public static void Assert(bool condition)
-        {
-            if (!condition)
-            {
-                Write("Assertion failed", "");
-            }
-        }
-
-        public static void Assert(bool condition, object message)
-        {
-            if (!condition)
-            {
-                Write("Assertion failed: ", message);
-            }
-        }
 
         public static void DrawLine(Vector3 start, Vector3 end)
         {
@@ -182,17 +86,8 @@ namespace UnityEngine
         {
         }
 
-        public static void DrawRay(Vector3 start, Vector3 dir)
-        {
-        }
 
-        public static void DrawRay(Vector3 start, Vector3 dir, Color color, float duration = 0, bool depthTest = true)
-        {
-        }
 
-        public static void Break()
-        {
-        }
     }
 
     public static class JsonUtility
@@ -215,20 +110,11 @@ namespace UnityEngine
         public static object FromJson(string json, Type type)
         {
             object obj = type.IsValueType ? Activator.CreateInstance(type) : Activator.CreateInstance(type, true);
-            FromJsonOverwrite(json, obj);
+            if (!string.IsNullOrWhiteSpace(json) && JsonNode.Parse(json) is JsonObject node)
+            {
+                Fill(obj, node);
+            }
             return obj;
-        }
-
-        public static void FromJsonOverwrite(string json, object objectToOverwrite)
-        {
-            if (string.IsNullOrWhiteSpace(json))
-            {
-                return;
-            }
-            if (JsonNode.Parse(json) is JsonObject node)
-            {
-                Fill(objectToOverwrite, node);
-            }
         }
 
         static IEnumerable<FieldInfo> Fields(Type type)
@@ -365,30 +251,4 @@ namespace UnityEngine
         }
     }
 
-    public static class PlayerPrefs
-    {
-        static readonly Dictionary<string, object> values = new Dictionary<string, object>();
-
-        public static int GetInt(string key, int defaultValue = 0) => values.TryGetValue(key, out var v) && v is int i ? i : defaultValue;
-
-        public static float GetFloat(string key, float defaultValue = 0) => values.TryGetValue(key, out var v) && v is float f ? f : defaultValue;
-
-        public static string GetString(string key, string defaultValue = "") => values.TryGetValue(key, out var v) && v is string s ? s : defaultValue;
-
-        public static void SetInt(string key, int value) => values[key] = value;
-
-        public static void SetFloat(string key, float value) => values[key] = value;
-
-        public static void SetString(string key, string value) => values[key] = value;
-
-        public static bool HasKey(string key) => values.ContainsKey(key);
-
-        public static void DeleteKey(string key) => values.Remove(key);
-
-        public static void DeleteAll() => values.Clear();
-
-        public static void Save()
-        {
-        }
-    }
 }

@@ -1,5 +1,5 @@
 // Stand-in for the Unity engine (UnityEngine.Component, Behaviour, MonoBehaviour): components on a
-// GameObject, enabled with OnEnable/OnDisable, coroutines and Invoke on the frame loop.
+// GameObject, enabled with OnEnable/OnDisable, coroutines on the frame loop.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -74,8 +74,6 @@ namespace UnityEngine
 
         public void SendMessage(string methodName, object value, SendMessageOptions options) => go.SendMessage(methodName, value, options);
 
-        public void BroadcastMessage(string methodName, object parameter = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
-            => go.BroadcastMessage(methodName, parameter, options);
     }
 
     public class Behaviour : Component
@@ -103,8 +101,6 @@ namespace UnityEngine
     {
         internal readonly List<Coroutine> coroutines = new List<Coroutine>();
 
-        public bool useGUILayout { get; set; } = true;
-
         public Coroutine StartCoroutine(IEnumerator routine)
         {
             if (!gameObject.activeInHierarchy)
@@ -115,13 +111,7 @@ namespace UnityEngine
             return Coroutines.Start(this, routine);
         }
 
-        public Coroutine StartCoroutine(string methodName) => StartCoroutine(methodName, null);
-
-        public Coroutine StartCoroutine(string methodName, object value)
-        {
-            var routine = Messages.Invoke(this, methodName, value) as IEnumerator;
-            return routine == null ? null : StartCoroutine(routine);
-        }
+        public void Invoke(string methodName, float time) => EngineHost.AddInvoke(this, methodName, time);
 
         public void StopCoroutine(Coroutine routine)
         {
@@ -150,16 +140,5 @@ namespace UnityEngine
             }
         }
 
-        public void Invoke(string methodName, float time) => EngineHost.AddInvoke(this, methodName, time, -1);
-
-        public void InvokeRepeating(string methodName, float time, float repeatRate) => EngineHost.AddInvoke(this, methodName, time, repeatRate);
-
-        public void CancelInvoke() => EngineHost.CancelInvoke(this, null);
-
-        public void CancelInvoke(string methodName) => EngineHost.CancelInvoke(this, methodName);
-
-        public bool IsInvoking(string methodName) => EngineHost.IsInvoking(this, methodName);
-
-        public static void print(object message) => Debug.Log(message);
     }
 }

@@ -1,7 +1,6 @@
 // Stand-in for the Unity engine's coroutines: an IEnumerator run on the frame loop with the yield
-// instructions Unity knows (null, WaitForSeconds, WaitForSecondsRealtime, WaitUntil, WaitWhile,
-// WaitForEndOfFrame, WaitForFixedUpdate, a nested coroutine or IEnumerator, AsyncOperation,
-// CustomYieldInstruction).
+// instructions the game uses (null, WaitForSeconds, WaitUntil,
+// a nested coroutine or IEnumerator, AsyncOperation, CustomYieldInstruction).
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -40,29 +39,6 @@ namespace UnityEngine
         }
     }
 
-    public class WaitForSecondsRealtime : CustomYieldInstruction
-    {
-        readonly float end;
-
-        public WaitForSecondsRealtime(float time)
-        {
-            waitTime = time;
-            end = Time.realtimeSinceStartup + time;
-        }
-
-        public float waitTime { get; set; }
-
-        public override bool keepWaiting => Time.realtimeSinceStartup < end;
-    }
-
-    public sealed class WaitForEndOfFrame : YieldInstruction
-    {
-    }
-
-    public sealed class WaitForFixedUpdate : YieldInstruction
-    {
-    }
-
     public abstract class CustomYieldInstruction : IEnumerator
     {
         public abstract bool keepWaiting { get; }
@@ -88,26 +64,8 @@ namespace UnityEngine
         public override bool keepWaiting => !predicate();
     }
 
-    public sealed class WaitWhile : CustomYieldInstruction
-    {
-        readonly Func<bool> predicate;
-
-        public WaitWhile(Func<bool> predicate)
-        {
-            this.predicate = predicate;
-        }
-
-        public override bool keepWaiting => predicate();
-    }
-
     internal static class Coroutines
     {
-        public enum Phase
-        {
-            FixedUpdate,
-            Update,
-            EndOfFrame
-        }
 
         static readonly List<Coroutine> running = new List<Coroutine>();
 
@@ -125,14 +83,11 @@ namespace UnityEngine
 
         public static void Clear() => running.Clear();
 
-        static Phase PhaseOf(object wait) => wait is WaitForFixedUpdate ? Phase.FixedUpdate
-            : wait is WaitForEndOfFrame ? Phase.EndOfFrame : Phase.Update;
-
-        public static void Resume(Phase phase)
+        public static void Resume()
         {
             foreach (var co in running.ToArray())
             {
-                if (co.done || PhaseOf(co.waitingOn) != phase || !Ready(co))
+                if (co.done || !Ready(co))
                 {
                     continue;
                 }
@@ -151,7 +106,7 @@ namespace UnityEngine
                 case AsyncOperation op:
                     return op.isDone;
                 default:
-                    return co.waitUntil <= Time.frameCount - 1 || co.waitingOn is WaitForEndOfFrame;
+                    return co.waitUntil <= Time.frameCount - 1;
             }
         }
 

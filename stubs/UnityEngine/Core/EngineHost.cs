@@ -16,7 +16,7 @@ namespace UnityEngine
         static readonly List<GameObject> objects = new List<GameObject>();
         static readonly List<Component> allComponents = new List<Component>();
         static readonly List<(Object obj, float time)> pendingDestroys = new List<(Object, float)>();
-        static readonly List<Invocation> invokes = new List<Invocation>();
+        static readonly List<(MonoBehaviour target, string method, float time)> invokes = new List<(MonoBehaviour, string, float)>();
         static float fixedAccumulator;
         internal static int buildingDepth;
         internal static int buildingScene;
@@ -26,14 +26,6 @@ namespace UnityEngine
 
         /// <summary>Set by Application.Quit.</summary>
         public static bool QuitRequested { get; internal set; }
-
-        class Invocation
-        {
-            public MonoBehaviour target;
-            public string method;
-            public float time;
-            public float repeat;
-        }
 
         internal static void Register(GameObject go) => objects.Add(go);
 
@@ -233,7 +225,6 @@ namespace UnityEngine
                     objects.Remove(g);
                 }
                 allComponents.RemoveAll(c => c.destroyed);
-                invokes.RemoveAll(i => i.target.destroyed);
             }
             else if (obj is Component comp)
             {
@@ -261,13 +252,23 @@ namespace UnityEngine
             }
         }
 
-        internal static void AddInvoke(MonoBehaviour target, string method, float time, float repeat)
-            => invokes.Add(new Invocation { target = target, method = method, time = Time.time + time, repeat = repeat });
+        internal static void AddInvoke(MonoBehaviour target, string method, float time) => invokes.Add((target, method, Time.time + time));
 
-        internal static void CancelInvoke(MonoBehaviour target, string method)
-            => invokes.RemoveAll(i => i.target == target && (method == null || i.method == method));
-
-        internal static bool IsInvoking(MonoBehaviour target, string method) => invokes.Any(i => i.target == target && i.method == method);
+        static void RunInvokes()
+        {
+            foreach (var i in invokes.ToArray())
+            {
+                if (i.target.destroyed)
+                {
+                    invokes.Remove(i);
+                }
+                else if (Time.time >= i.time && i.target.isActiveAndEnabled)
+                {
+                    invokes.Remove(i);
+                    Messages.Call(i.target, i.method);
+                }
+            }
+        }
 
         static List<Behaviour> Live()
             => allComponents.OfType<Behaviour>().Where(b => !b.destroyed).OrderBy(b => b.executionOrder).ToList();
@@ -306,19 +307,16 @@ namespace UnityEngine
             {
                 fixedAccumulator -= Time.fixedDeltaTime;
                 Time.inFixedStep = true;
-                Time.fixedTime += Time.fixedDeltaTime;
                 Broadcast("FixedUpdate");
                 Physics.Simulate(Time.fixedDeltaTime);
-                Coroutines.Resume(Coroutines.Phase.FixedUpdate);
                 Time.inFixedStep = false;
             }
             RunStarts();
             Broadcast("Update");
             RunInvokes();
-            Coroutines.Resume(Coroutines.Phase.Update);
+            Coroutines.Resume();
             RunStarts();
             Broadcast("LateUpdate");
-            Coroutines.Resume(Coroutines.Phase.EndOfFrame);
             RunDestroys();
             SceneManager.EndOfFrame();
             RunStarts();
@@ -329,30 +327,6 @@ namespace UnityEngine
             for (int i = 0; i < frames && !QuitRequested; i++)
             {
                 Step();
-            }
-        }
-
-        static void RunInvokes()
-        {
-            foreach (var i in invokes.ToArray())
-            {
-                if (i.target.destroyed)
-                {
-                    invokes.Remove(i);
-                    continue;
-                }
-                if (Time.time >= i.time && i.target.isActiveAndEnabled)
-                {
-                    if (i.repeat > 0)
-                    {
-                        i.time += i.repeat;
-                    }
-                    else
-                    {
-                        invokes.Remove(i);
-                    }
-                    Messages.Call(i.target, i.method);
-                }
             }
         }
 

@@ -10,16 +10,12 @@ namespace UnityEngine.Events
 
     public delegate void UnityAction<T0, T1>(T0 arg0, T1 arg1);
 
-    public delegate void UnityAction<T0, T1, T2>(T0 arg0, T1 arg1, T2 arg2);
-
     [Serializable]
     public abstract class UnityEventBase
     {
         [NonSerialized] internal readonly List<Delegate> listeners = new List<Delegate>();
 
         public void RemoveAllListeners() => listeners.Clear();
-
-        public int GetPersistentEventCount() => 0;
 
         protected void Add(Delegate d) => listeners.Add(d);
 
@@ -60,19 +56,4 @@ namespace UnityEngine.Events
         }
     }
 
-    [Serializable]
-    public class UnityEvent<T0, T1> : UnityEventBase
-    {
-        public void AddListener(UnityAction<T0, T1> call) => Add(call);
-
-        public void RemoveListener(UnityAction<T0, T1> call) => Remove(call);
-
-        public void Invoke(T0 arg0, T1 arg1)
-        {
-            foreach (UnityAction<T0, T1> d in Snapshot())
-            {
-                d(arg0, arg1);
-            }
-        }
-    }
 }

@@ -47,7 +47,6 @@ namespace UnityEngine
 
         public string tag { get; set; } = "Untagged";
 
-        public bool isStatic { get; set; }
 
         public bool activeSelf => active;
 
@@ -121,7 +120,6 @@ namespace UnityEngine
             return null;
         }
 
-        public Component GetComponent(string type) => components.FirstOrDefault(c => !c.destroyed && c.GetType().Name == type);
 
         public bool TryGetComponent<T>(out T component)
         {
@@ -218,24 +216,11 @@ namespace UnityEngine
             }
         }
 
-        public void BroadcastMessage(string methodName, object parameter = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
-        {
-            SendMessage(methodName, parameter, SendMessageOptions.DontRequireReceiver);
-            foreach (var child in transform.children.ToArray())
-            {
-                child.gameObject.BroadcastMessage(methodName, parameter, SendMessageOptions.DontRequireReceiver);
-            }
-        }
 
         public static GameObject Find(string name)
             => EngineHost.AllGameObjects().FirstOrDefault(g => g.activeInHierarchy && g.name == name);
 
-        public static GameObject FindWithTag(string tag) => FindGameObjectWithTag(tag);
 
-        public static GameObject FindGameObjectWithTag(string tag)
-            => EngineHost.AllGameObjects().FirstOrDefault(g => g.activeInHierarchy && g.tag == tag);
 
-        public static GameObject[] FindGameObjectsWithTag(string tag)
-            => EngineHost.AllGameObjects().Where(g => g.activeInHierarchy && g.tag == tag).ToArray();
     }
 }

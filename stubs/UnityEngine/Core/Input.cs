@@ -49,21 +49,6 @@ namespace UnityEngine
 
         public static bool mousePresent => true;
 
-        public static bool anyKey
-        {
-            get
-            {
-                foreach (var k in keys.Values)
-                {
-                    if (k.down)
-                    {
-                        return true;
-                    }
-                }
-                return false;
-            }
-        }
-
         public static void SetKey(KeyCode key, bool down)
         {
             if (keys.TryGetValue(key, out var state) && state.down == down)
@@ -106,33 +91,11 @@ namespace UnityEngine
 
         public static bool GetMouseButtonUp(int button) => GetKeyUp(KeyCode.Mouse0 + button);
 
-        public static float GetAxis(string axisName)
-        {
-            switch (axisName)
-            {
-                case "Mouse X":
-                    return mouseDelta.x * 0.1f;
-                case "Mouse Y":
-                    return mouseDelta.y * 0.1f;
-                case "Mouse ScrollWheel":
-                    return scroll.y;
-                default:
-                    return 0;
-            }
-        }
-    }
-
-    public enum CursorLockMode
-    {
-        None = 0,
-        Locked = 1,
-        Confined = 2
     }
 
     public static class Cursor
     {
         public static bool visible { get; set; } = true;
 
-        public static CursorLockMode lockState { get; set; }
     }
 }

@@ -36,7 +36,6 @@ namespace UnityEngine
             return m;
         }
 
-        public static bool Has(object target, string name) => Find(target.GetType(), name) != null;
 
         /// <summary>Calls the message and starts a returned IEnumerator as a coroutine.</summary>
         public static bool Call(object target, string name, object arg = null, bool passArg = false)
@@ -63,10 +62,5 @@ namespace UnityEngine
             return true;
         }
 
-        public static object Invoke(object target, string name, object arg)
-        {
-            var m = Find(target.GetType(), name);
-            return m?.Invoke(target, m.GetParameters().Length == 1 ? new[] { arg } : null);
-        }
     }
 }

@@ -21,8 +21,6 @@ namespace UnityEngine
             set => objName = value;
         }
 
-        public HideFlags hideFlags { get; set; }
-
         public int GetInstanceID() => instanceId;
 
         public override string ToString() => (name ?? "") + " (" + GetType().FullName + ")";
@@ -127,20 +125,6 @@ namespace UnityEngine
             }
             return result.ToArray();
         }
-    }
-
-    [Flags]
-    public enum HideFlags
-    {
-        None = 0,
-        HideInHierarchy = 1,
-        HideInInspector = 2,
-        DontSaveInEditor = 4,
-        NotEditable = 8,
-        DontSaveInBuild = 16,
-        DontUnloadUnusedAsset = 32,
-        DontSave = 52,
-        HideAndDontSave = 61
     }
 
     public enum SendMessageOptions

@@ -29,11 +29,6 @@ namespace UnityEngine
 
 namespace UnityEngine.SceneManagement
 {
-    public enum LoadSceneMode
-    {
-        Single = 0,
-        Additive = 1
-    }
 
     public struct Scene
     {
@@ -48,15 +43,6 @@ namespace UnityEngine.SceneManagement
 
         public string name => SceneManager.NameOf(index);
 
-        public bool isLoaded => index == SceneManager.activeIndex;
-
-        public bool IsValid() => index >= 0;
-
-        public GameObject[] GetRootGameObjects()
-        {
-            int i = index;
-            return EngineHost.AllGameObjects().Where(g => g.transform.parent == null && g.sceneIndex == i && !g.dontDestroy).ToArray();
-        }
     }
 
     public static class SceneManager
@@ -64,10 +50,6 @@ namespace UnityEngine.SceneManagement
         static readonly Dictionary<int, (string name, Action build)> scenes = new Dictionary<int, (string, Action)>();
         static readonly List<(int index, AsyncOperation op)> pending = new List<(int, AsyncOperation)>();
         internal static int activeIndex = -1;
-
-        public static event Action<Scene, LoadSceneMode> sceneLoaded;
-
-        public static int sceneCountInBuildSettings => scenes.Count;
 
         /// <summary>Registers the code that builds a scene, as its scene file would hold it.</summary>
         public static void RegisterScene(int buildIndex, string name, Action build) => scenes[buildIndex] = (name, build);
@@ -109,7 +91,6 @@ namespace UnityEngine.SceneManagement
             EngineHost.buildingScene = buildIndex;
             Time.levelLoadTime = Time.time;
             EngineHost.Build(scenes[buildIndex].build);
-            sceneLoaded?.Invoke(new Scene(buildIndex), LoadSceneMode.Single);
         }
 
         internal static void EndOfFrame()

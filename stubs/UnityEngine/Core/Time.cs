@@ -18,8 +18,6 @@ namespace UnityEngine
 
         public static float unscaledDeltaTime { get; private set; }
 
-        public static float smoothDeltaTime => frameDelta;
-
         public static float time { get; private set; }
 
         public static float unscaledTime { get; private set; }
@@ -32,17 +30,9 @@ namespace UnityEngine
 
         public static float fixedDeltaTime { get; set; } = 1f / 60f;
 
-        public static float fixedUnscaledDeltaTime => fixedDeltaTime;
-
-        public static float fixedTime { get; internal set; }
-
-        public static float maximumDeltaTime { get; set; } = 0.3333333f;
-
         public static int frameCount { get; private set; }
 
         internal static bool inFixedStep;
-
-        public static bool inFixedTimeStep => inFixedStep;
 
         internal static void BeginFrame(float step)
         {
@@ -63,7 +53,6 @@ namespace UnityEngine
             unscaledTime = 0;
             realtimeSinceStartup = 0;
             levelLoadTime = 0;
-            fixedTime = 0;
             frameCount = 0;
             fixedDeltaTime = 1f / 60f;
         }

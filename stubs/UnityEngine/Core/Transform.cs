@@ -30,15 +30,12 @@ namespace UnityEngine
             }
         }
 
-        public bool hasChanged { get; set; }
-
         public Vector3 localPosition
         {
             get => localPos;
             set
             {
                 localPos = value;
-                hasChanged = true;
             }
         }
 
@@ -48,7 +45,6 @@ namespace UnityEngine
             set
             {
                 localRot = value;
-                hasChanged = true;
             }
         }
 
@@ -58,7 +54,6 @@ namespace UnityEngine
             set
             {
                 localScl = value;
-                hasChanged = true;
             }
         }
 
@@ -195,18 +190,6 @@ namespace UnityEngine
             parentTrans.children.Insert(Mathf.Clamp(index, 0, parentTrans.children.Count), this);
         }
 
-        public void SetAsFirstSibling() => SetSiblingIndex(0);
-
-        public void SetAsLastSibling() => SetSiblingIndex(int.MaxValue);
-
-        public void DetachChildren()
-        {
-            foreach (var c in children.ToArray())
-            {
-                c.SetParent(null, true);
-            }
-        }
-
         public bool IsChildOf(Transform p)
         {
             for (var t = this; t != null; t = t.parentTrans)
@@ -250,15 +233,6 @@ namespace UnityEngine
             rotation = rot;
         }
 
-        public void Translate(Vector3 translation) => Translate(translation, Space.Self);
-
-        public void Translate(Vector3 translation, Space relativeTo)
-        {
-            position += relativeTo == Space.World ? translation : TransformDirection(translation);
-        }
-
-        public void Translate(float x, float y, float z) => Translate(new Vector3(x, y, z));
-
         public void Rotate(Vector3 eulers) => Rotate(eulers, Space.Self);
 
         public void Rotate(Vector3 eulers, Space relativeTo)
@@ -292,13 +266,6 @@ namespace UnityEngine
             }
         }
 
-        public void RotateAround(Vector3 point, Vector3 axis, float angle)
-        {
-            var q = Quaternion.AngleAxis(angle, axis);
-            position = point + q * (position - point);
-            rotation = q * rotation;
-        }
-
         public void LookAt(Transform target) => LookAt(target.position, Vector3.up);
 
         public void LookAt(Transform target, Vector3 worldUp) => LookAt(target.position, worldUp);
@@ -325,8 +292,6 @@ namespace UnityEngine
         public Vector3 TransformDirection(float x, float y, float z) => TransformDirection(new Vector3(x, y, z));
 
         public Vector3 InverseTransformDirection(Vector3 d) => Quaternion.Inverse(rotation) * d;
-
-        public Vector3 TransformVector(Vector3 v) => localToWorldMatrix.MultiplyVector(v);
 
         public Vector3 InverseTransformVector(Vector3 v) => worldToLocalMatrix.MultiplyVector(v);
     }

@@ -9,8 +9,6 @@ namespace UnityEngine
         WorldSpace = 2
     }
 
-    [RequireComponent(typeof(RectTransform))]
-    [DisallowMultipleComponent]
     public sealed class Canvas : Behaviour
     {
         [SerializeField] RenderMode m_RenderMode = RenderMode.ScreenSpaceOverlay;

@@ -6,7 +6,6 @@ using UnityEngine.EventSystems;
 
 namespace UnityEngine.UI
 {
-    [RequireComponent(typeof(Canvas))]
     public class GraphicRaycaster : BaseRaycaster
     {
         [SerializeField] bool m_IgnoreReversedGraphics = true;

@@ -29,7 +29,6 @@ namespace UnityEngine.EventSystems
         }
     }
 
-    [RequireComponent(typeof(EventSystem))]
     public abstract class BaseInputModule : UIBehaviour
     {
         BaseInput m_DefaultInput;
