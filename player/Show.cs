@@ -31,6 +31,15 @@ namespace GamePlayer
             {
                 sb.AppendLine($"camera: {cam.transform.position} looking {cam.transform.forward}, fov {cam.fieldOfView:F1}");
             }
+            var phone = MonoSingleton<Cooking.Phone.PhoneController>.Instance;
+            if (phone)
+            {
+                var os = MonoSingleton<Cooking.MobileSim.PhoneOS>.Instance;
+                var state = ((RedBlueGames.LiteFSM.StateMachine<Cooking.Phone.PhoneState>)phone.Get("phoneState")).CurrentStateID;
+                var apps = Object.FindObjectsOfType<Cooking.MobileSim.BaseApp>().Where(a => a.IsActivated).Select(a => a.name);
+                sb.AppendLine($"phone: {state}, screen {(((Canvas)os.Get("screenCanvas")).enabled ? "on" : "off")}, "
+                    + $"{(os.IsPhoneState(Cooking.MobileSim.PhoneOSState.Awake) ? "unlocked" : "locked")}, apps open: {string.Join(", ", apps)}");
+            }
             foreach (var fader in Object.FindObjectsOfType<CameraFader>())
             {
                 sb.AppendLine($"fade: {fader.fade:F2}");
@@ -46,6 +55,15 @@ namespace GamePlayer
             foreach (var text in Object.FindObjectsOfType<TMP_Text>().Where(t => t.enabled && !string.IsNullOrEmpty(t.text) && !t.GetComponentInParent<Button>()))
             {
                 sb.AppendLine($"text: {text.name} \"{text.text}\"");
+            }
+            foreach (var pan in Object.FindObjectsOfType<FryPanController>())
+            {
+                var l = pan.liquid;
+                sb.AppendLine($"wok: at {pan.transform.position} turned {pan.transform.eulerAngles}, {pan.temperature:F0} °C, liquid {l.Get("liquidSum"):F1} at {l.temperature:F0} °C (oil {l.oilPercent:F2}, soy sauce {l.soySaucePercent:F2}, salt {l.saltPercent:F2})");
+            }
+            foreach (var parameter in RuntimeManager.globalParameters)
+            {
+                sb.AppendLine($"sound parameter: {parameter.Key} = {parameter.Value}");
             }
             foreach (var graph in Object.FindObjectsOfType<GPUGraph>())
             {

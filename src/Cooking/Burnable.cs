@@ -118,7 +118,7 @@ namespace Cooking
             for (int i = 0; i < burnPointsLength; i++)
             {
                 //如果火源与已有某个烧焦位置距离小于0.1，且已有烧焦位置方向与火源方向的「角度」小于80，判断为同一个烧焦位置
-                if ((burningPosition - (Vector3)burnPositions[i]).sqrMagnitude < samePointMaxDistance && Vector3.Angle(burningDirection, burnDirections[i]) < samePointMaxAngle)
+                if ((burningPosition - (Vector3)burnPositions[i]).magnitude < samePointMaxDistance && Vector3.Angle(burningDirection, burnDirections[i]) < samePointMaxAngle)
                 {
                     // Depth grows by burningStrength per second and is capped at maxBurnDepth.
                     burnPoints[i].progress = Mathf.Min(maxBurnDepth, burnPoints[i].progress + burningStrength * Time.deltaTime);
@@ -127,7 +127,7 @@ namespace Cooking
             }
 
             //否则增加一个新的烧焦位置
-            AddBurnPoint(burningPosition, burningDirection, burningStrength * Time.deltaTime);
+            if (burnPoints.Count < maxBurnPointLength) AddBurnPoint(burningPosition, burningDirection, burningStrength * Time.deltaTime);
         }
 
         /// <summary>

@@ -61,8 +61,6 @@ namespace Cinemachine
             }
         }
 
-        public Vector3 CorrectedPosition => RawPosition + PositionCorrection;
-
         public Quaternion CorrectedOrientation => RawOrientation * OrientationCorrection;
 
         public Vector3 FinalPosition => RawPosition + PositionCorrection;

@@ -12,13 +12,7 @@ namespace Cinemachine
         public enum Style
         {
             Cut,
-            EaseInOut,
-            EaseIn,
-            EaseOut,
-            HardIn,
-            HardOut,
-            Linear,
-            Custom
+            EaseInOut
         }
 
         public Style m_Style;
@@ -39,14 +33,6 @@ namespace Cinemachine
             {
                 case Style.EaseInOut:
                     return t * t * (3f - 2f * t);
-                case Style.EaseIn:
-                    return t * t;
-                case Style.EaseOut:
-                    return 1f - (1f - t) * (1f - t);
-                case Style.HardIn:
-                    return t * t * t;
-                case Style.HardOut:
-                    return 1f - (1f - t) * (1f - t) * (1f - t);
                 default:
                     return t;
             }

@@ -7,29 +7,13 @@ namespace Cinemachine
 {
     public interface ICinemachineCamera
     {
-        string Name { get; }
-
-        int Priority { get; set; }
-
-        Transform LookAt { get; set; }
-
-        Transform Follow { get; set; }
-
-        CameraState State { get; }
-
-        GameObject VirtualCameraGameObject { get; }
-
-        bool IsValid { get; }
     }
 
     public sealed class CinemachineCore
     {
         public enum Stage
         {
-            Body,
-            Aim,
-            Noise,
-            Finalize
+            Aim
         }
 
         static CinemachineCore instance;

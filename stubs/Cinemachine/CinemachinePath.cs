@@ -1,5 +1,5 @@
-// Stand-in for Cinemachine's paths: CinemachinePathBase (path units, distance units and normalized
-// units, path length from sampled distances) and CinemachinePath (waypoints joined by cubic
+// Stand-in for Cinemachine's paths: CinemachinePathBase (positions as distances along the path,
+// path length from sampled distances) and CinemachinePath (waypoints joined by cubic
 // Bezier segments built from each waypoint's tangent, in the path's local space).
 using System;
 using Cinemachine.Utility;
@@ -9,13 +9,6 @@ namespace Cinemachine
 {
     public abstract class CinemachinePathBase : MonoBehaviour
     {
-        public enum PositionUnits
-        {
-            PathUnits,
-            Distance,
-            Normalized
-        }
-
         /// <summary>Samples per segment for the distance table.</summary>
         public int m_Resolution = 20;
 
@@ -54,13 +47,9 @@ namespace Cinemachine
             }
         }
 
-        public float StandardizeUnit(float pos, PositionUnits units)
+        public float StandardizeUnit(float pos)
         {
-            if (units == PositionUnits.PathUnits)
-            {
-                return StandardizePos(pos);
-            }
-            float max = units == PositionUnits.Distance ? PathLength : 1f;
+            float max = PathLength;
             if (Looped && max > 0)
             {
                 pos = pos % max;
@@ -73,74 +62,19 @@ namespace Cinemachine
             return Mathf.Clamp(pos, 0, max);
         }
 
-        public Vector3 EvaluatePositionAtUnit(float pos, PositionUnits units) => EvaluatePosition(ToNativePathUnits(pos, units));
+        public Vector3 EvaluatePositionAtUnit(float pos) => EvaluatePosition(ToNativePathUnits(pos));
 
-        public Quaternion EvaluateOrientationAtUnit(float pos, PositionUnits units) => EvaluateOrientation(ToNativePathUnits(pos, units));
+        public Quaternion EvaluateOrientationAtUnit(float pos) => EvaluateOrientation(ToNativePathUnits(pos));
 
-        /// <summary>Path-unit position of the point of the path nearest to p, searching searchRadius
-        /// segments around startSegment (all segments when searchRadius is negative).</summary>
-        public virtual float FindClosestPoint(Vector3 p, int startSegment, int searchRadius, int stepsPerSegment)
+        public float ToNativePathUnits(float pos)
         {
-            float start = MinPos;
-            float end = MaxPos;
-            if (searchRadius >= 0)
-            {
-                start = Mathf.Max(MinPos, startSegment - searchRadius);
-                end = Mathf.Min(MaxPos, startSegment + searchRadius + 1);
-            }
-            int steps = Mathf.Max(1, stepsPerSegment) * Mathf.Max(1, Mathf.CeilToInt(end - start));
-            float step = (end - start) / steps;
-            float best = start;
-            float bestDist = float.MaxValue;
-            for (int i = 0; i <= steps; i++)
-            {
-                float pos = start + i * step;
-                float d = (EvaluatePosition(pos) - p).sqrMagnitude;
-                if (d < bestDist)
-                {
-                    bestDist = d;
-                    best = pos;
-                }
-            }
-            // Narrow down around the best sample.
-            for (int i = 0; i < 16 && step > 1e-6f; i++)
-            {
-                step *= 0.5f;
-                float lo = Mathf.Max(start, best - step);
-                float hi = Mathf.Min(end, best + step);
-                float dLo = (EvaluatePosition(lo) - p).sqrMagnitude;
-                float dHi = (EvaluatePosition(hi) - p).sqrMagnitude;
-                if (dLo < bestDist)
-                {
-                    bestDist = dLo;
-                    best = lo;
-                }
-                if (dHi < bestDist)
-                {
-                    bestDist = dHi;
-                    best = hi;
-                }
-            }
-            return best;
-        }
-
-        public float ToNativePathUnits(float pos, PositionUnits units)
-        {
-            if (units == PositionUnits.PathUnits)
-            {
-                return pos;
-            }
             var table = DistanceTable();
             float length = table[table.Length - 1];
             if (length < UnityVectorExtensions.Epsilon)
             {
                 return MinPos;
             }
-            float distance = StandardizeUnit(pos, units);
-            if (units == PositionUnits.Normalized)
-            {
-                distance *= length;
-            }
+            float distance = StandardizeUnit(pos);
             float stepSize = 1f / Mathf.Max(1, m_Resolution);
             int hi = Array.BinarySearch(table, distance);
             if (hi >= 0)
@@ -155,25 +89,6 @@ namespace Cinemachine
             int lo = hi - 1;
             float t = Mathf.InverseLerp(table[lo], table[hi], distance);
             return MinPos + (lo + t) * stepSize;
-        }
-
-        public float FromPathNativeUnits(float pos, PositionUnits units)
-        {
-            if (units == PositionUnits.PathUnits)
-            {
-                return pos;
-            }
-            var table = DistanceTable();
-            float length = table[table.Length - 1];
-            float index = (StandardizePos(pos) - MinPos) * Mathf.Max(1, m_Resolution);
-            int lo = Mathf.Clamp(Mathf.FloorToInt(index), 0, table.Length - 1);
-            int hi = Mathf.Min(lo + 1, table.Length - 1);
-            float distance = Mathf.Lerp(table[lo], table[hi], index - lo);
-            if (units == PositionUnits.Normalized)
-            {
-                return length > 0 ? distance / length : 0f;
-            }
-            return distance;
         }
 
         /// <summary>Cumulative distance at each sample, m_Resolution samples per path unit.</summary>

@@ -15,22 +15,11 @@ namespace Cinemachine
         public int Priority
         {
             get => m_Priority;
-            set => m_Priority = value;
         }
-
-        public string Name => name;
-
-        public GameObject VirtualCameraGameObject => this == null ? null : gameObject;
-
-        public bool IsValid => !(this == null);
 
         public bool PreviousStateIsValid { get; set; }
 
         public abstract CameraState State { get; }
-
-        public abstract Transform LookAt { get; set; }
-
-        public abstract Transform Follow { get; set; }
 
         public abstract void InternalUpdateCameraState(Vector3 worldUp, float deltaTime);
 
@@ -57,54 +46,14 @@ namespace Cinemachine
 
         public override CameraState State => m_State;
 
-        public override Transform LookAt
+        public Transform LookAt
         {
             get => m_LookAt;
-            set => m_LookAt = value;
         }
 
-        public override Transform Follow
+        public Transform Follow
         {
             get => m_Follow;
-            set => m_Follow = value;
-        }
-
-        public CinemachineComponentBase GetCinemachineComponent(CinemachineCore.Stage stage)
-        {
-            foreach (var c in GetComponents<CinemachineComponentBase>())
-            {
-                if (c.Stage == stage)
-                {
-                    return c;
-                }
-            }
-            return null;
-        }
-
-        public T GetCinemachineComponent<T>() where T : CinemachineComponentBase
-        {
-            foreach (var c in GetComponents<CinemachineComponentBase>())
-            {
-                if (c is T t)
-                {
-                    return t;
-                }
-            }
-            return null;
-        }
-
-        /// <summary>Adds the component to the pipeline, replacing the one of the same stage.</summary>
-        public T AddCinemachineComponent<T>() where T : CinemachineComponentBase
-        {
-            var added = gameObject.AddComponent<T>();
-            foreach (var c in GetComponents<CinemachineComponentBase>())
-            {
-                if (c != added && c.Stage == added.Stage)
-                {
-                    Destroy(c);
-                }
-            }
-            return added;
         }
 
         public override void InternalUpdateCameraState(Vector3 worldUp, float deltaTime)
@@ -160,24 +109,6 @@ namespace Cinemachine
                     }
                 }
                 return null;
-            }
-        }
-
-        public Transform FollowTarget
-        {
-            get
-            {
-                var vcam = VirtualCamera;
-                return vcam == null ? null : vcam.Follow;
-            }
-        }
-
-        public Transform LookAtTarget
-        {
-            get
-            {
-                var vcam = VirtualCamera;
-                return vcam == null ? null : vcam.LookAt;
             }
         }
 

@@ -75,10 +75,7 @@ namespace DG.Tweening
             }, endValue, duration);
         }
 
-        /// <summary>
-        /// Swings the local rotation towards start + punch and back, vibrato half-swings that fade out;
-        /// elasticity (0..1) scales the swings past the start. Ends exactly at the start rotation.
-        /// </summary>
+        /// <summary>Swings the local rotation towards start + punch and back in fading half-swings; ends at the start.</summary>
         public static Tweener DOPunchRotation(this Transform target, Vector3 punch, float duration, int vibrato = 10, float elasticity = 1f)
         {
             Vector3 startEuler = Vector3.zero;

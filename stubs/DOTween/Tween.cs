@@ -329,20 +329,11 @@ namespace DG.Tweening
 
     public enum Ease
     {
-        Unset,
         Linear,
-        InSine,
         OutSine,
-        InOutSine,
         InQuad,
         OutQuad,
-        InOutQuad,
-        InCubic,
-        OutCubic,
-        InOutCubic,
-        InBack,
-        OutBack,
-        InOutBack
+        OutBack
     }
 
     internal static class Easing
@@ -356,52 +347,17 @@ namespace DG.Tweening
             {
                 case Ease.Linear:
                     return t;
-                case Ease.InSine:
-                    return 1f - (float)Math.Cos(t * halfPi);
                 case Ease.OutSine:
                     return (float)Math.Sin(t * halfPi);
-                case Ease.InOutSine:
-                    return -0.5f * ((float)Math.Cos(Math.PI * t) - 1f);
                 case Ease.InQuad:
                     return t * t;
-                case Ease.InOutQuad:
-                    return t < 0.5f ? 2f * t * t : 1f - 2f * (1f - t) * (1f - t);
-                case Ease.InCubic:
-                    return t * t * t;
-                case Ease.OutCubic:
-                {
-                    float u = t - 1f;
-                    return u * u * u + 1f;
-                }
-                case Ease.InOutCubic:
-                {
-                    if (t < 0.5f)
-                    {
-                        return 4f * t * t * t;
-                    }
-                    float u = 2f * t - 2f;
-                    return 0.5f * u * u * u + 1f;
-                }
-                case Ease.InBack:
-                    return t * t * ((Overshoot + 1f) * t - Overshoot);
                 case Ease.OutBack:
                 {
                     float u = t - 1f;
                     return u * u * ((Overshoot + 1f) * u + Overshoot) + 1f;
                 }
-                case Ease.InOutBack:
-                {
-                    float s = Overshoot * 1.525f;
-                    float u = t * 2f;
-                    if (u < 1f)
-                    {
-                        return 0.5f * (u * u * ((s + 1f) * u - s));
-                    }
-                    u -= 2f;
-                    return 0.5f * (u * u * ((s + 1f) * u + s) + 2f);
-                }
                 default:
-                    // Unset and OutQuad: DOTween's default ease.
+                    // OutQuad: DOTween's default ease.
                     return 1f - (1f - t) * (1f - t);
             }
         }

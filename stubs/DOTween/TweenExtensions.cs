@@ -1,6 +1,5 @@
 // Stand-in for DOTween (DG.Tweening): the settings chained on a tween (ease, delay, From, callbacks,
-// Sequence.Append) and the controls called on a running tween (Kill, IsActive, IsPlaying,
-// WaitForCompletion).
+// Sequence.Append) and the controls called on a running tween (Kill, IsActive, WaitForCompletion).
 using UnityEngine;
 
 namespace DG.Tweening
@@ -78,11 +77,6 @@ namespace DG.Tweening
         public static bool IsActive(this Tween t)
         {
             return t != null && t.active;
-        }
-
-        public static bool IsPlaying(this Tween t)
-        {
-            return t != null && t.active && t.playing;
         }
 
         /// <summary>For coroutines: waits until the tween has completed or was killed.</summary>

@@ -4,8 +4,7 @@ namespace FMOD
     public enum RESULT
     {
         OK,
-        ERR_INVALID_HANDLE,
-        ERR_EVENT_NOTFOUND
+        ERR_INVALID_HANDLE
     }
 
     public struct VECTOR
@@ -18,8 +17,5 @@ namespace FMOD
     public struct ATTRIBUTES_3D
     {
         public VECTOR position;
-        public VECTOR velocity;
-        public VECTOR forward;
-        public VECTOR up;
     }
 }

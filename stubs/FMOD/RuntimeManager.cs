@@ -23,17 +23,6 @@ namespace FMODUnity
     {
     }
 
-    [Serializable]
-    public struct EventReference
-    {
-        public Guid Guid;
-        public string Path;
-
-        public bool IsNull => Guid == Guid.Empty && string.IsNullOrEmpty(Path);
-
-        public override string ToString() => Path ?? Guid.ToString();
-    }
-
     // One started event instance; parameters and state follow the instance after it started.
     public class PlayedEvent
     {
@@ -42,11 +31,7 @@ namespace FMODUnity
         public readonly Dictionary<string, float> Parameters = new Dictionary<string, float>();
         public Vector3 Position;
         public Transform AttachedTo;
-        public int Frame;
-        public float Time;
         public PLAYBACK_STATE State = PLAYBACK_STATE.STOPPED;
-        public STOP_MODE StopMode;
-        public bool Released;
 
         public override string ToString()
         {
@@ -66,12 +51,11 @@ namespace FMODUnity
         static Dictionary<string, Guid> pathToGuid;
         static Dictionary<Guid, string> guidToPath;
         static readonly List<PlayedEvent> live = new List<PlayedEvent>();
+        // Global parameters as last set through the studio system.
         internal static readonly Dictionary<string, float> globalParameters = new Dictionary<string, float>();
 
         // Every instance started since the last TakePlayed, in order.
         public static readonly List<PlayedEvent> Played = new List<PlayedEvent>();
-
-        public static IReadOnlyDictionary<string, float> GlobalParameters => globalParameters;
 
         public static FMOD.Studio.System StudioSystem => default;
 
@@ -111,11 +95,6 @@ namespace FMODUnity
             return new EventInstance(new PlayedEvent { Path = path, Guid = guid });
         }
 
-        public static EventInstance CreateInstance(EventReference eventReference)
-        {
-            return eventReference.Guid != Guid.Empty ? CreateInstance(eventReference.Guid) : CreateInstance(eventReference.Path);
-        }
-
         public static void AttachInstanceToGameObject(EventInstance instance, Transform transform, Rigidbody rigidBody)
         {
             if (instance.data != null)
@@ -136,8 +115,6 @@ namespace FMODUnity
                 data.Position = data.AttachedTo.position;
             }
             data.State = PLAYBACK_STATE.PLAYING;
-            data.Frame = UnityEngine.Time.frameCount;
-            data.Time = UnityEngine.Time.time;
             if (!live.Contains(data))
             {
                 live.Add(data);
@@ -203,85 +180,14 @@ namespace FMODUnity
             var transform = go.transform;
             var attributes = new ATTRIBUTES_3D
             {
-                position = ToFMODVector(transform.position),
-                forward = ToFMODVector(transform.forward),
-                up = ToFMODVector(transform.up)
+                position = ToFMODVector(transform.position)
             };
-            if (rigidbody != null)
-            {
-                attributes.velocity = ToFMODVector(rigidbody.velocity);
-            }
             return attributes;
         }
 
         static VECTOR ToFMODVector(Vector3 v)
         {
             return new VECTOR { x = v.x, y = v.y, z = v.z };
-        }
-    }
-
-    public enum EmitterGameEvent
-    {
-        None,
-        ObjectStart,
-        ObjectDestroy,
-        ObjectEnable,
-        ObjectDisable
-    }
-
-    // Plays its event when its PlayEvent happens and stops it on StopEvent.
-    public class StudioEventEmitter : MonoBehaviour
-    {
-        public EventReference EventReference;
-        public EmitterGameEvent PlayEvent = EmitterGameEvent.None;
-        public EmitterGameEvent StopEvent = EmitterGameEvent.None;
-        public bool AllowFadeout = true;
-
-        EventInstance instance;
-
-        public EventInstance EventInstance => instance;
-
-        public void Play()
-        {
-            if (EventReference.IsNull)
-            {
-                return;
-            }
-            instance = RuntimeManager.CreateInstance(EventReference);
-            RuntimeManager.AttachInstanceToGameObject(instance, transform, GetComponent<Rigidbody>());
-            instance.start();
-        }
-
-        public void Stop()
-        {
-            instance.stop(AllowFadeout ? STOP_MODE.ALLOWFADEOUT : STOP_MODE.IMMEDIATE);
-            instance.release();
-        }
-
-        public bool IsPlaying()
-        {
-            instance.getPlaybackState(out var state);
-            return instance.isValid() && state != PLAYBACK_STATE.STOPPED;
-        }
-
-        void Start() => Handle(EmitterGameEvent.ObjectStart);
-
-        void OnEnable() => Handle(EmitterGameEvent.ObjectEnable);
-
-        void OnDisable() => Handle(EmitterGameEvent.ObjectDisable);
-
-        void OnDestroy() => Handle(EmitterGameEvent.ObjectDestroy);
-
-        void Handle(EmitterGameEvent gameEvent)
-        {
-            if (PlayEvent == gameEvent)
-            {
-                Play();
-            }
-            if (StopEvent == gameEvent)
-            {
-                Stop();
-            }
         }
     }
 }

@@ -14,10 +14,7 @@ namespace FMOD.Studio
     public enum PLAYBACK_STATE
     {
         PLAYING,
-        SUSTAINING,
-        STOPPED,
-        STARTING,
-        STOPPING
+        STOPPED
     }
 
     public struct EventInstance
@@ -27,11 +24,6 @@ namespace FMOD.Studio
         internal EventInstance(PlayedEvent data)
         {
             this.data = data;
-        }
-
-        public bool isValid()
-        {
-            return data != null && !(data.Released && data.State == PLAYBACK_STATE.STOPPED);
         }
 
         public RESULT start()
@@ -51,7 +43,6 @@ namespace FMOD.Studio
                 return RESULT.ERR_INVALID_HANDLE;
             }
             data.State = PLAYBACK_STATE.STOPPED;
-            data.StopMode = mode;
             return RESULT.OK;
         }
 
@@ -61,7 +52,6 @@ namespace FMOD.Studio
             {
                 return RESULT.ERR_INVALID_HANDLE;
             }
-            data.Released = true;
             return RESULT.OK;
         }
 
@@ -83,12 +73,6 @@ namespace FMOD.Studio
             }
             data.Position = new UnityEngine.Vector3(attributes.position.x, attributes.position.y, attributes.position.z);
             return RESULT.OK;
-        }
-
-        public RESULT getPlaybackState(out PLAYBACK_STATE state)
-        {
-            state = data == null ? PLAYBACK_STATE.STOPPED : data.State;
-            return data == null ? RESULT.ERR_INVALID_HANDLE : RESULT.OK;
         }
     }
 

@@ -7,39 +7,17 @@ namespace Rewired
 {
     public enum ControllerType
     {
-        Keyboard = 0,
         Mouse = 1,
-        Joystick = 2,
-        Custom = 20
+        Joystick = 2
     }
 
     public struct InputActionSourceData
     {
-        readonly ControllerType type;
-
-        internal InputActionSourceData(ControllerType type)
-        {
-            this.type = type;
-        }
-
-        public ControllerType controllerType => type;
     }
 
     public class Player
     {
-        internal Player(int id, string name)
-        {
-            this.id = id;
-            this.name = name;
-        }
-
-        public int id { get; }
-
-        public string name { get; }
-
         public bool GetButton(int actionId) => Now(actionId) > 0f;
-
-        public bool GetButton(string actionName) => GetButton(ReInput.IdOf(actionName));
 
         public bool GetButtonDown(int actionId) => Now(actionId) > 0f && Before(actionId) <= 0f;
 
@@ -51,8 +29,6 @@ namespace Rewired
 
         public float GetAxis(int actionId) => Now(actionId);
 
-        public float GetAxis(string actionName) => GetAxis(ReInput.IdOf(actionName));
-
         public float GetAxisDelta(int actionId) => Now(actionId) - Before(actionId);
 
         public Vector2 GetAxis2D(int xAxisActionId, int yAxisActionId) => new Vector2(Now(xAxisActionId), Now(yAxisActionId));
@@ -63,7 +39,7 @@ namespace Rewired
             var list = new List<InputActionSourceData>();
             if (Now(actionId) != 0f)
             {
-                list.Add(new InputActionSourceData(ReInput.SourceFor(actionId)));
+                list.Add(new InputActionSourceData());
             }
             return list;
         }

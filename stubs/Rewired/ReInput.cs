@@ -17,7 +17,6 @@ namespace Rewired
         static readonly Dictionary<int, ActionState> states = new Dictionary<int, ActionState>();
         static readonly Dictionary<string, int> ids = new Dictionary<string, int>();
         static readonly PlayerHelper playerHelper = new PlayerHelper();
-        static ControllerType? sourceType;
         static ReInputDriver driver;
 
         static int lastFrame;
@@ -58,16 +57,12 @@ namespace Rewired
             GetState(id).Set(down ? 1f : 0f);
         }
 
-        public static void SetButton(string name, bool down) => SetButton(RequireAction(name), down);
-
         public static void SetAxis(int id, float value)
         {
             EnsureDriver();
             CheckClock();
             GetState(id).Set(value);
         }
-
-        public static void SetAxis(string name, float value) => SetAxis(RequireAction(name), value);
 
         /// <summary>Id of a registered action given by name or by number, or -1.</summary>
         public static int ResolveAction(string nameOrId)
@@ -95,10 +90,7 @@ namespace Rewired
             return -1;
         }
 
-        /// <summary>Makes IsCurrentInputSource report this controller type (default: mouse and keyboard).</summary>
-        public static void SetCurrentInputSource(ControllerType type) => sourceType = type;
-
-        /// <summary>Clears all action values, registrations (back to Rewired's UI actions) and the source type.</summary>
+        /// <summary>Clears all action values and registrations (back to Rewired's UI actions).</summary>
         public static void Reset()
         {
             states.Clear();
@@ -134,20 +126,7 @@ namespace Rewired
 
         internal static bool IsSource(ControllerType type)
         {
-            if (sourceType.HasValue)
-            {
-                return sourceType.Value == type;
-            }
-            return type == ControllerType.Mouse || type == ControllerType.Keyboard;
-        }
-
-        internal static ControllerType SourceFor(int id)
-        {
-            if (sourceType.HasValue)
-            {
-                return sourceType.Value;
-            }
-            return id == MouseXAction || id == MouseYAction ? ControllerType.Mouse : ControllerType.Keyboard;
+            return type == ControllerType.Mouse;
         }
 
         /// <summary>The engine's clock went back (EngineHost.Reset): the fed values belong to the old run.</summary>
@@ -166,7 +145,6 @@ namespace Rewired
             {
                 s.Clear();
             }
-            sourceType = null;
             lastFrame = Time.frameCount;
             mouseFrame = -1;
             mouseDelta = mouseDeltaPrev = mousePos = Vector2.zero;
@@ -197,16 +175,6 @@ namespace Rewired
             return s;
         }
 
-        static int RequireAction(string name)
-        {
-            int id = ResolveAction(name);
-            if (id < 0)
-            {
-                throw new ArgumentException("Rewired: no action named '" + name + "'");
-            }
-            return id;
-        }
-
         static void RegisterDefaults()
         {
             RegisterAction(1000, "UISubmit");
@@ -233,7 +201,7 @@ namespace Rewired
             {
                 if (!byId.TryGetValue(playerId, out var p))
                 {
-                    p = new Player(playerId, playerId == 9999999 ? "System" : "Player" + playerId);
+                    p = new Player();
                     byId[playerId] = p;
                 }
                 return p;

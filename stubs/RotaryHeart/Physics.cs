@@ -7,9 +7,7 @@ namespace RotaryHeart.Lib.PhysicsExtension
     public enum PreviewCondition
     {
         None,
-        Editor,
-        Game,
-        Both
+        Editor
     }
 
     public static class Physics

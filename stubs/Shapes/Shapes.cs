@@ -6,14 +6,11 @@ namespace Shapes
 {
     public enum ThicknessSpace
     {
-        Meters,
-        Pixels,
-        Noots
+        Pixels
     }
 
     public enum RectPivot
     {
-        Corner,
         Center
     }
 

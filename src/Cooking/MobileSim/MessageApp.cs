@@ -9,8 +9,7 @@ namespace Cooking.MobileSim
     /// <summary>
     /// The chat with Nainai. Her messages arrive after a typing pause and raise
     /// onReceiveNewMessage; the player's answers, photos and emoji are shown as own messages and
-    /// passed to GameManager.Events. Anything the player sends marks the save slot as having
-    /// used the phone.
+    /// passed to GameManager.Events.
     /// </summary>
     public class MessageApp : BaseApp
     {
@@ -96,7 +95,6 @@ namespace Cooking.MobileSim
             if (message.IsFromMe)
             {
                 phoneAPI.MessageRing(false);
-                MarkPhoneUsed();
             }
             else
             {
@@ -125,7 +123,6 @@ namespace Cooking.MobileSim
         {
             yield return messagesUI.AddMessage(new Message { sender = Message.Me, photo = photo.texture });
             phoneAPI.MessageRing(false);
-            MarkPhoneUsed();
             GameManager.Events.onReceivePhoto?.Invoke(photo);
             onSent?.Invoke();
         }
@@ -134,16 +131,6 @@ namespace Cooking.MobileSim
         {
             SendMessage(Message.Me, emoji);
             GameManager.Events.onReceiveEmoji?.Invoke(emoji);
-        }
-
-        private static void MarkPhoneUsed()
-        {
-            var slot = GameManager.DataManager.GetCurrentSlot();
-            if (!slot.hasUsedPhone)
-            {
-                slot.hasUsedPhone = true;
-                GameManager.DataManager.Save();
-            }
         }
     }
 }

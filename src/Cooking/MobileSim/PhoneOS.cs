@@ -77,9 +77,8 @@ namespace Cooking.MobileSim {
         }
 
         public void SetPhoneUnlock(bool toUnlock) {
-            // Unlocking maps to Sleep and locking to Awake; the badge logic in HandleNewMessage
-            // depends on this mapping, so swapping it changes when messages count as unread.
-            this.state.ChangeState(toUnlock ? PhoneOSState.Sleep : PhoneOSState.Awake);
+            // Unlocking wakes the OS and locking puts it to sleep, where new messages count as unread.
+            this.state.ChangeState(toUnlock ? PhoneOSState.Awake : PhoneOSState.Sleep);
 
             if (toUnlock) {
                 ResetUnreadMessageCount();

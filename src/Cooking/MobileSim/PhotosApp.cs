@@ -58,8 +58,8 @@ namespace Cooking.MobileSim {
         }
 
         private void LoadPhotos() {
+            GeneratorHelper.ClearChildren(this.photosContainer);
             foreach (var photo in this.photos) {
-                // New thumbnail objects are added under the container on every load.
                 var photoController = GeneratorHelper.GenFromPrefab(this.photoItemPrefab, this.photosContainer);
                 photoController.SetImage(photo.texture);
                 photoController.onSelect = HandleSelect;

@@ -191,6 +191,14 @@ namespace Cooking.Phone
             // out must go through ChangeState.
             InteractionManager.Instance.allBlocker.Set(this);
             animator.SetBool(IsWatch, true);
+            // The first look at the phone marks the save slot, which lets the fridge open.
+            var slot = GameManager.DataManager.GetCurrentSlot();
+            if (!slot.hasUsedPhone)
+            {
+                slot.hasUsedPhone = true;
+                GameManager.DataManager.Save();
+                ViewsManager.Instance.refrigeratorViewManager?.UpdateRefrigeratorControllerState();
+            }
 
             Cameras.EffectController.Instance.SetBlurWithFocus(true, 0.1f, CookLayer.Phone);
 
@@ -205,6 +213,7 @@ namespace Cooking.Phone
         private void Watching_Exit(Cooking.Phone.PhoneState nextState)
         {
             handTrans.localRotation = handOriginLocalRotation;
+            graphicRaycaster.enabled = false;
             InteractionManager.Instance.allBlocker.Unset(this);
             Cooking.Audio.AudioManager.Play(FMODConstants.Events.Phone.MoveDown, transform);
             Cameras.EffectController.Instance.SetBlurWithFocus(false, 0.1f, Physics.DefaultRaycastLayers);
@@ -234,6 +243,7 @@ namespace Cooking.Phone
                 if (CookInput.Player.GetButtonDown(CookAction.Interact))
                 {
                     CursorUIController.Instance.ExitInteractable(this.backgroundInteractable);
+                    this.isHoverBackground.Change(false);
                     phoneState.ChangeState(PhoneState.Folding);
                 }
             }

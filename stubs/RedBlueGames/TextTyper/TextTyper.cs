@@ -24,7 +24,6 @@ namespace RedBlueGames.Tools.TextTyper
         /// <summary>The delay between characters used when TypeText gets none (or one of 0 or less).</summary>
         public float PrintDelaySetting
         {
-            get => printDelaySetting;
             set => printDelaySetting = value;
         }
 

@@ -5,8 +5,6 @@ namespace Rewired.UI
 {
     public interface IMouseInputSource
     {
-        int playerId { get; }
-
         bool enabled { get; }
 
         bool locked { get; }
@@ -14,8 +12,6 @@ namespace Rewired.UI
         int buttonCount { get; }
 
         Vector2 screenPosition { get; }
-
-        Vector2 screenPositionDelta { get; }
 
         Vector2 wheelDelta { get; }
 

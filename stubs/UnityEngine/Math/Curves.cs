@@ -1,19 +1,8 @@
-// Stand-in for UnityEngine.AnimationCurve, Keyframe, WrapMode, Gradient and its keys: curves evaluated by Hermite splines, gradients by blending keys.
+// Stand-in for UnityEngine.AnimationCurve, Keyframe, Gradient and its keys: curves evaluated by Hermite splines, gradients by blending keys.
 using System;
-using System.Collections.Generic;
 
 namespace UnityEngine
 {
-    public enum WrapMode
-    {
-        Once = 1,
-        Loop = 2,
-        PingPong = 4,
-        Default = 0,
-        ClampForever = 8,
-        Clamp = 1
-    }
-
     [Serializable]
     public struct Keyframe
     {
@@ -38,18 +27,16 @@ namespace UnityEngine
             m_OutTangent = outTangent;
         }
 
-        public float time { get { return m_Time; } set { m_Time = value; } }
-        public float value { get { return m_Value; } set { m_Value = value; } }
-        public float inTangent { get { return m_InTangent; } set { m_InTangent = value; } }
-        public float outTangent { get { return m_OutTangent; } set { m_OutTangent = value; } }
+        public float time { get { return m_Time; } }
+        public float value { get { return m_Value; } }
+        public float inTangent { get { return m_InTangent; } }
+        public float outTangent { get { return m_OutTangent; } }
     }
 
     [Serializable]
     public class AnimationCurve
     {
         [SerializeField] private Keyframe[] m_Curve;
-        [SerializeField] private WrapMode m_PreInfinity = WrapMode.ClampForever;
-        [SerializeField] private WrapMode m_PostInfinity = WrapMode.ClampForever;
 
         public AnimationCurve(params Keyframe[] keys)
         {
@@ -63,29 +50,12 @@ namespace UnityEngine
 
         public Keyframe[] keys
         {
-            get { return (Keyframe[])m_Curve.Clone(); }
             set
             {
                 Keyframe[] copy = value != null ? (Keyframe[])value.Clone() : new Keyframe[0];
                 Array.Sort(copy, (a, b) => a.time.CompareTo(b.time));
                 m_Curve = copy;
             }
-        }
-
-        public Keyframe this[int index] { get { return m_Curve[index]; } }
-
-        public int length { get { return m_Curve.Length; } }
-
-        public WrapMode preWrapMode
-        {
-            get { return m_PreInfinity; }
-            set { m_PreInfinity = value; }
-        }
-
-        public WrapMode postWrapMode
-        {
-            get { return m_PostInfinity; }
-            set { m_PostInfinity = value; }
         }
 
         public float Evaluate(float time)
@@ -96,41 +66,11 @@ namespace UnityEngine
             float end = k[k.Length - 1].time;
             float span = end - start;
             if (k.Length == 1 || span <= 0f) return time > start ? k[k.Length - 1].value : k[0].value;
-            if (time < start) time = WrapTime(time, start, span, m_PreInfinity);
-            else if (time > end) time = WrapTime(time, start, span, m_PostInfinity);
             if (time <= start) return k[0].value;
             if (time >= end) return k[k.Length - 1].value;
             int i = 0;
             while (i < k.Length - 2 && time > k[i + 1].time) i++;
             return Hermite(k[i], k[i + 1], time);
-        }
-
-        public int AddKey(float time, float value)
-        {
-            int index = AddKey(new Keyframe(time, value));
-            if (index > 0 && index < m_Curve.Length - 1)
-            {
-                Keyframe prev = m_Curve[index - 1];
-                Keyframe next = m_Curve[index + 1];
-                float slope = (next.value - prev.value) / (next.time - prev.time);
-                m_Curve[index].inTangent = slope;
-                m_Curve[index].outTangent = slope;
-            }
-            return index;
-        }
-
-        public int AddKey(Keyframe key)
-        {
-            for (int i = 0; i < m_Curve.Length; i++)
-            {
-                if (m_Curve[i].time == key.time) return -1;
-            }
-            List<Keyframe> list = new List<Keyframe>(m_Curve);
-            int index = 0;
-            while (index < list.Count && list[index].time < key.time) index++;
-            list.Insert(index, key);
-            m_Curve = list.ToArray();
-            return index;
         }
 
         public static AnimationCurve Linear(float timeStart, float valueStart, float timeEnd, float valueEnd)
@@ -140,22 +80,9 @@ namespace UnityEngine
             return new AnimationCurve(new Keyframe(timeStart, valueStart, 0f, slope), new Keyframe(timeEnd, valueEnd, slope, 0f));
         }
 
-        public static AnimationCurve EaseInOut(float timeStart, float valueStart, float timeEnd, float valueEnd)
-        {
-            if (timeStart == timeEnd) return new AnimationCurve(new Keyframe(timeStart, valueStart));
-            return new AnimationCurve(new Keyframe(timeStart, valueStart, 0f, 0f), new Keyframe(timeEnd, valueEnd, 0f, 0f));
-        }
-
         public static AnimationCurve Constant(float timeStart, float timeEnd, float value)
         {
             return Linear(timeStart, value, timeEnd, value);
-        }
-
-        private static float WrapTime(float time, float start, float span, WrapMode mode)
-        {
-            if (mode == WrapMode.Loop) return start + Mathf.Repeat(time - start, span);
-            if (mode == WrapMode.PingPong) return start + Mathf.PingPong(time - start, span);
-            return time;
         }
 
         // Cubic Hermite between two keys, tangents scaled by the segment length; an infinite tangent holds the left value.
@@ -173,13 +100,6 @@ namespace UnityEngine
             float h11 = s3 - s2;
             return h00 * a.value + h10 * dt * a.outTangent + h01 * b.value + h11 * dt * b.inTangent;
         }
-    }
-
-    public enum GradientMode
-    {
-        Blend = 0,
-        Fixed = 1,
-        PerceptualBlend = 2
     }
 
     [Serializable]
@@ -213,47 +133,11 @@ namespace UnityEngine
     {
         [SerializeField] private GradientColorKey[] m_ColorKeys;
         [SerializeField] private GradientAlphaKey[] m_AlphaKeys;
-        [SerializeField] private GradientMode m_Mode;
 
         public Gradient()
         {
             m_ColorKeys = new[] { new GradientColorKey(Color.white, 0f), new GradientColorKey(Color.white, 1f) };
             m_AlphaKeys = new[] { new GradientAlphaKey(1f, 0f), new GradientAlphaKey(1f, 1f) };
-            m_Mode = GradientMode.Blend;
-        }
-
-        public GradientColorKey[] colorKeys
-        {
-            get { return (GradientColorKey[])m_ColorKeys.Clone(); }
-            set
-            {
-                GradientColorKey[] copy = value != null ? (GradientColorKey[])value.Clone() : new GradientColorKey[0];
-                Array.Sort(copy, (a, b) => a.time.CompareTo(b.time));
-                m_ColorKeys = copy;
-            }
-        }
-
-        public GradientAlphaKey[] alphaKeys
-        {
-            get { return (GradientAlphaKey[])m_AlphaKeys.Clone(); }
-            set
-            {
-                GradientAlphaKey[] copy = value != null ? (GradientAlphaKey[])value.Clone() : new GradientAlphaKey[0];
-                Array.Sort(copy, (a, b) => a.time.CompareTo(b.time));
-                m_AlphaKeys = copy;
-            }
-        }
-
-        public GradientMode mode
-        {
-            get { return m_Mode; }
-            set { m_Mode = value; }
-        }
-
-        public void SetKeys(GradientColorKey[] colorKeys, GradientAlphaKey[] alphaKeys)
-        {
-            this.colorKeys = colorKeys;
-            this.alphaKeys = alphaKeys;
         }
 
         public Color Evaluate(float time)
@@ -265,7 +149,6 @@ namespace UnityEngine
                 int i = Segment(ck.Length, j => ck[j].time, time);
                 if (i < 0) c = ck[0].color;
                 else if (i >= ck.Length - 1) c = ck[ck.Length - 1].color;
-                else if (m_Mode == GradientMode.Fixed) c = ck[i + 1].color;
                 else c = Color.LerpUnclamped(ck[i].color, ck[i + 1].color, Fraction(ck[i].time, ck[i + 1].time, time));
             }
             float alpha = 1f;
@@ -275,7 +158,6 @@ namespace UnityEngine
                 int i = Segment(ak.Length, j => ak[j].time, time);
                 if (i < 0) alpha = ak[0].alpha;
                 else if (i >= ak.Length - 1) alpha = ak[ak.Length - 1].alpha;
-                else if (m_Mode == GradientMode.Fixed) alpha = ak[i + 1].alpha;
                 else alpha = Mathf.LerpUnclamped(ak[i].alpha, ak[i + 1].alpha, Fraction(ak[i].time, ak[i + 1].time, time));
             }
             c.a = alpha;

@@ -84,43 +84,9 @@ namespace UnityEngine
             get { return onUnitSphere * (float)Math.Pow(value, 1.0 / 3.0); }
         }
 
-        // Uniformly distributed unit quaternion (Shoemake's subgroup method).
-        public static Quaternion rotation
-        {
-            get
-            {
-                float u1 = value;
-                float u2 = value * Mathf.PI * 2f;
-                float u3 = value * Mathf.PI * 2f;
-                float a = Mathf.Sqrt(1f - u1);
-                float b = Mathf.Sqrt(u1);
-                return new Quaternion(a * Mathf.Sin(u2), a * Mathf.Cos(u2), b * Mathf.Sin(u3), b * Mathf.Cos(u3));
-            }
-        }
-
-        public static Quaternion rotationUniform
-        {
-            get { return rotation; }
-        }
-
-        public static Color ColorHSV()
-        {
-            return ColorHSV(0f, 1f, 0f, 1f, 0f, 1f, 1f, 1f);
-        }
-
-        public static Color ColorHSV(float hueMin, float hueMax)
-        {
-            return ColorHSV(hueMin, hueMax, 0f, 1f, 0f, 1f, 1f, 1f);
-        }
-
         public static Color ColorHSV(float hueMin, float hueMax, float saturationMin, float saturationMax)
         {
             return ColorHSV(hueMin, hueMax, saturationMin, saturationMax, 0f, 1f, 1f, 1f);
-        }
-
-        public static Color ColorHSV(float hueMin, float hueMax, float saturationMin, float saturationMax, float valueMin, float valueMax)
-        {
-            return ColorHSV(hueMin, hueMax, saturationMin, saturationMax, valueMin, valueMax, 1f, 1f);
         }
 
         public static Color ColorHSV(float hueMin, float hueMax, float saturationMin, float saturationMax, float valueMin, float valueMax, float alphaMin, float alphaMax)

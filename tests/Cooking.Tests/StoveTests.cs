@@ -1,0 +1,344 @@
+using System.Linq;
+using Cooking.Audio;
+using Cooking.BetterOutline;
+using Cooking.Seasoning;
+using FMODUnity;
+using GamePlayer;
+using UnityEngine;
+using Xunit;
+
+namespace Cooking.Tests
+{
+    public class StoveTests : GameTest
+    {
+        /// <summary>On the bottles' drag plane, where a bottle leaning left pours into the wok.</summary>
+        static readonly Vector3 PourPoint = new Vector3(0.27f, 1.105f, 0.35f);
+
+        static FryPanController Wok => Find<FryPanController>();
+
+        static ViewsManager Views => MonoSingleton<ViewsManager>.Instance;
+
+        void Click(string name)
+        {
+            PointAt(GameObject.Find(name).transform.position);
+            Run("wait 0.2", "press Pick", "release Pick", "frames 2");
+        }
+
+        /// <summary>Takes a bottle from its stand, pours over the wok and puts it back.</summary>
+        void Pour(string bottle, int seconds)
+        {
+            var stand = GameObject.Find(bottle + "Stand").transform.position;
+            PointAt(stand + Vector3.up * 0.1f);
+            Run("frames 1", "press Pick", "release Pick");
+            PointAt(PourPoint);
+            Run("press Lean", $"wait {seconds}", "release Lean", "wait 1");
+            PointAt(new Vector3(stand.x, PourPoint.y, stand.z));
+            Run("frames 1", "press Pick", "release Pick", "frames 1");
+        }
+
+        /// <summary>A 6 cm beef cube resting on the wok's bottom, made as the food lab makes one.</summary>
+        static FoodController Food()
+        {
+            var config = ScriptableObject.CreateInstance<FoodConfig>();
+            config.wokSfx = "event:/Foods/Beef/Wok";
+            config.pickSfx = "event:/Foods/Beef/PickUp";
+            config.ripeSpeedAtTemp = AnimationCurve.Linear(20, 0, 200, 1);
+            var root = Wire.Object("Beef", KitchenScene.prefabs, typeof(Rigidbody));
+            root.layer = Layers.Food;
+            var model = Wire.Object("Model", root.transform, typeof(MeshRenderer), typeof(MeshCollider));
+            model.layer = Layers.Food;
+            var col = model.GetComponent<MeshCollider>();
+            col.sharedMesh = new Mesh { bounds = new Bounds(Vector3.zero, Vector3.one * 0.06f) };
+            col.convex = true;
+            var food = root.AddComponent<FoodController>();
+            food.model = model.transform;
+            food.col = col;
+            food.renderers = new Renderer[] { model.GetComponent<MeshRenderer>() };
+            food.foodConfig = config;
+            var outline = model.AddComponent<FoodOutline>();
+            outline.outline = model.AddComponent<OutlineComponent>();
+            outline.linkedFood = food;
+            outline.baked = true;
+            food.outlines.Add(outline);
+            return Object.Instantiate(food, KitchenScene.WokPosition + Vector3.up * 0.03f, Quaternion.identity);
+        }
+
+        [Fact]
+        public void FireHeatsTheWokAndTheLiquidUpToItsBoilingPointAndBothCoolWhenOff()
+        {
+            Boot("Kitchen");
+            var liquid = Wok.liquid;
+            Pour("Oil", 1);
+            Click("StoveKnob");
+            Run("wait 40");
+            Assert.Equal(230, (float)liquid.Get("boilingTemperature"));
+            Assert.InRange(Wok.temperature, 195, 200);
+            Assert.InRange(liquid.temperature, 120, Wok.temperature - 10);
+
+            Click("StoveKnob");
+            var hot = liquid.temperature;
+            Run("wait 30");
+            Assert.InRange(Wok.temperature, 0, 100);
+            Assert.InRange(liquid.temperature, 0, hot - 10);
+
+            Boot("Kitchen");
+            liquid = Wok.liquid;
+            Pour("Water", 2);
+            var water = (float)liquid.Get("liquidSum");
+            Click("StoveKnob");
+            Run("wait 25");
+            Assert.Equal(80, (float)liquid.Get("boilingTemperature"));
+            Assert.InRange(liquid.temperature, 81, 82);
+            // Boiling water bubbles, drips and goes off as steam.
+            Assert.True(((ParticleSystem)liquid.Get("boilBubblePS")).isPlaying && ((ParticleSystem)liquid.Get("boilDropPS")).isPlaying);
+            Assert.InRange((float)liquid.Get("liquidSum"), 1, water - 5);
+        }
+
+        [Fact]
+        public void TossingTiltsAndSlidesTheWokTurnsTheCameraAndLeavingEasesItBack()
+        {
+            Boot("Kitchen");
+            var wok = Wok.transform;
+            Click("WokHandle");
+            Assert.Equal("FryPanView", Views.CurrentView.name);
+            Assert.True(GameObject.Find("VirtualLid"));
+            var pitch = Camera.main.transform.eulerAngles.x;
+
+            Run("axis PanX 1", "wait 1", "axis PanX 0", "axis PanY 0.1", "frames 10", "axis PanY 0", "wait 1");
+            Assert.Equal(10, Mathf.DeltaAngle(0, wok.eulerAngles.z), 2);
+            Assert.Equal(-0.5f, Mathf.DeltaAngle(0, wok.eulerAngles.x), 1);
+            Assert.InRange(wok.position.z, KitchenScene.WokPosition.z + 0.1f, KitchenScene.WokPosition.z + 0.15f);
+            Assert.InRange(Camera.main.transform.eulerAngles.x, pitch - 10, pitch - 1);
+
+            // Nothing else answers the cursor meanwhile.
+            PointAt(GameObject.Find("OilBottle").transform.position + Vector3.up * 0.1f);
+            Run("wait 0.2");
+            Assert.False(SeasoningBoxManager.Instance.IsActivated);
+            Assert.False(WorldClickManager.Instance.IsActivated);
+
+            Run("press Unfocus", "release Unfocus", "wait 0.5");
+            Assert.Equal("FiringView", Views.CurrentView.name);
+            Assert.Equal(KitchenScene.WokPosition, wok.position);
+            Assert.Equal(Quaternion.identity, wok.rotation);
+            Assert.False(GameObject.Find("VirtualLid"));
+            Assert.True(SeasoningBoxManager.Instance.IsActivated);
+        }
+
+        [Fact]
+        public void BottleIsPickedUpPoursPastNinetyDegreesAndGoesBackOnItsStand()
+        {
+            Boot("Kitchen");
+            var box = GameObject.Find("SoySauceBottle").GetComponent<SeasoningBox>();
+            var stand = box.transform.position;
+            var ps = box.GetComponentInChildren<ParticleSystem>();
+            PointAt(stand + Vector3.up * 0.1f);
+            Run("wait 0.2");
+            Assert.True(box.GetComponentInChildren<OutlineComponent>().enabled);
+            Assert.Equal("Pick up", HudText(OperationButton.Left));
+
+            RuntimeManager.TakePlayed();
+            Run("press Pick", "release Pick");
+            PointAt(PourPoint);
+            Run("wait 0.2");
+            Assert.InRange(Vector3.Distance(PourPoint, box.transform.position), 0, 0.001f);
+            Assert.Equal("Pour", HudText(OperationButton.Right));
+            Run("press Lean", "wait 0.3");
+            Assert.False(ps.isEmitting);
+            Run("wait 0.3");
+            Assert.True(ps.isEmitting);
+            Run("release Lean", "wait 0.5");
+            Assert.False(ps.isEmitting);
+            Assert.Equal(new[] { "PickUp", "PourStart", "PourEnd" }, RuntimeManager.TakePlayed().Select(p => p.Path.Split('/').Last()));
+
+            // The wheel leans by steps.
+            Run("axis LeanDelta 1", "axis LeanDelta 0");
+            Assert.True(ps.isEmitting);
+            Run("axis LeanDelta -0.5", "axis LeanDelta 0");
+            Assert.False(ps.isEmitting);
+
+            PointAt(new Vector3(stand.x + 0.02f, PourPoint.y, stand.z));
+            Run("frames 2");
+            Assert.True(GameObject.Find("PlaceHinter"));
+            Run("press Pick", "release Pick", "frames 1");
+            Assert.InRange(Vector3.Distance(new Vector3(stand.x + 0.02f, stand.y, stand.z), box.transform.position), 0, 0.001f);
+            Assert.EndsWith("Sauce/PutBack", RuntimeManager.TakePlayed().Last().Path);
+            Assert.Null(SeasoningBoxManager.Instance.currDragging.Curr);
+        }
+
+        [Fact]
+        public void PouringIntoTheWokAddsThatSeasoningToTheLiquid()
+        {
+            Boot("Kitchen");
+            var liquid = Wok.liquid;
+            var surface = liquid.transform.Find("Surface");
+            Assert.False(surface.GetComponent<MeshRenderer>().enabled);
+            Pour("Oil", 1);
+            var oil = (float)liquid.Get("liquidSum");
+            Assert.InRange(oil, 10, 40);
+            Assert.Equal(1, liquid.oilPercent);
+            Assert.True(surface.GetComponent<MeshRenderer>().enabled);
+            var scale = surface.localScale.x;
+            Assert.InRange(scale, 0.6f, 1);
+
+            Pour("SoySauce", 1);
+            Assert.InRange(liquid.soySaucePercent, 0.3f, 0.7f);
+            Assert.Equal(230 * liquid.oilPercent + 80 * (1 - liquid.oilPercent), (float)liquid.Get("boilingTemperature"), 2);
+            Assert.True(surface.localScale.x > scale);
+            var block = new MaterialPropertyBlock();
+            surface.GetComponent<MeshRenderer>().GetPropertyBlock(block);
+            var manager = SeasoningBoxManager.Instance;
+            Assert.Equal(Color.Lerp(manager.oilColor, manager.soySauceColor, liquid.soySaucePercent), block.GetColor("_Color"));
+        }
+
+        [Fact]
+        public void AddingToTheLiquidDilutesSaltAndHeatAndSteamsWhenHot()
+        {
+            Boot("Kitchen");
+            var liquid = Wok.liquid;
+            liquid.AddContent(SeasoningType.Water, 50);
+            liquid.temperature = 80;
+            liquid.AddContent(SeasoningType.Oil, 50);
+            Assert.Equal(0.5f, liquid.oilPercent);
+            Assert.Equal(155, (float)liquid.Get("boilingTemperature"));
+            Assert.Equal(40, liquid.temperature);
+            Assert.Equal(3, liquid.steamCountdown);
+
+            liquid.AddContent(SeasoningType.Salt, 10);
+            Assert.Equal(100, (float)liquid.Get("liquidSum"));
+            Assert.Equal(10f / 60, liquid.saltPercent, 4);
+            Assert.Equal(0.5f, liquid.oilPercent);
+            Assert.Equal(50f / 60, liquid.waterInWaterishPercent, 4);
+        }
+
+        [Fact]
+        public void FiringViewOutlinesFoodInTheWokAndPickHoldsItAboveTheWok()
+        {
+            Boot("Kitchen");
+            PointAt(KitchenScene.WokPosition + new Vector3(0.1f, 0, 0.1f));
+            Run("wait 0.2");
+            Assert.Equal("Cook", HudText(OperationButton.Left));
+            Run("press Pick", "release Pick", "frames 1");
+            Assert.Equal("FiringView", Views.CurrentView.name);
+
+            var food = Food();
+            PointAt(food.transform.position);
+            Run("frames 2");
+            Assert.True(food.outlines[0].outline.enabled);
+            Run("press Pick", "frames 1");
+            var above = KitchenScene.WokPosition + new Vector3(0.05f, 0.15f, -0.05f);
+            PointAt(above);
+            Run("frames 2");
+            Assert.InRange(Vector3.Distance(above, food.transform.position), 0, 0.001f);
+            Assert.True(food.rig.isKinematic && food.col.isTrigger);
+            Run("release Pick", "frames 1");
+            Assert.False(food.rig.isKinematic || food.col.isTrigger);
+        }
+
+        [Fact]
+        public void FoodInHotOilWarmsTakesOilAndSauceBubblesSizzlesAndBurnsWhereItTouchesTheWok()
+        {
+            Boot("Kitchen");
+            Pour("Oil", 1);
+            Pour("SoySauce", 1);
+            var liquid = Wok.liquid;
+            var food = Food();
+            Click("StoveKnob");
+            Run("wait 1");
+            Assert.Contains(food, (System.Collections.Generic.HashSet<FoodController>)liquid.Get("touchingFoods"));
+            Run("wait 30");
+            Assert.InRange(food.foodState.temperature, 50, liquid.temperature);
+            Assert.True(food.foodState.ripe > 0);
+            Assert.True(food.foodState.oil > 0);
+            Assert.True(food.foodState.soySauce > 0);
+            var sizzle = (FMOD.Studio.EventInstance)Find<OilBubbles>().Get("fryingSizzle");
+            Assert.True(sizzle.data.Parameters["FryStrength"] > 0);
+
+            var marks = (System.Collections.Generic.List<BurnPointInfo>)food.burnable.Get("burnPoints");
+            Assert.Single(marks);
+            var depth = marks[0].progress;
+            Run("wait 1");
+            Assert.True(marks[0].progress > depth);
+            var block = new MaterialPropertyBlock();
+            food.renderers[0].GetPropertyBlock(block);
+            Assert.Equal(1, block.GetInt("_BurnPointLength"));
+        }
+
+        [Fact]
+        public void BurnMarksMergeOnlyWithinATenthAndStopAtTen()
+        {
+            Boot("Kitchen");
+            var food = Food();
+            var marks = (System.Collections.Generic.List<BurnPointInfo>)food.burnable.Get("burnPoints");
+            marks.Add(new BurnPointInfo { localPosition = new Vector3(0.2f, -0.03f, 0), localDirection = Vector3.up });
+            Click("StoveKnob");
+            Run("wait 14");
+            Assert.Equal(2, marks.Count);
+            Assert.Equal(0, marks[0].progress);
+
+            marks.Clear();
+            for (int i = 0; i < 10; i++)
+            {
+                marks.Add(new BurnPointInfo { localPosition = new Vector3(1 + i, 0, 0), localDirection = Vector3.up });
+            }
+            Run("wait 1");
+            Assert.Equal(10, marks.Count);
+        }
+
+        [Fact]
+        public void TastingEatsFadesShowsTheTasteSwarmAndEnds()
+        {
+            Boot("Kitchen");
+            var food = Food();
+            Run("frames 1");
+            food.foodState.oil = 0.4f;
+            food.foodState.salt = 0.2f;
+            food.foodState.soySauce = 0.2f;
+            var effects = Cameras.EffectController.Instance;
+            var swarm = Find<Swarm.FloatingSwarm>();
+            var fader = Find<Mai.Runtime.Render.CameraFader>();
+            Run("wait 2");
+            RuntimeManager.TakePlayed();
+
+            effects.StartTasting(new[] { food }, food.transform.position);
+            Run("wait 0.2");
+            Assert.True(effects.IsTasting());
+            Assert.Equal(1, GameObject.Find("EatParticles").transform.childCount);
+            Assert.Equal("event:/Taste/Eat", RuntimeManager.TakePlayed().Single().Path);
+            Assert.Equal(1, fader.fade);
+            Assert.False(swarm.enabled);
+
+            Run("wait 1");
+            Assert.True(swarm.enabled);
+            var lines = (System.Collections.Generic.List<Swarm.TasteLineConfig>)swarm.Get("lines");
+            // 15% of the lines per unit of oil, saltiness (salt and half the soy sauce) and soy sauce; the food has the rest.
+            Assert.Equal(new[] { 60, 45, 30, 865 }, new[] { "oil", "salt", "sauce", food.name }.Select(d => lines.Count(l => l.debug == d)));
+            Assert.InRange(swarm.attractorForce, -1, 10);
+            Assert.InRange(fader.fade, 0.1f, 0.9f);
+
+            Run("wait 0.7");
+            Assert.False(swarm.enabled);
+            Assert.False(effects.IsTasting());
+            Assert.Equal(0, fader.fade);
+            Assert.Equal(Screen.width, Find<TasteParticle>().targetCamera.targetTexture.width);
+        }
+
+        [Fact]
+        public void AudioManagerPlaysAtTheGivenTransformAndMTogglesTheMusic()
+        {
+            Boot("Kitchen");
+            var knob = GameObject.Find("StoveKnob").transform;
+            RuntimeManager.TakePlayed();
+            AudioManager.Play("event:/Taste/Eat", "CollisionSpeed", 2, knob);
+            AudioManager.Play(new System.Guid("7b6ee0a4-7997-4393-ab48-fb06547aa3af"), knob);
+            var played = RuntimeManager.TakePlayed();
+            Assert.Equal(new[] { "event:/Taste/Eat", "event:/Frying/FireOff" }, played.Select(p => p.Path));
+            Assert.Equal(2, played[0].Parameters["CollisionSpeed"]);
+            Assert.All(played, p => Assert.Equal(knob.position, p.Position));
+
+            Run("key M", "keyup M");
+            Assert.Equal(0, RuntimeManager.globalParameters["MusicVolume"]);
+            Run("key M", "keyup M");
+            Assert.Equal(1, RuntimeManager.globalParameters["MusicVolume"]);
+        }
+    }
+}
