@@ -239,8 +239,8 @@ namespace GamePlayer
             var path = Wire.Add<CinemachinePath>("CounterTrack", world);
             path.m_Waypoints = new[]
             {
-                new CinemachinePath.Waypoint { position = new Vector3(-1, 1.6f, -1.2f) },
-                new CinemachinePath.Waypoint { position = new Vector3(1, 1.6f, -1.2f) },
+                new CinemachinePath.Waypoint { position = new Vector3(-1, 1.6f, -1.2f), tangent = new Vector3(0.5f, 0, 0) },
+                new CinemachinePath.Waypoint { position = new Vector3(1, 1.6f, -1.2f), tangent = new Vector3(0.5f, 0, 0) },
             };
             var cart = Wire.Add<CMDollyCart>("DollyCart", world);
             cart.m_Path = path;
