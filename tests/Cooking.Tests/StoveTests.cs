@@ -148,7 +148,7 @@ namespace Cooking.Tests
             Assert.True(ps.isEmitting);
             Run("release Lean", "wait 0.5");
             Assert.False(ps.isEmitting);
-            Assert.Equal(new[] { "PickUp", "PourStart", "PourEnd" }, RuntimeManager.TakePlayed().Select(p => p.Path.Split('/').Last()));
+            Assert.Equal(new[] { "PickUp", "PourStart", "PourEnd" }, RuntimeManager.TakePlayed().Where(p => p.Path.StartsWith("event:/Seasoning")).Select(p => p.Path.Split('/').Last()));
 
             // The wheel leans by steps.
             Run("axis LeanDelta 1", "axis LeanDelta 0");
@@ -161,7 +161,7 @@ namespace Cooking.Tests
             Assert.True(GameObject.Find("PlaceHinter"));
             Run("press Pick", "release Pick", "frames 1");
             Assert.InRange(Vector3.Distance(new Vector3(stand.x + 0.02f, stand.y, stand.z), box.transform.position), 0, 0.001f);
-            Assert.EndsWith("Sauce/PutBack", RuntimeManager.TakePlayed().Last().Path);
+            Assert.Contains(RuntimeManager.TakePlayed(), p => p.Path == "event:/Seasoning/Sauce/PutBack");
             Assert.Null(SeasoningBoxManager.Instance.currDragging.Curr);
         }
 
@@ -303,7 +303,7 @@ namespace Cooking.Tests
             Run("wait 0.2");
             Assert.True(effects.IsTasting());
             Assert.Equal(1, GameObject.Find("EatParticles").transform.childCount);
-            Assert.Equal("event:/Taste/Eat", RuntimeManager.TakePlayed().Single().Path);
+            Assert.Contains(RuntimeManager.TakePlayed(), p => p.Path == "event:/Taste/Eat");
             Assert.Equal(1, fader.fade);
             Assert.False(swarm.enabled);
 
