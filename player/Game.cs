@@ -46,6 +46,7 @@ namespace GamePlayer
             SceneManager.RegisterScene(4, "GPUGraph", GPUGraphScene.Build);
             SceneManager.RegisterScene(5, "Demo1", Demo1Scene.Build);
             SceneManager.RegisterScene(6, "Trailer", KitchenScene.BuildTrailer);
+            SceneManager.RegisterScene(7, "Localization", LocalizationScene.Build);
         }
 
         public static void Frames(int count)

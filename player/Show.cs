@@ -56,6 +56,10 @@ namespace GamePlayer
             {
                 sb.AppendLine($"text: {text.name} \"{text.text}\"");
             }
+            foreach (var link in Object.FindObjectsOfType<UnityUtilities.Helpers.OpenUrl>())
+            {
+                sb.AppendLine($"link: {link.name} {link.url}");
+            }
             foreach (var pan in Object.FindObjectsOfType<FryPanController>())
             {
                 var l = pan.liquid;

@@ -207,7 +207,7 @@ namespace GamePlayer
                 var config = ScriptableObject.CreateInstance<LevelConfig>();
                 config.name = "Level" + level;
                 config.startView = ViewName.Global;
-                config.startNode = $"Level{level}-Fridge";
+                config.startNode = $"Level{level}-Start";
                 config.day = 23 + level;
                 config.calendar = new Sprite();
                 config.foodsPrefab = Wire.Object("Level" + level + "Foods", prefabs).transform;

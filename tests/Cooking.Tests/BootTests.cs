@@ -60,7 +60,7 @@ namespace Cooking.Tests
             Assert.Equal(1, SceneManager.GetActiveScene().buildIndex);
             var levels = Find<LevelManager>();
             Assert.Equal(0, levels.CurrentLevelIndex);
-            Assert.Equal("Level0-Fridge", Find<Yarn.Unity.DialogueRunner>().startNode);
+            Assert.Equal("Level0-Start", Find<Yarn.Unity.DialogueRunner>().startNode);
             var kitchenFader = Find<CameraFader>();
             Assert.Equal(1, kitchenFader.fade);
             Run("wait 1.5");

@@ -22,7 +22,7 @@ namespace Cooking.Tests
             Boot("Kitchen");
             var levels = Find<LevelManager>();
             Assert.Equal(0, levels.CurrentLevelIndex);
-            Assert.Equal("Level0-Fridge", Find<Yarn.Unity.DialogueRunner>().startNode);
+            Assert.Equal("Level0-Start", Find<Yarn.Unity.DialogueRunner>().startNode);
             var foods = GameObject.Find("FridgeFoods").transform.Cast<Transform>().Select(t => t.name);
             Assert.Equal(new[] { Tags.Beef, Tags.Garlic, Tags.GreenPepper }, foods.OrderBy(n => n));
             Assert.Equal("GlobalView", Views.CurrentView.name);
@@ -31,7 +31,7 @@ namespace Cooking.Tests
             Run("wait 3");
             Assert.Contains("\"levelsPlayed\": 1", File.ReadAllText(Path.Combine(dataPath, "save.json")));
             Assert.Equal(1, Find<LevelManager>().CurrentLevelIndex);
-            Assert.Equal("Level1-Fridge", Find<Yarn.Unity.DialogueRunner>().startNode);
+            Assert.Equal("Level1-Start", Find<Yarn.Unity.DialogueRunner>().startNode);
             Assert.Equal(4, GameObject.Find("FridgeFoods").transform.childCount);
         }
 

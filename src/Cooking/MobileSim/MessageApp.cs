@@ -7,9 +7,10 @@ using Yarn.Unity;
 namespace Cooking.MobileSim
 {
     /// <summary>
-    /// The chat with Nainai. Her messages arrive after a typing pause and raise
-    /// onReceiveNewMessage; the player's answers, photos and emoji are shown as own messages and
-    /// passed to GameManager.Events.
+    /// The chat with Nainai, the phone's home screen (the other apps open over it). Dialogue
+    /// nodes run into it; her messages arrive after a typing pause and raise onReceiveNewMessage;
+    /// the player's answers, photos and emoji are shown as own messages and passed to
+    /// GameManager.Events.
     /// </summary>
     public class MessageApp : BaseApp
     {
@@ -23,10 +24,22 @@ namespace Cooking.MobileSim
         /// </summary>
         public Action onReceiveNewMessage;
 
+        // Rows are shown one after another in the order asked, each waiting for the one before.
+        protected Coroutine lastRow;
+
         protected override void Awake()
         {
             base.Awake();
+            IsActivated = true;
             messagesUI.onSelectEmoji += HandleSelectEmoji;
+        }
+
+        /// <summary>
+        /// Adds a row with the level's clock time after the rows asked before.
+        /// </summary>
+        public Coroutine AddTime()
+        {
+            return lastRow = StartCoroutine(AddTimeCO(lastRow));
         }
 
         /// <summary>
@@ -47,7 +60,7 @@ namespace Cooking.MobileSim
         /// </summary>
         public Coroutine SendMessage(string sender, string text)
         {
-            return StartCoroutine(SendMessageCO(new Message { sender = sender, text = text }));
+            return lastRow = StartCoroutine(SendMessageCO(lastRow, new Message { sender = sender, text = text }));
         }
 
         /// <summary>
@@ -77,13 +90,20 @@ namespace Cooking.MobileSim
             {
                 if (photo != null)
                 {
-                    StartCoroutine(SendPhotoCO(photo, onSent));
+                    lastRow = StartCoroutine(SendPhotoCO(lastRow, photo, onSent));
                 }
             }, closeable);
         }
 
-        private IEnumerator SendMessageCO(Message message)
+        private IEnumerator AddTimeCO(Coroutine previous)
         {
+            yield return previous;
+            yield return messagesUI.AddTime(LevelManager.Instance.GetCurrentTime());
+        }
+
+        private IEnumerator SendMessageCO(Coroutine previous, Message message)
+        {
+            yield return previous;
             if (!message.IsFromMe)
             {
                 yield return messagesUI.SetTyping(true);
@@ -119,8 +139,9 @@ namespace Cooking.MobileSim
             onSelect?.Invoke(selected);
         }
 
-        private IEnumerator SendPhotoCO(PhotoInfo photo, Action onSent)
+        private IEnumerator SendPhotoCO(Coroutine previous, PhotoInfo photo, Action onSent)
         {
+            yield return previous;
             yield return messagesUI.AddMessage(new Message { sender = Message.Me, photo = photo.texture });
             phoneAPI.MessageRing(false);
             GameManager.Events.onReceivePhoto?.Invoke(photo);

@@ -71,7 +71,7 @@ namespace Cooking.MobileSim
 			foreach (var optionButton in optionButtons)
 			{
 				optionButton.gameObject.SetActive(false);
-				optionTextComps.Add(optionButton.GetComponentInChildren<TMP_Text>());
+				optionTextComps.Add(optionButton.GetComponentInChildren<TMP_Text>(true));
 			}
 
 			inputButton.onClick.AddListener(HandleClickInput);

@@ -71,7 +71,7 @@ namespace Cooking.MobileSim
                 }
                 else
                 {
-                    Debug.LogWarning("talkingFinished is not defined.");
+                    Debug.LogWarning("cookingFinished is not defined.");
                     return false;
                 }
             }

@@ -19,6 +19,7 @@ namespace I2.Loc
                 index = 0;
             else
                 index = (index + 1) % Languages.Count;  // Get the next one or the first if at the end
+            LocalizationManager.CurrentLanguage = Languages[index];
 
             // Reschedules itself, repeating every 3 seconds.
             Invoke("test", 3);
