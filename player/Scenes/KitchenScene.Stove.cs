@@ -17,6 +17,8 @@ namespace GamePlayer
     {
         public static readonly Vector3 WokPosition = new Vector3(0, 0.9f, 0.35f);
 
+        public static FoodPlacer wokPlacer;
+
         static partial void Stove()
         {
             var fire = world.Find("Fire").GetComponent<FireController>();
@@ -45,6 +47,10 @@ namespace GamePlayer
                 .Set("vCamAim", Wire.Object("WokAim", wok.transform).transform).Set("virtualLid", lid);
             views.firingViewManager = firing;
             views.Set("allViews", new List<BaseView>((BaseView[])views.Get("allViews")) { firing, tossing }.ToArray());
+            var (wokPlacer, _) = Placer(Wire.Object("WokPlacer", wok.transform), WokPosition + Vector3.up * 0.01f, new Vector3(0.32f, 0.02f, 0.32f), Layers.FryPan, wok.transform);
+            wokPlacer.tag = Tags.FryPan;
+            firing.Set("activePlacers", new[] { wokPlacer });
+            KitchenScene.wokPlacer = wokPlacer;
             WorldButton(handle, tossing, "Interact/Toss");
             WorldButton(wok, firing, "Interact/Cook");
 

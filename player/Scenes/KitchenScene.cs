@@ -58,6 +58,7 @@ namespace GamePlayer
             Chat();
             Fridge();
             worldClick.worldButtons = worldButtons.ToArray();
+            nainai.Set("wokPlacer", wokPlacer);
         }
 
         /// <summary>The kitchen as the trailer is shot: no cursor, a plain background.</summary>

@@ -145,6 +145,10 @@ namespace Cooking
 
 		private void HandleKnifeStateChange(KnifeState curr, KnifeState prev)
 		{
+			if (!isActivated)
+			{
+				return;
+			}
 			switch (curr)
 			{
 			case KnifeState.CuttingMode:
@@ -163,7 +167,7 @@ namespace Cooking
 			base.OnSetActive(toActive);
 			cuttingBoardController.SetActive(toActive);
 			MonoSingleton<InteractionManager>.Instance.foodPlacerBlocker.Toggle(this, toActive);
-			CursorUIController.Instance.ToggleInteractable(cuttingBoardRotateInteractable, (bool)cuttingBoardRotateInteractable);
+			CursorUIController.Instance.ToggleInteractable(cuttingBoardRotateInteractable, toActive);
 			// On deactivation the knife is also sent back to waiting unless already there, so the
 			// view reopens in a consistent state.
 			state.ChangeState(toActive ? CuttingViewState.Waiting : CuttingViewState.Inactive);

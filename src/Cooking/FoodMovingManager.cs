@@ -339,7 +339,8 @@ namespace Cooking
 
                 // Switches the cursor prompt between put-down and drag depending on whether a
                 // valid placer is under the group.
-                CursorUIController.Instance.EnterInteractable(isActive ? foodPutDownInteractable : foodDragInteractable);
+                if (state.IsNow(FoodMovingStates.Dragging))
+                    CursorUIController.Instance.EnterInteractable(isActive ? foodPutDownInteractable : foodDragInteractable);
             }
         }
         private void UpdateDragging()
@@ -390,6 +391,7 @@ namespace Cooking
                         foodController.OnEndDragging(toPutDownPlacer, placerRayHit);
                     }
                     currDraggingFoods = null;
+                    CursorUIController.Instance.ExitInteractable(foodPutDownInteractable);
                     state.ChangeState(FoodMovingStates.Normal);
                 }
 

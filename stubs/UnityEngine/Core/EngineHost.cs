@@ -367,9 +367,13 @@ namespace UnityEngine
         /// <summary>Destroys everything and starts the clock again (a test's fresh start).</summary>
         public static void Reset()
         {
-            foreach (var go in objects.Where(o => o.transform.parent == null).ToArray())
+            // Destroying can make new objects (a tween started in OnDisable makes its driver).
+            for (int pass = 0; pass < 3 && objects.Count > 0; pass++)
             {
-                DestroyNow(go);
+                foreach (var go in objects.Where(o => o.transform.parent == null).ToArray())
+                {
+                    DestroyNow(go);
+                }
             }
             objects.Clear();
             allComponents.Clear();
