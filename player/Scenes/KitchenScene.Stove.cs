@@ -49,8 +49,14 @@ namespace GamePlayer
             views.Set("allViews", new List<BaseView>((BaseView[])views.Get("allViews")) { firing, tossing }.ToArray());
             var (wokPlacer, _) = Placer(Wire.Object("WokPlacer", wok.transform), WokPosition + Vector3.up * 0.01f, new Vector3(0.32f, 0.02f, 0.32f), Layers.FryPan, wok.transform);
             wokPlacer.tag = Tags.FryPan;
-            firing.Set("activePlacers", new[] { wokPlacer });
+            tossing.foodViewState = FoodViewState.Cooking;
+            tossing.Set("activePlacers", new[] { wokPlacer });
             KitchenScene.wokPlacer = wokPlacer;
+            // Food is carried over the wok on a plane above its rim.
+            var wokDragPlane = Box("WokDragPlane", world, WokPosition + Vector3.up * 0.08f, new Vector3(0.4f, 0.01f, 0.4f), Layers.DragPlane);
+            wokDragPlane.SetActive(false);
+            Append(global, "ObjectToEnable", wokDragPlane);
+            Append(foodMoving, "dragPlaneColliders", wokDragPlane.GetComponent<Collider>());
             WorldButton(handle, tossing, "Interact/Toss");
             WorldButton(wok, firing, "Interact/Cook");
 

@@ -340,5 +340,20 @@ namespace Cooking.Tests
             Run("key M", "keyup M");
             Assert.Equal(1, RuntimeManager.globalParameters["MusicVolume"]);
         }
+
+        [Fact]
+        public void FoodCarriedIntoTheWokTakesTheCookingState()
+        {
+            Boot("Kitchen");
+            var garlic = Object.FindObjectsOfType<FoodController>().Where(f => f.name.StartsWith("Garlic")).ToArray();
+            PointAt(garlic[0].transform.position);
+            Run("wait 0.2", "press Pick", "release Pick");
+            // The point over the wok's middle on the plane food is carried on.
+            PointAt(GameObject.Find("Wok").transform.position + Vector3.up * 0.08f);
+            Run("wait 0.2", "press Pick", "release Pick", "frames 2");
+            var wok = GameObject.Find("WokPlacer").GetComponent<FoodPlacer>();
+            Assert.All(garlic, g => Assert.Same(wok, g.currentPlacer));
+            Assert.All(garlic, g => Assert.Equal(FoodViewState.Cooking, g.foodViewState.CurrentStateID));
+        }
     }
 }
