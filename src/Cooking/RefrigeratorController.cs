@@ -51,7 +51,7 @@ namespace Cooking
             {
                 // Forcing ToClose here also moves any picked foods to the plate, because
                 // ToClose_Enter calls ExitFridge.
-                state.ChangeState(RefrigeratorState.Close);
+                state.ChangeState(state.IsNow(RefrigeratorState.Close) ? RefrigeratorState.Close : RefrigeratorState.ToClose);
             }
 
             // Set after the state change so ToClose_Enter cannot overwrite it; ToOpen_Enter would
@@ -211,10 +211,8 @@ namespace Cooking
             if (curr != null)
             {
                 curr.SetHighlight(true);
+                foodChooseInteractable.interactGuide = curr.GetCurrentSlot() == null ? "Choose" : "Put back";
                 CursorUIController.Instance.EnterInteractable(foodChooseInteractable);
-                // Guide text is set after entering, so the label reflects whether the food is in
-                // hand.
-                foodChooseInteractable._interactGuide = curr.GetCurrentSlot() == null ? "Choose" : "Put back";
                 var foodConfig = curr.GetFoodConfig();
                 // The popup anchors to the food's collider and shows its localized name.
                 annotationHelper.ShowText(curr.GetCollider(), $"{foodConfig.localizedName}");
@@ -249,6 +247,8 @@ namespace Cooking
             }
 
             selectedFoods.Clear();
+            currentHandTemplate = null;
+            hasSelected.Change(false);
             // Slot-held foods sit under the hand, so this removes them after they were copied to
             // the plate.
             refrigeratorHandHelper.handTrans.ClearChildren();

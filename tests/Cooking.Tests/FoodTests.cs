@@ -53,6 +53,7 @@ namespace Cooking.Tests
         public void HoveredFoodOutlinesItsTouchingKindAndIsCarriedOntoAPlacer()
         {
             Boot("Kitchen");
+            VisitFridge();
             var garlic = Foods("Garlic");
             var beef = Foods("Beef")[0];
             PointAt(garlic[0].transform.position);
@@ -123,6 +124,7 @@ namespace Cooking.Tests
         public void ATurnedOffCarrierPutsTheGroupBackWhereItCameFrom()
         {
             Boot("Kitchen");
+            VisitFridge();
             var beef = Foods("Beef")[0];
             var start = beef.transform.position;
             PointAt(start);
@@ -158,6 +160,7 @@ namespace Cooking.Tests
         public void TheTraySlidesOnItsRailTiltsPushesAndGoesBack()
         {
             Boot("Kitchen");
+            VisitFridge();
             var tray = Placer("Tray");
             var home = tray.transform.position;
             var beef = Put(Tags.Beef, tray, new Vector3(0, 0.045f, 0));
@@ -200,6 +203,7 @@ namespace Cooking.Tests
         public void FoodOnceCarriedMovesToThePlacerItEntersAndThePlacerEvaluatesIt()
         {
             Boot("Kitchen");
+            VisitFridge();
             var beef = Foods("Beef")[0];
             var garlic = Foods("Garlic")[0];
             PointAt(beef.transform.position);
@@ -228,6 +232,7 @@ namespace Cooking.Tests
         public void ExaminedFoodTurnsWithTheCursorIsBittenAndTastedThenCarriedOn()
         {
             Boot("Kitchen");
+            VisitFridge();
             var beef = Foods("Beef")[0];
             PointAt(beef.transform.position);
             Run("wait 0.1", "press Pick", "release Pick");

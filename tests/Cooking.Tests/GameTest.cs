@@ -44,6 +44,16 @@ namespace Cooking.Tests
             Run(FormattableString.Invariant($"mouse {p.x} {p.y}"));
         }
 
+        /// <summary>
+        /// Looks into the fridge and back: until a level's first visit there the fridge view keeps
+        /// food, bottles and trays blocked.
+        /// </summary>
+        protected void VisitFridge()
+        {
+            PointAt(GameObject.Find("FridgeDoor").transform.position);
+            Run("wait 0.2", "press Pick", "release Pick", "frames 2", "press Unfocus", "release Unfocus", "frames 2");
+        }
+
         protected static string HudText(OperationButton button)
         {
             var root = GameObject.Find(button + "Hint");

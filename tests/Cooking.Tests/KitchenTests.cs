@@ -101,6 +101,7 @@ namespace Cooking.Tests
         public void EachBlockerTurnsItsManagerOff()
         {
             Boot("Kitchen");
+            VisitFridge();
             var interaction = InteractionManager.Instance;
             Assert.True(WorldClickManager.Instance.IsActivated);
             interaction.worldClickBlocker.Set(interaction);

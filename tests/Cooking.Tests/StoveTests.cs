@@ -67,6 +67,7 @@ namespace Cooking.Tests
         public void FireHeatsTheWokAndTheLiquidUpToItsBoilingPointAndBothCoolWhenOff()
         {
             Boot("Kitchen");
+            VisitFridge();
             var liquid = Wok.liquid;
             Pour("Oil", 1);
             Click("StoveKnob");
@@ -82,6 +83,7 @@ namespace Cooking.Tests
             Assert.InRange(liquid.temperature, 0, hot - 10);
 
             Boot("Kitchen");
+            VisitFridge();
             liquid = Wok.liquid;
             Pour("Water", 2);
             var water = (float)liquid.Get("liquidSum");
@@ -98,6 +100,7 @@ namespace Cooking.Tests
         public void TossingTiltsAndSlidesTheWokTurnsTheCameraAndLeavingEasesItBack()
         {
             Boot("Kitchen");
+            VisitFridge();
             var wok = Wok.transform;
             Click("WokHandle");
             Assert.Equal("FryPanView", Views.CurrentView.name);
@@ -128,6 +131,7 @@ namespace Cooking.Tests
         public void BottleIsPickedUpPoursPastNinetyDegreesAndGoesBackOnItsStand()
         {
             Boot("Kitchen");
+            VisitFridge();
             var box = GameObject.Find("SoySauceBottle").GetComponent<SeasoningBox>();
             var stand = box.transform.position;
             var ps = box.GetComponentInChildren<ParticleSystem>();
@@ -169,6 +173,7 @@ namespace Cooking.Tests
         public void PouringIntoTheWokAddsThatSeasoningToTheLiquid()
         {
             Boot("Kitchen");
+            VisitFridge();
             var liquid = Wok.liquid;
             var surface = liquid.transform.Find("Surface");
             Assert.False(surface.GetComponent<MeshRenderer>().enabled);
@@ -238,6 +243,7 @@ namespace Cooking.Tests
         public void FoodInHotOilWarmsTakesOilAndSauceBubblesSizzlesAndBurnsWhereItTouchesTheWok()
         {
             Boot("Kitchen");
+            VisitFridge();
             Pour("Oil", 1);
             Pour("SoySauce", 1);
             var liquid = Wok.liquid;
@@ -345,6 +351,7 @@ namespace Cooking.Tests
         public void FoodCarriedIntoTheWokTakesTheCookingState()
         {
             Boot("Kitchen");
+            VisitFridge();
             var garlic = Object.FindObjectsOfType<FoodController>().Where(f => f.name.StartsWith("Garlic")).ToArray();
             PointAt(garlic[0].transform.position);
             Run("wait 0.2", "press Pick", "release Pick");

@@ -95,6 +95,8 @@ namespace Cooking.Serving
         spicy += config.spicyPerSize * noRipeSize;
         soySauce += state.soySauce * noRipeSize;
         ripe += state.ripe * noRipeSize;
+        oil += state.oil * noRipeSize;
+        blood += state.blood * noRipeSize;
 
         foodResults[config].Add(noRipeSize, state.blood * noRipeSize, state.SaltTaste * noRipeSize, state.ripe * noRipeSize);
       }
@@ -106,6 +108,8 @@ namespace Cooking.Serving
       spicy /= size;
       soySauce /= size;
       ripe /= size;
+      oil /= size;
+      blood /= size;
 
       foreach (var (_, foodResult) in foodResults)
       {
