@@ -69,14 +69,14 @@ namespace DG.Tweening
             }
         }
 
-        internal static int KillTarget(object target, bool complete)
+        internal static int KillTarget(object target)
         {
             int count = 0;
             foreach (var tween in running.ToArray())
             {
                 if (tween.active && ReferenceEquals(tween.target, target))
                 {
-                    tween.Kill(complete);
+                    tween.Kill(false);
                     count++;
                 }
             }

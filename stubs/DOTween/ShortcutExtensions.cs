@@ -97,9 +97,9 @@ namespace DG.Tweening
         }
 
         /// <summary>Shakes the local position by random offsets within strength that fade out; ends at the start.</summary>
-        public static Tweener DOShakePosition(this Transform target, float duration, Vector3 strength, int vibrato = 10)
+        public static Tweener DOShakePosition(this Transform target, float duration, Vector3 strength)
         {
-            int segments = Math.Max(2, (int)Math.Round(Math.Max(vibrato, 1) * Math.Max(duration, 0f)));
+            int segments = Math.Max(2, (int)Math.Round(10 * Math.Max(duration, 0f)));
             var points = new Vector3[segments + 1];
             for (int i = 1; i < segments; i++)
             {
@@ -127,9 +127,9 @@ namespace DG.Tweening
             return TweenManager.Add(tween);
         }
 
-        public static int DOKill(this Component target, bool complete = false)
+        public static int DOKill(this Component target)
         {
-            return TweenManager.KillTarget(target, complete);
+            return TweenManager.KillTarget(target);
         }
 
         public static int DOComplete(this Component target)

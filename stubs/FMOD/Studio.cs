@@ -55,7 +55,7 @@ namespace FMOD.Studio
             return RESULT.OK;
         }
 
-        public RESULT setParameterByName(string name, float value, bool ignoreseekspeed = false)
+        public RESULT setParameterByName(string name, float value)
         {
             if (data == null)
             {
@@ -91,7 +91,7 @@ namespace FMOD.Studio
 
     public struct System
     {
-        public RESULT setParameterByName(string name, float value, bool ignoreseekspeed = false)
+        public RESULT setParameterByName(string name, float value)
         {
             RuntimeManager.globalParameters[name] = value;
             return RESULT.OK;

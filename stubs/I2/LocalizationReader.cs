@@ -8,7 +8,7 @@ namespace I2.Loc
     {
         // Rows end at '\n' only ('\r' is kept as text); quoted fields may hold separators, newlines
         // and "" for a quote. A blank line gives a row with one empty field; a final newline adds no row.
-        public static List<string[]> ReadCSV(string Text, char Separator = ',')
+        public static List<string[]> ReadCSV(string Text)
         {
             var rows = new List<string[]>();
             var fields = new List<string>();
@@ -42,7 +42,7 @@ namespace I2.Loc
                 {
                     inQuotes = true;
                 }
-                else if (c == Separator)
+                else if (c == ',')
                 {
                     fields.Add(field.ToString());
                     field.Clear();

@@ -1,40 +1,18 @@
 // Stand-in for Unity's Post Processing Stack v2 (UnityEngine.Rendering.PostProcessing): a profile holds
-// effect settings whose parameters keep their values and override state; nothing is drawn.
+// effect settings whose parameters keep their values; nothing is drawn.
 using System;
 using System.Collections.Generic;
 
 namespace UnityEngine.Rendering.PostProcessing
 {
-    public abstract class ParameterOverride
-    {
-        public bool overrideState;
-    }
-
-    public class ParameterOverride<T> : ParameterOverride
+    public class ParameterOverride<T>
     {
         public T value;
 
-        public ParameterOverride() : this(default, false)
-        {
-        }
-
-        public ParameterOverride(T value) : this(value, false)
-        {
-        }
-
-        public ParameterOverride(T value, bool overrideState)
-        {
-            this.value = value;
-            this.overrideState = overrideState;
-        }
-
         public void Override(T x)
         {
-            overrideState = true;
             value = x;
         }
-
-        public static implicit operator T(ParameterOverride<T> prop) => prop.value;
     }
 
     [Serializable]
@@ -58,18 +36,12 @@ namespace UnityEngine.Rendering.PostProcessing
     [Serializable]
     public sealed class DepthOfField : PostProcessEffectSettings
     {
-        public FloatParameter focusDistance = new FloatParameter { value = 10f };
-
-        public FloatParameter aperture = new FloatParameter { value = 5.6f };
-
         public FloatParameter focalLength = new FloatParameter { value = 50f };
     }
 
     [Serializable]
     public sealed class Vignette : PostProcessEffectSettings
     {
-        public FloatParameter intensity = new FloatParameter { value = 0f };
-
         public FloatParameter roundness = new FloatParameter { value = 1f };
     }
 

@@ -1,17 +1,7 @@
-// Stand-in for Quantum Console (QFSW.QC): the console command attribute, inert.
-using System;
-
+// Stand-in for Quantum Console (QFSW.QC): the namespace the game imports; nothing from it is used.
 namespace QFSW.QC
 {
-    [AttributeUsage(AttributeTargets.Method | AttributeTargets.Property | AttributeTargets.Field, AllowMultiple = true)]
-    public class CommandAttribute : Attribute
+    internal static class NamespaceMarker
     {
-        public CommandAttribute()
-        {
-        }
-
-        public CommandAttribute(string alias)
-        {
-        }
     }
 }

@@ -19,30 +19,24 @@ namespace RotaryHeart.Lib.PhysicsExtension
             return UnityEngine.Physics.Raycast(ray, out hitInfo, maxDistance, layerMask);
         }
 
-        public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float maxDistance, int layerMask,
-            PreviewCondition preview = PreviewCondition.None, float drawDuration = 0, Color? hitColor = null,
-            Color? noHitColor = null, bool drawDepthTest = false)
+        public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float maxDistance, int layerMask)
         {
             return UnityEngine.Physics.Raycast(origin, direction, out hitInfo, maxDistance, layerMask);
         }
 
         public static bool SphereCast(Vector3 origin, float radius, Vector3 direction, out RaycastHit hitInfo, float maxDistance,
-            int layerMask, QueryTriggerInteraction queryTriggerInteraction, PreviewCondition preview = PreviewCondition.None,
-            float drawDuration = 0, Color? hitColor = null, Color? noHitColor = null, bool drawDepthTest = false)
+            int layerMask, QueryTriggerInteraction queryTriggerInteraction)
         {
             return UnityEngine.Physics.SphereCast(origin, radius, direction, out hitInfo, maxDistance, layerMask, queryTriggerInteraction);
         }
 
-        public static RaycastHit[] SphereCastAll(Ray ray, float radius, float maxDistance, int layerMask,
-            PreviewCondition preview = PreviewCondition.None, float drawDuration = 0, Color? hitColor = null,
-            Color? noHitColor = null, bool drawDepthTest = false)
+        public static RaycastHit[] SphereCastAll(Ray ray, float radius, float maxDistance, int layerMask)
         {
             return UnityEngine.Physics.SphereCastAll(ray, radius, maxDistance, layerMask);
         }
 
         public static bool SphereCast(Ray ray, float radius, out RaycastHit hitInfo, float maxDistance, int layerMask,
-            PreviewCondition preview = PreviewCondition.None, float drawDuration = 0, Color? hitColor = null,
-            Color? noHitColor = null, bool drawDepthTest = false)
+            PreviewCondition preview = PreviewCondition.None, float drawDuration = 0, Color? hitColor = null)
         {
             return UnityEngine.Physics.SphereCast(ray, radius, out hitInfo, maxDistance, layerMask);
         }
@@ -55,22 +49,20 @@ namespace RotaryHeart.Lib.PhysicsExtension
         }
 
         public static bool BoxCast(Vector3 center, Vector3 halfExtents, Vector3 direction, out RaycastHit hitInfo,
-            Quaternion orientation, float maxDistance, int layerMask, PreviewCondition preview = PreviewCondition.None,
-            float drawDuration = 0, Color? hitColor = null, Color? noHitColor = null, bool drawDepthTest = false)
+            Quaternion orientation, float maxDistance, int layerMask, PreviewCondition preview = PreviewCondition.None)
         {
             return UnityEngine.Physics.BoxCast(center, halfExtents, direction, out hitInfo, orientation, maxDistance, layerMask);
         }
 
         public static RaycastHit[] BoxCastAll(Vector3 center, Vector3 halfExtents, Vector3 direction, Quaternion orientation,
             float maxDistance, int layerMask, PreviewCondition preview = PreviewCondition.None, float drawDuration = 0,
-            Color? hitColor = null, Color? noHitColor = null, bool drawDepthTest = false)
+            Color? hitColor = null)
         {
             return UnityEngine.Physics.BoxCastAll(center, halfExtents, direction, orientation, maxDistance, layerMask);
         }
 
         public static int OverlapSphereNonAlloc(Vector3 position, float radius, Collider[] results, int layerMask,
-            PreviewCondition preview = PreviewCondition.None, float drawDuration = 0, Color? hitColor = null,
-            Color? noHitColor = null, bool drawDepthTest = false)
+            PreviewCondition preview = PreviewCondition.None, float drawDuration = 0, Color? hitColor = null)
         {
             return UnityEngine.Physics.OverlapSphereNonAlloc(position, radius, results, layerMask);
         }

@@ -1,6 +1,5 @@
-// Stand-in for TextMesh Pro (TMPro.TMP_Text, TextMeshProUGUI, TextMeshPro, TMP_FontAsset,
-// TMP_TextInfo): the text and its settings are held, nothing is drawn; sizes are measured with a
-// plain font model (narrow characters 0.55 em, spaces 0.3 em, CJK and emoji 1 em, lines 1.2 em plus
+// Stand-in for TextMesh Pro (TMPro.TMP_Text, TextMeshProUGUI, TextMeshPro): the text and its
+// settings are held, nothing is drawn; sizes are measured with a plain font model (narrow characters 0.55 em, spaces 0.3 em, CJK and emoji 1 em, lines 1.2 em plus
 // lineSpacing / 100 em), wrapping at the rect width.
 using System.Text;
 using UnityEngine;
@@ -8,27 +7,6 @@ using UnityEngine.UI;
 
 namespace TMPro
 {
-    public class TMP_FontAsset : ScriptableObject
-    {
-    }
-
-    public class TMP_TextInfo
-    {
-        public TMP_Text textComponent;
-        public int characterCount;
-        public int lineCount;
-        public int wordCount;
-
-        public TMP_TextInfo()
-        {
-        }
-
-        public TMP_TextInfo(TMP_Text textComponent)
-        {
-            this.textComponent = textComponent;
-        }
-    }
-
     public abstract class TMP_Text : MaskableGraphic
     {
         const float NarrowEm = 0.55f;
@@ -37,25 +15,13 @@ namespace TMPro
         const float LineEm = 1.2f;
 
         [SerializeField] protected string m_text = string.Empty;
-        [SerializeField] protected TMP_FontAsset m_fontAsset;
         [SerializeField] protected float m_fontSize = 36f;
         [SerializeField] protected float m_lineSpacing;
-        [SerializeField] protected int m_maxVisibleCharacters = 99999;
-        [SerializeField] protected bool m_enableWordWrapping = true;
-        [SerializeField] protected bool m_isRichText = true;
-
-        [System.NonSerialized] TMP_TextInfo m_textInfo;
 
         public virtual string text
         {
             get => m_text;
             set => m_text = value;
-        }
-
-        public TMP_FontAsset font
-        {
-            get => m_fontAsset;
-            set => m_fontAsset = value;
         }
 
         public float fontSize
@@ -70,69 +36,16 @@ namespace TMPro
             set => m_lineSpacing = value;
         }
 
-        public int maxVisibleCharacters
-        {
-            get => m_maxVisibleCharacters;
-            set => m_maxVisibleCharacters = value;
-        }
-
-        public bool enableWordWrapping
-        {
-            get => m_enableWordWrapping;
-            set => m_enableWordWrapping = value;
-        }
-
-        public bool richText
-        {
-            get => m_isRichText;
-            set => m_isRichText = value;
-        }
-
-        public TMP_TextInfo textInfo
-        {
-            get
-            {
-                UpdateTextInfo();
-                return m_textInfo;
-            }
-        }
-
         /// <summary>The width of the text on one line per paragraph.</summary>
         public float preferredWidth => Measure(GetParsedText(), 0f).x;
 
         /// <summary>The height of the text wrapped at the rect width.</summary>
         public float preferredHeight => Measure(GetParsedText(), WrapWidth()).y;
 
-        public Bounds textBounds
-        {
-            get
-            {
-                Vector2 size = GetRenderedValues();
-                Vector2 center = rectTransform != null ? rectTransform.rect.center : Vector2.zero;
-                return new Bounds(new Vector3(center.x, center.y, 0f), new Vector3(size.x, size.y, 0f));
-            }
-        }
-
-        public Bounds bounds => textBounds;
-
-        public void SetText(string sourceText)
-        {
-            text = sourceText;
-        }
-
-        public void ForceMeshUpdate(bool ignoreActiveState = false, bool forceTextReparsing = false)
-        {
-            UpdateTextInfo();
-        }
-
         /// <summary>The text without its rich text tags.</summary>
         public string GetParsedText()
         {
             string source = m_text ?? string.Empty;
-            if (!m_isRichText)
-            {
-                return source;
-            }
             var sb = new StringBuilder(source.Length);
             for (int i = 0; i < source.Length; i++)
             {
@@ -150,105 +63,13 @@ namespace TMPro
             return sb.ToString();
         }
 
-        public Vector2 GetPreferredValues()
-        {
-            return new Vector2(preferredWidth, preferredHeight);
-        }
-
-        public Vector2 GetPreferredValues(float width, float height)
-        {
-            return Measure(GetParsedText(), width);
-        }
-
-        public Vector2 GetPreferredValues(string text)
-        {
-            return Measure(Parse(text), 0f);
-        }
-
-        public Vector2 GetPreferredValues(string text, float width, float height)
-        {
-            return Measure(Parse(text), width);
-        }
-
-        /// <summary>The size of the visible text as laid out in the rect.</summary>
-        public Vector2 GetRenderedValues()
-        {
-            return GetRenderedValues(true);
-        }
-
-        public Vector2 GetRenderedValues(bool onlyVisibleCharacters)
-        {
-            string parsed = GetParsedText();
-            if (onlyVisibleCharacters)
-            {
-                parsed = Visible(parsed, m_maxVisibleCharacters);
-            }
-            return Measure(parsed, WrapWidth());
-        }
-
-        string Parse(string source)
-        {
-            string saved = m_text;
-            m_text = source;
-            string parsed = GetParsedText();
-            m_text = saved;
-            return parsed;
-        }
-
-        static string Visible(string parsed, int count)
-        {
-            int shown = 0;
-            for (int i = 0; i < parsed.Length; i++)
-            {
-                if (char.IsLowSurrogate(parsed[i]))
-                {
-                    continue;
-                }
-                if (shown == count)
-                {
-                    return parsed.Substring(0, i);
-                }
-                shown++;
-            }
-            return parsed;
-        }
-
         float WrapWidth()
         {
-            if (!m_enableWordWrapping || rectTransform == null)
+            if (rectTransform == null)
             {
                 return 0f;
             }
             return rectTransform.rect.width;
-        }
-
-        void UpdateTextInfo()
-        {
-            if (m_textInfo == null)
-            {
-                m_textInfo = new TMP_TextInfo(this);
-            }
-            string parsed = GetParsedText();
-            int characters = 0;
-            int words = 0;
-            bool inWord = false;
-            foreach (char c in parsed)
-            {
-                if (char.IsLowSurrogate(c))
-                {
-                    continue;
-                }
-                characters++;
-                bool wordChar = !char.IsWhiteSpace(c);
-                if (wordChar && !inWord)
-                {
-                    words++;
-                }
-                inWord = wordChar;
-            }
-            m_textInfo.characterCount = characters;
-            m_textInfo.wordCount = words;
-            m_textInfo.lineCount = parsed.Length == 0 ? 0 : CountLines(parsed, WrapWidth(), out _);
         }
 
         static bool IsWide(char c)

@@ -1,6 +1,5 @@
 // Stand-in for the UnityTimer asset (global Timer): a registered timer runs its action once its
-// duration has passed on the frame loop (scaled time unless useRealTime), driven by a hidden
-// "[Timer]" object; a timer whose owner is destroyed is cancelled.
+// duration has passed on the frame loop (scaled time), driven by a hidden "[Timer]" object.
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -13,28 +12,19 @@ public class Timer
     readonly float duration;
     readonly Action onComplete;
     readonly Action<float> onUpdate;
-    readonly bool isLooped;
-    readonly bool usesRealTime;
-    readonly MonoBehaviour owner;
-    readonly bool hasOwner;
     readonly int registeredFrame;
     float elapsed;
     bool isDone;
 
-    Timer(float duration, Action onComplete, Action<float> onUpdate, bool isLooped, bool usesRealTime, MonoBehaviour owner)
+    Timer(float duration, Action onComplete, Action<float> onUpdate)
     {
         this.duration = duration;
         this.onComplete = onComplete;
         this.onUpdate = onUpdate;
-        this.isLooped = isLooped;
-        this.usesRealTime = usesRealTime;
-        this.owner = owner;
-        hasOwner = !ReferenceEquals(owner, null);
         registeredFrame = Time.frameCount;
     }
 
-    public static Timer Register(float duration, Action onComplete, Action<float> onUpdate = null,
-        bool isLooped = false, bool useRealTime = false, MonoBehaviour autoDestroyOwner = null)
+    public static Timer Register(float duration, Action onComplete, Action<float> onUpdate = null)
     {
         if (driver == null)
         {
@@ -48,7 +38,7 @@ public class Timer
             UnityEngine.Object.DontDestroyOnLoad(go);
             driver = go.AddComponent<TimerDriver>();
         }
-        var timer = new Timer(duration, onComplete, onUpdate, isLooped, useRealTime, autoDestroyOwner);
+        var timer = new Timer(duration, onComplete, onUpdate);
         timers.Add(timer);
         return timer;
     }
@@ -74,12 +64,7 @@ public class Timer
 
     void Tick()
     {
-        if (hasOwner && owner == null)
-        {
-            isDone = true;
-            return;
-        }
-        elapsed += usesRealTime ? Time.unscaledDeltaTime : Time.deltaTime;
+        elapsed += Time.deltaTime;
         try
         {
             onUpdate?.Invoke(Math.Min(elapsed, duration));
@@ -87,14 +72,7 @@ public class Timer
             {
                 return;
             }
-            if (isLooped)
-            {
-                elapsed = 0f;
-            }
-            else
-            {
-                isDone = true;
-            }
+            isDone = true;
             onComplete?.Invoke();
         }
         catch (Exception e)

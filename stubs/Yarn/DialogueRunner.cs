@@ -34,8 +34,6 @@ namespace Yarn.Unity
         readonly Dictionary<string, Delegate> commandHandlers = new Dictionary<string, Delegate>();
         bool initialVariablesSet;
         int runId;
-        LocalizedLine currentLine;
-        bool[] lineFinished;
 
         public bool IsDialogueRunning { get; private set; }
 
@@ -90,35 +88,6 @@ namespace Yarn.Unity
             Finish();
         }
 
-        public void AddCommandHandler(string commandName, Delegate handler)
-        {
-            if (commandHandlers.ContainsKey(commandName))
-            {
-                Debug.LogError($"Cannot add a command handler for {commandName}: one already exists");
-                return;
-            }
-            commandHandlers[commandName] = handler;
-        }
-
-        public void AddCommandHandler(string commandName, Action handler) => AddCommandHandler(commandName, (Delegate)handler);
-
-        public void AddCommandHandler<T1>(string commandName, Action<T1> handler) => AddCommandHandler(commandName, (Delegate)handler);
-
-        public void AddCommandHandler<T1, T2>(string commandName, Action<T1, T2> handler) => AddCommandHandler(commandName, (Delegate)handler);
-
-        public void AddCommandHandler<T1, T2, T3>(string commandName, Action<T1, T2, T3> handler) => AddCommandHandler(commandName, (Delegate)handler);
-
-        public void AddCommandHandler(string commandName, Func<Coroutine> handler) => AddCommandHandler(commandName, (Delegate)handler);
-
-        public void AddCommandHandler<T1>(string commandName, Func<T1, Coroutine> handler) => AddCommandHandler(commandName, (Delegate)handler);
-
-        public void AddCommandHandler<T1, T2>(string commandName, Func<T1, T2, Coroutine> handler) => AddCommandHandler(commandName, (Delegate)handler);
-
-        public void RemoveCommandHandler(string commandName)
-        {
-            commandHandlers.Remove(commandName);
-        }
-
         void Prepare()
         {
             if (yarnProject == null)
@@ -154,7 +123,6 @@ namespace Yarn.Unity
         {
             foreach (var view in Views)
             {
-                view.requestInterrupt = OnViewRequestedInterrupt;
                 view.DialogueStarted();
             }
             onDialogueStart?.Invoke();
@@ -185,7 +153,6 @@ namespace Yarn.Unity
         void Finish()
         {
             IsDialogueRunning = false;
-            currentLine = null;
             foreach (var view in Views)
             {
                 view.DialogueComplete();
@@ -244,13 +211,12 @@ namespace Yarn.Unity
         IEnumerator RunLine(YarnStatement statement, RunState state)
         {
             var views = Views.ToArray();
-            currentLine = Localize(statement);
+            var line = Localize(statement);
             var finished = new bool[views.Length];
-            lineFinished = finished;
             for (int i = 0; i < views.Length; i++)
             {
                 int index = i;
-                views[i].RunLine(currentLine, () => finished[index] = true);
+                views[i].RunLine(line, () => finished[index] = true);
             }
             while (state.Id == runId && finished.Any(f => !f))
             {
@@ -266,25 +232,6 @@ namespace Yarn.Unity
             {
                 yield return null;
             }
-            lineFinished = null;
-        }
-
-        void OnViewRequestedInterrupt()
-        {
-            var finished = lineFinished;
-            if (finished == null || currentLine == null)
-            {
-                return;
-            }
-            var views = Views.ToArray();
-            for (int i = 0; i < views.Length && i < finished.Length; i++)
-            {
-                if (!finished[i])
-                {
-                    int index = i;
-                    views[i].InterruptLine(currentLine, () => finished[index] = true);
-                }
-            }
         }
 
         IEnumerator RunOptions(YarnStatement statement, RunState state)
@@ -296,7 +243,6 @@ namespace Yarn.Unity
                 options[i] = new DialogueOption
                 {
                     DialogueOptionID = i,
-                    TextID = option.Line.Text,
                     Line = Localize(option.Line),
                     IsAvailable = option.Condition == null || YarnExpression.IsTrue(YarnExpression.Evaluate(option.Condition, variableStorage))
                 };

@@ -40,8 +40,6 @@ namespace Yarn.Unity
             {
                 text = text.Replace("{" + i + "}", substitutions[i]);
             }
-            string[] metadata = null;
-            YarnProject?.lineMetadata.TryGetValue(line.ID, out metadata);
             // "Name: text" names the character (the first unescaped colon).
             string character = null;
             string withoutCharacter = text;
@@ -53,13 +51,8 @@ namespace Yarn.Unity
             }
             return new LocalizedLine
             {
-                TextID = line.ID,
-                RawText = raw,
-                Substitutions = substitutions,
-                Text = new MarkupParseResult(text),
                 CharacterName = character,
-                TextWithoutCharacterName = new MarkupParseResult(withoutCharacter),
-                Metadata = metadata ?? new string[0]
+                TextWithoutCharacterName = new MarkupParseResult(withoutCharacter)
             };
         }
 

@@ -12,7 +12,6 @@ namespace Yarn.Unity
         public abstract void SetValue(string variableName, string stringValue);
         public abstract void SetValue(string variableName, float floatValue);
         public abstract void SetValue(string variableName, bool boolValue);
-        public abstract void Clear();
         public abstract bool Contains(string variableName);
     }
 
@@ -56,11 +55,6 @@ namespace Yarn.Unity
         public override void SetValue(string variableName, bool boolValue)
         {
             variables[variableName] = boolValue;
-        }
-
-        public override void Clear()
-        {
-            variables.Clear();
         }
 
         public override bool Contains(string variableName)

@@ -16,10 +16,7 @@ namespace Yarn.Unity
     {
         internal readonly Dictionary<string, List<YarnStatement>> nodes = new Dictionary<string, List<YarnStatement>>();
         internal readonly Dictionary<string, string> baseStrings = new Dictionary<string, string>();
-        internal readonly Dictionary<string, string[]> lineMetadata = new Dictionary<string, string[]>();
         internal readonly List<KeyValuePair<string, string>> declarations = new List<KeyValuePair<string, string>>();
-
-        public string[] NodeNames => nodes.Keys.ToArray();
 
         internal static YarnProject LoadDefault()
         {
@@ -272,7 +269,6 @@ namespace Yarn.Unity
         // "Name: text {$expr} #line:id #tag" -> a line whose text is kept in the string table by id.
         YarnStatement ParseLine(string text, string node)
         {
-            var tags = new List<string>();
             string id = null;
             int hash = FindUnescaped(text, '#');
             if (hash >= 0)
@@ -282,10 +278,6 @@ namespace Yarn.Unity
                     if (tag.StartsWith("#line:", StringComparison.Ordinal))
                     {
                         id = "line:" + tag.Substring(6);
-                    }
-                    else
-                    {
-                        tags.Add(tag.TrimStart('#'));
                     }
                 }
                 text = text.Substring(0, hash).TrimEnd();
@@ -321,7 +313,6 @@ namespace Yarn.Unity
                 id = "line:" + node + "-" + baseStrings.Count;
             }
             baseStrings[id] = builder.ToString();
-            lineMetadata[id] = tags.ToArray();
             return new YarnStatement { Op = YarnOp.Line, Text = id, Substitutions = substitutions.ToArray() };
         }
 

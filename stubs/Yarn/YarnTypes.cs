@@ -1,7 +1,5 @@
 // Stand-in for Yarn Spinner 2 (Yarn, Yarn.Markup): a line handle, the variable storage contract
 // and the text of a parsed line.
-using System.Collections.Generic;
-
 namespace Yarn
 {
     public struct Line
@@ -19,10 +17,6 @@ namespace Yarn
     public interface IVariableStorage
     {
         bool TryGetValue<T>(string variableName, out T result);
-        void SetValue(string variableName, string stringValue);
-        void SetValue(string variableName, float floatValue);
-        void SetValue(string variableName, bool boolValue);
-        void Clear();
     }
 }
 
@@ -36,13 +30,5 @@ namespace Yarn.Markup
         {
             Text = text;
         }
-    }
-}
-
-// The game imports this namespace (BaseView.cs) without using anything from it.
-namespace YarnSpinner
-{
-    internal static class NamespaceMarker
-    {
     }
 }

@@ -29,7 +29,7 @@ namespace UnityEngine
             }
         }
 
-        public static string version { get; set; } = "0.7.18";
+        public static string version { get; } = "0.7.18";
 
         public static bool isPlaying => true;
 
@@ -82,7 +82,7 @@ namespace UnityEngine
         {
         }
 
-        public static void DrawLine(Vector3 start, Vector3 end, Color color, float duration = 0, bool depthTest = true)
+        public static void DrawLine(Vector3 start, Vector3 end, Color color, float duration = 0)
         {
         }
 
@@ -93,8 +93,6 @@ namespace UnityEngine
     public static class JsonUtility
     {
         const BindingFlags Flags = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
-
-        public static string ToJson(object obj) => ToJson(obj, false);
 
         public static string ToJson(object obj, bool prettyPrint)
         {

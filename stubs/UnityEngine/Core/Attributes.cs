@@ -19,36 +19,26 @@ namespace UnityEngine
 
     public sealed class HeaderAttribute : PropertyAttribute
     {
-        public readonly string header;
-
         public HeaderAttribute(string header)
         {
-            this.header = header;
         }
     }
 
     public sealed class TooltipAttribute : PropertyAttribute
     {
-        public readonly string tooltip;
-
         public TooltipAttribute(string tooltip)
         {
-            this.tooltip = tooltip;
         }
     }
 
     public sealed class SpaceAttribute : PropertyAttribute
     {
-        public readonly float height;
-
         public SpaceAttribute()
         {
-            height = 8;
         }
 
         public SpaceAttribute(float height)
         {
-            this.height = height;
         }
     }
 
@@ -66,10 +56,6 @@ namespace UnityEngine
     public sealed class MultilineAttribute : PropertyAttribute
     {
         public MultilineAttribute()
-        {
-        }
-
-        public MultilineAttribute(int lines)
         {
         }
     }
@@ -127,9 +113,6 @@ namespace UnityEngine.Serialization
     {
         public FormerlySerializedAsAttribute(string oldName)
         {
-            this.oldName = oldName;
         }
-
-        public string oldName { get; }
     }
 }

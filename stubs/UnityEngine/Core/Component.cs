@@ -1,6 +1,5 @@
 // Stand-in for the Unity engine (UnityEngine.Component, Behaviour, MonoBehaviour): components on a
 // GameObject, enabled with OnEnable/OnDisable, coroutines on the frame loop.
-using System;
 using System.Collections;
 using System.Collections.Generic;
 
@@ -40,15 +39,9 @@ namespace UnityEngine
 
         public T GetComponent<T>() => go.GetComponent<T>();
 
-        public Component GetComponent(Type type) => go.GetComponent(type);
-
         public bool TryGetComponent<T>(out T component) => go.TryGetComponent(out component);
 
         public T[] GetComponents<T>() => go.GetComponents<T>();
-
-        public void GetComponents<T>(List<T> results) => go.GetComponents(results);
-
-        public Component[] GetComponents(Type type) => go.GetComponents(type);
 
         public T GetComponentInChildren<T>() => go.GetComponentInChildren<T>();
 
@@ -58,21 +51,9 @@ namespace UnityEngine
 
         public T[] GetComponentsInChildren<T>(bool includeInactive) => go.GetComponentsInChildren<T>(includeInactive);
 
-        public void GetComponentsInChildren<T>(bool includeInactive, List<T> results) => go.GetComponentsInChildren(includeInactive, results);
-
         public T GetComponentInParent<T>() => go.GetComponentInParent<T>();
 
-        public T GetComponentInParent<T>(bool includeInactive) => go.GetComponentInParent<T>(includeInactive);
-
-        public T[] GetComponentsInParent<T>(bool includeInactive = false) => go.GetComponentsInParent<T>(includeInactive);
-
         public void SendMessage(string methodName) => go.SendMessage(methodName);
-
-        public void SendMessage(string methodName, object value) => go.SendMessage(methodName, value);
-
-        public void SendMessage(string methodName, SendMessageOptions options) => go.SendMessage(methodName, options);
-
-        public void SendMessage(string methodName, object value, SendMessageOptions options) => go.SendMessage(methodName, value, options);
 
     }
 
@@ -118,17 +99,6 @@ namespace UnityEngine
             if (routine != null)
             {
                 routine.Stop();
-            }
-        }
-
-        public void StopCoroutine(IEnumerator routine)
-        {
-            foreach (var c in coroutines.ToArray())
-            {
-                if (c.root == routine)
-                {
-                    c.Stop();
-                }
             }
         }
 

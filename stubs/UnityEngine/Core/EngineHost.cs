@@ -179,7 +179,6 @@ namespace UnityEngine
 
         internal static void ScheduleDestroy(Object obj, float t)
         {
-            obj.destroyPending = true;
             pendingDestroys.Add((obj, Time.time + t));
         }
 
@@ -320,14 +319,6 @@ namespace UnityEngine
             RunDestroys();
             SceneManager.EndOfFrame();
             RunStarts();
-        }
-
-        public static void Step(int frames)
-        {
-            for (int i = 0; i < frames && !QuitRequested; i++)
-            {
-                Step();
-            }
         }
 
         static void RunDestroys()

@@ -3,7 +3,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using UnityEngine.SceneManagement;
 
 namespace UnityEngine
 {
@@ -41,8 +40,6 @@ namespace UnityEngine
 
         public Transform transform => trans;
 
-        public GameObject gameObject => this;
-
         public int layer { get; set; }
 
         public string tag { get; set; } = "Untagged";
@@ -51,8 +48,6 @@ namespace UnityEngine
         public bool activeSelf => active;
 
         public bool activeInHierarchy => active && !destroyed && (trans.parent == null || trans.parent.gameObject.activeInHierarchy);
-
-        public Scene scene => new Scene(dontDestroy ? -1 : sceneIndex);
 
         public void SetActive(bool value)
         {
@@ -129,29 +124,15 @@ namespace UnityEngine
 
         public T[] GetComponents<T>() => GetComponents(typeof(T)).Cast<T>().ToArray();
 
-        public void GetComponents<T>(List<T> results)
-        {
-            results.Clear();
-            results.AddRange(GetComponents<T>());
-        }
-
         public Component[] GetComponents(Type type) => components.Where(c => !c.destroyed && type.IsInstanceOfType(c)).ToArray();
 
         public T GetComponentInChildren<T>() => GetComponentInChildren<T>(false);
 
         public T GetComponentInChildren<T>(bool includeInactive) => GetComponentsInChildren<T>(includeInactive).FirstOrDefault();
 
-        public Component GetComponentInChildren(Type type) => GetComponentsInChildren(type, false).FirstOrDefault();
-
         public T[] GetComponentsInChildren<T>() => GetComponentsInChildren<T>(false);
 
         public T[] GetComponentsInChildren<T>(bool includeInactive) => GetComponentsInChildren(typeof(T), includeInactive).Cast<T>().ToArray();
-
-        public void GetComponentsInChildren<T>(bool includeInactive, List<T> results)
-        {
-            results.Clear();
-            results.AddRange(GetComponentsInChildren<T>(includeInactive));
-        }
 
         public Component[] GetComponentsInChildren(Type type, bool includeInactive = false)
         {
@@ -177,8 +158,6 @@ namespace UnityEngine
 
         public T GetComponentInParent<T>(bool includeInactive) => GetComponentsInParent<T>(includeInactive).FirstOrDefault();
 
-        public Component GetComponentInParent(Type type) => GetComponentsInParent(type, false).FirstOrDefault();
-
         public T[] GetComponentsInParent<T>(bool includeInactive = false) => GetComponentsInParent(typeof(T), includeInactive).Cast<T>().ToArray();
 
         public Component[] GetComponentsInParent(Type type, bool includeInactive = false)
@@ -195,10 +174,6 @@ namespace UnityEngine
         }
 
         public void SendMessage(string methodName) => SendMessage(methodName, null, SendMessageOptions.RequireReceiver);
-
-        public void SendMessage(string methodName, object value) => SendMessage(methodName, value, SendMessageOptions.RequireReceiver);
-
-        public void SendMessage(string methodName, SendMessageOptions options) => SendMessage(methodName, null, options);
 
         public void SendMessage(string methodName, object value, SendMessageOptions options)
         {

@@ -47,8 +47,6 @@ namespace UnityEngine
 
         public static Vector2 mouseScrollDelta => scroll;
 
-        public static bool mousePresent => true;
-
         public static void SetKey(KeyCode key, bool down)
         {
             if (keys.TryGetValue(key, out var state) && state.down == down)
@@ -58,11 +56,7 @@ namespace UnityEngine
             keys[key] = (down, Time.frameCount + 1);
         }
 
-        public static void SetMouseButton(int button, bool down) => SetKey(KeyCode.Mouse0 + button, down);
-
         public static void SetMousePosition(Vector2 screenPos) => mouse = screenPos;
-
-        public static void SetMouseScrollDelta(Vector2 delta) => pendingScroll = delta;
 
         internal static void BeginFrame()
         {

@@ -8,7 +8,6 @@ namespace UnityEngine
         public int value
         {
             get => mask;
-            set => mask = value;
         }
 
         public static implicit operator int(LayerMask m) => m.mask;

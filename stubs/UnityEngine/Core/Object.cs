@@ -12,7 +12,6 @@ namespace UnityEngine
         static int nextId = 1;
         internal readonly int instanceId = nextId++;
         internal bool destroyed;
-        internal bool destroyPending;
         string objName;
 
         public virtual string name
@@ -55,16 +54,6 @@ namespace UnityEngine
         public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object
             => (T)Cloner.Clone(original, null, position, rotation, true);
 
-        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object
-            => (T)Cloner.Clone(original, parent, position, rotation, true);
-
-        public static Object Instantiate(Object original) => Cloner.Clone(original, null, null, null, false);
-
-        public static Object Instantiate(Object original, Transform parent) => Cloner.Clone(original, parent, null, null, false);
-
-        public static Object Instantiate(Object original, Vector3 position, Quaternion rotation)
-            => Cloner.Clone(original, null, position, rotation, true);
-
         public static void Destroy(Object obj) => Destroy(obj, 0);
 
         public static void Destroy(Object obj, float t)
@@ -78,8 +67,6 @@ namespace UnityEngine
 
         public static void DestroyImmediate(Object obj) => EngineHost.DestroyNow(obj);
 
-        public static void DestroyImmediate(Object obj, bool allowDestroyingAssets) => EngineHost.DestroyNow(obj);
-
         public static void DontDestroyOnLoad(Object target)
         {
             GameObject go = target as GameObject ?? (target as Component)?.gameObject;
@@ -91,16 +78,10 @@ namespace UnityEngine
 
         public static T FindObjectOfType<T>() where T : Object => FindObjectsOfType<T>(false).FirstOrDefault();
 
-        public static T FindObjectOfType<T>(bool includeInactive) where T : Object => FindObjectsOfType<T>(includeInactive).FirstOrDefault();
-
         public static T[] FindObjectsOfType<T>() where T : Object => FindObjectsOfType<T>(false);
 
         public static T[] FindObjectsOfType<T>(bool includeInactive) where T : Object
             => FindObjectsOfType(typeof(T), includeInactive).Cast<T>().ToArray();
-
-        public static Object FindObjectOfType(Type type) => FindObjectsOfType(type, false).FirstOrDefault();
-
-        public static Object[] FindObjectsOfType(Type type) => FindObjectsOfType(type, false);
 
         public static Object[] FindObjectsOfType(Type type, bool includeInactive)
         {
@@ -135,7 +116,6 @@ namespace UnityEngine
 
     public enum Space
     {
-        World = 0,
         Self = 1
     }
 

@@ -3,7 +3,6 @@
 // build the scene at the end of the frame (an async load only once allowSceneActivation is true).
 using System;
 using System.Collections.Generic;
-using System.Linq;
 
 namespace UnityEngine
 {
@@ -12,10 +11,6 @@ namespace UnityEngine
         public bool allowSceneActivation { get; set; } = true;
 
         public bool isDone { get; internal set; }
-
-        public float progress => isDone ? 1 : 0.9f;
-
-        public int priority { get; set; }
 
         public event Action<AsyncOperation> completed;
 
@@ -72,16 +67,12 @@ namespace UnityEngine.SceneManagement
 
         public static void LoadScene(int sceneBuildIndex) => LoadSceneAsync(sceneBuildIndex);
 
-        public static void LoadScene(string sceneName) => LoadScene(BuildIndexOf(sceneName));
-
         public static AsyncOperation LoadSceneAsync(int sceneBuildIndex)
         {
             var op = new AsyncOperation();
             pending.Add((sceneBuildIndex, op));
             return op;
         }
-
-        public static AsyncOperation LoadSceneAsync(string sceneName) => LoadSceneAsync(BuildIndexOf(sceneName));
 
         /// <summary>Builds a scene now (the player's start and tests).</summary>
         public static void LoadImmediately(int buildIndex)

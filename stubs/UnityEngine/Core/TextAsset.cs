@@ -18,10 +18,6 @@ namespace UnityEngine
 
         public string text => Encoding.UTF8.GetString(data);
 
-        public byte[] bytes => data;
-
-        public long dataSize => data.Length;
-
         public override string ToString() => text;
     }
 }

@@ -135,11 +135,6 @@ namespace UnityEngine
             get { return new Vector2(m_Width, m_Height); }
         }
 
-        public Vector2 center
-        {
-            get { return new Vector2(m_XMin + m_Width / 2f, m_YMin + m_Height / 2f); }
-        }
-
         public Vector2 min
         {
             get { return new Vector2(xMin, yMin); }

@@ -3,17 +3,13 @@
 // +Z of its transform, screen origin bottom-left, Screen.width x Screen.height pixels unless it
 // renders into a texture. Nothing is drawn.
 using System;
-using System.Collections.Generic;
 
 namespace UnityEngine
 {
     public enum CameraClearFlags
     {
         Skybox = 1,
-        Color = 2,
-        SolidColor = 2,
-        Depth = 3,
-        Nothing = 4
+        SolidColor = 2
     }
 
     public class Camera : Behaviour
@@ -21,14 +17,11 @@ namespace UnityEngine
         float m_FieldOfView = 60f;
         float m_NearClipPlane = 0.3f;
         float m_FarClipPlane = 1000f;
-        float m_Aspect;
-        bool m_AspectSet;
         bool m_Orthographic;
         float m_OrthographicSize = 5f;
         int m_CullingMask = -1;
         Color m_BackgroundColor = new Color(0.19215687f, 0.3019608f, 0.4745098f, 0f);
         CameraClearFlags m_ClearFlags = CameraClearFlags.Skybox;
-        float m_Depth;
         RenderTexture m_TargetTexture;
 
         /// <summary>The first enabled camera on an active GameObject tagged "MainCamera".</summary>
@@ -44,22 +37,6 @@ namespace UnityEngine
                     }
                 }
                 return null;
-            }
-        }
-
-        public static Camera[] allCameras
-        {
-            get
-            {
-                var list = new List<Camera>();
-                foreach (Camera c in Object.FindObjectsOfType<Camera>())
-                {
-                    if (c.isActiveAndEnabled)
-                    {
-                        list.Add(c);
-                    }
-                }
-                return list.ToArray();
             }
         }
 
@@ -81,15 +58,10 @@ namespace UnityEngine
             set { m_FarClipPlane = value; }
         }
 
-        /// <summary>Width over height of the pixel rect, unless set.</summary>
+        /// <summary>Width over height of the pixel rect.</summary>
         public float aspect
         {
-            get { return m_AspectSet ? m_Aspect : (float)pixelWidth / Math.Max(1, pixelHeight); }
-            set
-            {
-                m_Aspect = value;
-                m_AspectSet = true;
-            }
+            get { return (float)pixelWidth / Math.Max(1, pixelHeight); }
         }
 
         public bool orthographic
@@ -122,12 +94,6 @@ namespace UnityEngine
             set { m_ClearFlags = value; }
         }
 
-        public float depth
-        {
-            get { return m_Depth; }
-            set { m_Depth = value; }
-        }
-
         public RenderTexture targetTexture
         {
             get { return m_TargetTexture; }
@@ -156,14 +122,11 @@ namespace UnityEngine
             m_FieldOfView = other.m_FieldOfView;
             m_NearClipPlane = other.m_NearClipPlane;
             m_FarClipPlane = other.m_FarClipPlane;
-            m_Aspect = other.m_Aspect;
-            m_AspectSet = other.m_AspectSet;
             m_Orthographic = other.m_Orthographic;
             m_OrthographicSize = other.m_OrthographicSize;
             m_CullingMask = other.m_CullingMask;
             m_BackgroundColor = other.m_BackgroundColor;
             m_ClearFlags = other.m_ClearFlags;
-            m_Depth = other.m_Depth;
             m_TargetTexture = other.m_TargetTexture;
             transform.SetPositionAndRotation(other.transform.position, other.transform.rotation);
             gameObject.layer = other.gameObject.layer;
@@ -231,65 +194,6 @@ namespace UnityEngine
         public Vector3 ScreenToViewportPoint(Vector3 position)
         {
             return new Vector3(position.x / pixelWidth, position.y / pixelHeight, position.z);
-        }
-
-        /// <summary>OpenGL-style projection, as Unity reports it.</summary>
-        public Matrix4x4 projectionMatrix
-        {
-            get
-            {
-                float n = m_NearClipPlane;
-                float f = m_FarClipPlane;
-                if (m_Orthographic)
-                {
-                    return new Matrix4x4(
-                        new Vector4(1f / (m_OrthographicSize * aspect), 0, 0, 0),
-                        new Vector4(0, 1f / m_OrthographicSize, 0, 0),
-                        new Vector4(0, 0, -2f / (f - n), 0),
-                        new Vector4(0, 0, -(f + n) / (f - n), 1));
-                }
-                float t = TanHalfFov;
-                return new Matrix4x4(
-                    new Vector4(1f / (t * aspect), 0, 0, 0),
-                    new Vector4(0, 1f / t, 0, 0),
-                    new Vector4(0, 0, -(f + n) / (f - n), -1),
-                    new Vector4(0, 0, -2f * f * n / (f - n), 0));
-            }
-        }
-
-        /// <summary>World to camera space, where the camera looks along -Z (OpenGL convention).</summary>
-        public Matrix4x4 worldToCameraMatrix
-        {
-            get
-            {
-                Quaternion q = transform.rotation;
-                Vector3 p = transform.position;
-                Vector3 r = q * Vector3.right;
-                Vector3 u = q * Vector3.up;
-                Vector3 b = -(q * Vector3.forward);
-                return new Matrix4x4(
-                    new Vector4(r.x, u.x, b.x, 0),
-                    new Vector4(r.y, u.y, b.y, 0),
-                    new Vector4(r.z, u.z, b.z, 0),
-                    new Vector4(-Vector3.Dot(r, p), -Vector3.Dot(u, p), -Vector3.Dot(b, p), 1));
-            }
-        }
-
-        public Matrix4x4 cameraToWorldMatrix
-        {
-            get
-            {
-                Quaternion q = transform.rotation;
-                Vector3 p = transform.position;
-                Vector3 r = q * Vector3.right;
-                Vector3 u = q * Vector3.up;
-                Vector3 b = -(q * Vector3.forward);
-                return new Matrix4x4(
-                    new Vector4(r.x, r.y, r.z, 0),
-                    new Vector4(u.x, u.y, u.z, 0),
-                    new Vector4(b.x, b.y, b.z, 0),
-                    new Vector4(p.x, p.y, p.z, 1));
-            }
         }
     }
 }

@@ -1,6 +1,6 @@
 // Stand-in for Unity's 3D colliders (UnityEngine.Collider, BoxCollider, SphereCollider,
-// CapsuleCollider, MeshCollider): no physics engine; each collider is a box (or a true sphere) in
-// its transform's space, giving world bounds, closest points and ray tests to Physics.
+// MeshCollider): no physics engine; each collider is a box (or a true sphere) in its transform's
+// space, giving world bounds, closest points and ray tests to Physics.
 using System;
 
 namespace UnityEngine
@@ -60,12 +60,6 @@ namespace UnityEngine
         }
 
         public PhysicMaterial material
-        {
-            get { return m_Material; }
-            set { m_Material = value; }
-        }
-
-        public PhysicMaterial sharedMaterial
         {
             get { return m_Material; }
             set { m_Material = value; }
@@ -234,16 +228,10 @@ namespace UnityEngine
         }
     }
 
+    /// <summary>Centred on its transform.</summary>
     public class SphereCollider : Collider
     {
-        Vector3 m_Center = Vector3.zero;
         float m_Radius = 0.5f;
-
-        public Vector3 center
-        {
-            get { return m_Center; }
-            set { m_Center = value; }
-        }
 
         public float radius
         {
@@ -255,55 +243,14 @@ namespace UnityEngine
 
         internal override void GetLocalBox(out Vector3 center, out Vector3 size)
         {
-            center = m_Center;
+            center = Vector3.zero;
             size = Vector3.one * (2f * Math.Abs(m_Radius));
         }
 
         internal override void GetWorldSphere(ShapePose pose, out Vector3 center, out float radius)
         {
-            center = pose.ToWorld(m_Center);
+            center = pose.ToWorld(Vector3.zero);
             radius = Math.Abs(m_Radius) * pose.MaxScale;
-        }
-    }
-
-    /// <summary>Tested as the box around the capsule.</summary>
-    public class CapsuleCollider : Collider
-    {
-        Vector3 m_Center = Vector3.zero;
-        float m_Radius = 0.5f;
-        float m_Height = 2f;
-        int m_Direction = 1;
-
-        public Vector3 center
-        {
-            get { return m_Center; }
-            set { m_Center = value; }
-        }
-
-        public float radius
-        {
-            get { return m_Radius; }
-            set { m_Radius = value; }
-        }
-
-        public float height
-        {
-            get { return m_Height; }
-            set { m_Height = value; }
-        }
-
-        public int direction
-        {
-            get { return m_Direction; }
-            set { m_Direction = value; }
-        }
-
-        internal override void GetLocalBox(out Vector3 center, out Vector3 size)
-        {
-            float d = 2f * Math.Abs(m_Radius);
-            size = new Vector3(d, d, d);
-            size[Mathf.Clamp(m_Direction, 0, 2)] = Math.Max(d, Math.Abs(m_Height));
-            center = m_Center;
         }
     }
 

@@ -10,21 +10,12 @@ namespace UnityEngine
 {
     public static partial class Physics
     {
-        public const int IgnoreRaycastLayer = 4;
         public const int DefaultRaycastLayers = -5;
         public const int AllLayers = -1;
 
         public static Vector3 gravity { get; set; } = new Vector3(0f, -9.81f, 0f);
 
-        public static bool queriesHitTriggers { get; set; } = true;
-
         // ---- Raycast ----
-
-        public static bool Raycast(Vector3 origin, Vector3 direction, float maxDistance = float.PositiveInfinity,
-            int layerMask = DefaultRaycastLayers, QueryTriggerInteraction queryTriggerInteraction = QueryTriggerInteraction.UseGlobal)
-        {
-            return Raycast(origin, direction, out _, maxDistance, layerMask, queryTriggerInteraction);
-        }
 
         public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float maxDistance = float.PositiveInfinity,
             int layerMask = DefaultRaycastLayers, QueryTriggerInteraction queryTriggerInteraction = QueryTriggerInteraction.UseGlobal)
@@ -35,52 +26,27 @@ namespace UnityEngine
         }
 
         public static bool Raycast(Ray ray, float maxDistance = float.PositiveInfinity,
-            int layerMask = DefaultRaycastLayers, QueryTriggerInteraction queryTriggerInteraction = QueryTriggerInteraction.UseGlobal)
+            int layerMask = DefaultRaycastLayers)
         {
-            return Raycast(ray.origin, ray.direction, out _, maxDistance, layerMask, queryTriggerInteraction);
+            return Raycast(ray.origin, ray.direction, out _, maxDistance, layerMask);
         }
 
         public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance = float.PositiveInfinity,
-            int layerMask = DefaultRaycastLayers, QueryTriggerInteraction queryTriggerInteraction = QueryTriggerInteraction.UseGlobal)
+            int layerMask = DefaultRaycastLayers)
         {
-            return Raycast(ray.origin, ray.direction, out hitInfo, maxDistance, layerMask, queryTriggerInteraction);
+            return Raycast(ray.origin, ray.direction, out hitInfo, maxDistance, layerMask);
         }
 
         public static RaycastHit[] RaycastAll(Vector3 origin, Vector3 direction, float maxDistance = float.PositiveInfinity,
-            int layerMask = DefaultRaycastLayers, QueryTriggerInteraction queryTriggerInteraction = QueryTriggerInteraction.UseGlobal)
+            int layerMask = DefaultRaycastLayers)
         {
-            return RayHits(origin, direction, maxDistance, layerMask, queryTriggerInteraction).ToArray();
+            return RayHits(origin, direction, maxDistance, layerMask, QueryTriggerInteraction.UseGlobal).ToArray();
         }
 
         public static RaycastHit[] RaycastAll(Ray ray, float maxDistance = float.PositiveInfinity,
-            int layerMask = DefaultRaycastLayers, QueryTriggerInteraction queryTriggerInteraction = QueryTriggerInteraction.UseGlobal)
+            int layerMask = DefaultRaycastLayers)
         {
-            return RaycastAll(ray.origin, ray.direction, maxDistance, layerMask, queryTriggerInteraction);
-        }
-
-        public static int RaycastNonAlloc(Vector3 origin, Vector3 direction, RaycastHit[] results, float maxDistance = float.PositiveInfinity,
-            int layerMask = DefaultRaycastLayers, QueryTriggerInteraction queryTriggerInteraction = QueryTriggerInteraction.UseGlobal)
-        {
-            return Fill(RayHits(origin, direction, maxDistance, layerMask, queryTriggerInteraction), results);
-        }
-
-        public static int RaycastNonAlloc(Ray ray, RaycastHit[] results, float maxDistance = float.PositiveInfinity,
-            int layerMask = DefaultRaycastLayers, QueryTriggerInteraction queryTriggerInteraction = QueryTriggerInteraction.UseGlobal)
-        {
-            return RaycastNonAlloc(ray.origin, ray.direction, results, maxDistance, layerMask, queryTriggerInteraction);
-        }
-
-        public static bool Linecast(Vector3 start, Vector3 end, int layerMask = DefaultRaycastLayers,
-            QueryTriggerInteraction queryTriggerInteraction = QueryTriggerInteraction.UseGlobal)
-        {
-            return Linecast(start, end, out _, layerMask, queryTriggerInteraction);
-        }
-
-        public static bool Linecast(Vector3 start, Vector3 end, out RaycastHit hitInfo, int layerMask = DefaultRaycastLayers,
-            QueryTriggerInteraction queryTriggerInteraction = QueryTriggerInteraction.UseGlobal)
-        {
-            Vector3 d = end - start;
-            return Raycast(start, d, out hitInfo, d.magnitude, layerMask, queryTriggerInteraction);
+            return RaycastAll(ray.origin, ray.direction, maxDistance, layerMask);
         }
 
         // ---- SphereCast ----
@@ -94,110 +60,62 @@ namespace UnityEngine
             return hits.Count > 0;
         }
 
-        public static bool SphereCast(Ray ray, float radius, float maxDistance = float.PositiveInfinity,
-            int layerMask = DefaultRaycastLayers, QueryTriggerInteraction queryTriggerInteraction = QueryTriggerInteraction.UseGlobal)
-        {
-            return SphereCast(ray.origin, radius, ray.direction, out _, maxDistance, layerMask, queryTriggerInteraction);
-        }
-
         public static bool SphereCast(Ray ray, float radius, out RaycastHit hitInfo, float maxDistance = float.PositiveInfinity,
-            int layerMask = DefaultRaycastLayers, QueryTriggerInteraction queryTriggerInteraction = QueryTriggerInteraction.UseGlobal)
+            int layerMask = DefaultRaycastLayers)
         {
-            return SphereCast(ray.origin, radius, ray.direction, out hitInfo, maxDistance, layerMask, queryTriggerInteraction);
+            return SphereCast(ray.origin, radius, ray.direction, out hitInfo, maxDistance, layerMask);
         }
 
         public static RaycastHit[] SphereCastAll(Vector3 origin, float radius, Vector3 direction, float maxDistance = float.PositiveInfinity,
-            int layerMask = DefaultRaycastLayers, QueryTriggerInteraction queryTriggerInteraction = QueryTriggerInteraction.UseGlobal)
+            int layerMask = DefaultRaycastLayers)
         {
-            return SphereHits(origin, radius, direction, maxDistance, layerMask, queryTriggerInteraction, true).ToArray();
+            return SphereHits(origin, radius, direction, maxDistance, layerMask, QueryTriggerInteraction.UseGlobal, true).ToArray();
         }
 
         public static RaycastHit[] SphereCastAll(Ray ray, float radius, float maxDistance = float.PositiveInfinity,
-            int layerMask = DefaultRaycastLayers, QueryTriggerInteraction queryTriggerInteraction = QueryTriggerInteraction.UseGlobal)
+            int layerMask = DefaultRaycastLayers)
         {
-            return SphereCastAll(ray.origin, radius, ray.direction, maxDistance, layerMask, queryTriggerInteraction);
+            return SphereCastAll(ray.origin, radius, ray.direction, maxDistance, layerMask);
         }
 
         public static int SphereCastNonAlloc(Vector3 origin, float radius, Vector3 direction, RaycastHit[] results,
-            float maxDistance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers,
-            QueryTriggerInteraction queryTriggerInteraction = QueryTriggerInteraction.UseGlobal)
+            float maxDistance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers)
         {
-            return Fill(SphereHits(origin, radius, direction, maxDistance, layerMask, queryTriggerInteraction, true), results);
-        }
-
-        public static int SphereCastNonAlloc(Ray ray, float radius, RaycastHit[] results, float maxDistance = float.PositiveInfinity,
-            int layerMask = DefaultRaycastLayers, QueryTriggerInteraction queryTriggerInteraction = QueryTriggerInteraction.UseGlobal)
-        {
-            return SphereCastNonAlloc(ray.origin, radius, ray.direction, results, maxDistance, layerMask, queryTriggerInteraction);
+            return Fill(SphereHits(origin, radius, direction, maxDistance, layerMask, QueryTriggerInteraction.UseGlobal, true), results);
         }
 
         // ---- BoxCast (orientation default(Quaternion) stands for identity) ----
 
-        public static bool BoxCast(Vector3 center, Vector3 halfExtents, Vector3 direction, Quaternion orientation = default,
-            float maxDistance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers,
-            QueryTriggerInteraction queryTriggerInteraction = QueryTriggerInteraction.UseGlobal)
-        {
-            return BoxCast(center, halfExtents, direction, out _, orientation, maxDistance, layerMask, queryTriggerInteraction);
-        }
-
         public static bool BoxCast(Vector3 center, Vector3 halfExtents, Vector3 direction, out RaycastHit hitInfo,
-            Quaternion orientation = default, float maxDistance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers,
-            QueryTriggerInteraction queryTriggerInteraction = QueryTriggerInteraction.UseGlobal)
+            Quaternion orientation = default, float maxDistance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers)
         {
-            List<RaycastHit> hits = BoxHits(center, halfExtents, direction, orientation, maxDistance, layerMask, queryTriggerInteraction, false);
+            List<RaycastHit> hits = BoxHits(center, halfExtents, direction, orientation, maxDistance, layerMask, QueryTriggerInteraction.UseGlobal, false);
             hitInfo = hits.Count > 0 ? hits[0] : default;
             return hits.Count > 0;
         }
 
         public static RaycastHit[] BoxCastAll(Vector3 center, Vector3 halfExtents, Vector3 direction, Quaternion orientation = default,
-            float maxDistance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers,
-            QueryTriggerInteraction queryTriggerInteraction = QueryTriggerInteraction.UseGlobal)
+            float maxDistance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers)
         {
-            return BoxHits(center, halfExtents, direction, orientation, maxDistance, layerMask, queryTriggerInteraction, true).ToArray();
+            return BoxHits(center, halfExtents, direction, orientation, maxDistance, layerMask, QueryTriggerInteraction.UseGlobal, true).ToArray();
         }
 
         // ---- Overlaps ----
 
-        public static Collider[] OverlapSphere(Vector3 position, float radius, int layerMask = AllLayers,
-            QueryTriggerInteraction queryTriggerInteraction = QueryTriggerInteraction.UseGlobal)
+        public static Collider[] OverlapSphere(Vector3 position, float radius, int layerMask = AllLayers)
         {
-            return SphereOverlaps(position, radius, layerMask, queryTriggerInteraction).ToArray();
+            return SphereOverlaps(position, radius, layerMask, QueryTriggerInteraction.UseGlobal).ToArray();
         }
 
-        public static int OverlapSphereNonAlloc(Vector3 position, float radius, Collider[] results, int layerMask = AllLayers,
-            QueryTriggerInteraction queryTriggerInteraction = QueryTriggerInteraction.UseGlobal)
+        public static int OverlapSphereNonAlloc(Vector3 position, float radius, Collider[] results, int layerMask = AllLayers)
         {
-            List<Collider> found = SphereOverlaps(position, radius, layerMask, queryTriggerInteraction);
+            List<Collider> found = SphereOverlaps(position, radius, layerMask, QueryTriggerInteraction.UseGlobal);
             int n = Math.Min(found.Count, results.Length);
             for (int i = 0; i < n; i++)
             {
                 results[i] = found[i];
             }
             return n;
-        }
-
-        public static bool CheckSphere(Vector3 position, float radius, int layerMask = DefaultRaycastLayers,
-            QueryTriggerInteraction queryTriggerInteraction = QueryTriggerInteraction.UseGlobal)
-        {
-            return SphereOverlaps(position, radius, layerMask, queryTriggerInteraction).Count > 0;
-        }
-
-        public static Collider[] OverlapBox(Vector3 center, Vector3 halfExtents, Quaternion orientation = default,
-            int layerMask = AllLayers, QueryTriggerInteraction queryTriggerInteraction = QueryTriggerInteraction.UseGlobal)
-        {
-            Vector3 e = WorldExtents(halfExtents, orientation);
-            Vector3 min = center - e;
-            Vector3 max = center + e;
-            var found = new List<Collider>();
-            foreach (Collider c in Candidates(layerMask, queryTriggerInteraction))
-            {
-                Bounds b = c.bounds;
-                if (Overlap(min, max, b.min, b.max, 0f))
-                {
-                    found.Add(c);
-                }
-            }
-            return found.ToArray();
         }
 
         /// <summary>Pushes colliderA out of colliderB (both at the given poses): boxes by their world
@@ -219,19 +137,10 @@ namespace UnityEngine
         // ---- Collision ignoring ----
 
         static readonly HashSet<int> ignoredLayerPairs = new HashSet<int>();
-        static readonly HashSet<ColliderPair> ignoredColliderPairs = new HashSet<ColliderPair>();
 
-        public static void IgnoreLayerCollision(int layer1, int layer2, bool ignore = true)
+        public static void IgnoreLayerCollision(int layer1, int layer2)
         {
-            int key = Math.Min(layer1, layer2) * 32 + Math.Max(layer1, layer2);
-            if (ignore)
-            {
-                ignoredLayerPairs.Add(key);
-            }
-            else
-            {
-                ignoredLayerPairs.Remove(key);
-            }
+            ignoredLayerPairs.Add(Math.Min(layer1, layer2) * 32 + Math.Max(layer1, layer2));
         }
 
         public static bool GetIgnoreLayerCollision(int layer1, int layer2)
@@ -239,32 +148,12 @@ namespace UnityEngine
             return ignoredLayerPairs.Contains(Math.Min(layer1, layer2) * 32 + Math.Max(layer1, layer2));
         }
 
-        public static void IgnoreCollision(Collider collider1, Collider collider2, bool ignore = true)
-        {
-            var key = new ColliderPair(collider1, collider2);
-            if (ignore)
-            {
-                ignoredColliderPairs.Add(key);
-            }
-            else
-            {
-                ignoredColliderPairs.Remove(key);
-            }
-        }
-
-        public static bool GetIgnoreCollision(Collider collider1, Collider collider2)
-        {
-            return ignoredColliderPairs.Contains(new ColliderPair(collider1, collider2));
-        }
-
         /// <summary>Clears the ignore settings and the touching pairs (EngineHost.Reset).</summary>
         internal static void Reset()
         {
             ignoredLayerPairs.Clear();
-            ignoredColliderPairs.Clear();
             touching.Clear();
             gravity = new Vector3(0f, -9.81f, 0f);
-            queriesHitTriggers = true;
         }
 
         // ---- Shared query code ----
@@ -272,8 +161,7 @@ namespace UnityEngine
         /// <summary>The colliders a query may hit: live, on a layer in the mask, triggers per the rule.</summary>
         static List<Collider> Candidates(int layerMask, QueryTriggerInteraction query)
         {
-            bool triggers = query == QueryTriggerInteraction.Collide
-                || (query == QueryTriggerInteraction.UseGlobal && queriesHitTriggers);
+            bool triggers = query == QueryTriggerInteraction.UseGlobal;
             var list = new List<Collider>();
             foreach (Collider c in Object.FindObjectsOfType<Collider>())
             {

@@ -143,7 +143,7 @@ namespace UnityEngine
             {
                 return PairKind.None;
             }
-            if (GetIgnoreLayerCollision(a.gameObject.layer, b.gameObject.layer) || GetIgnoreCollision(a, b))
+            if (GetIgnoreLayerCollision(a.gameObject.layer, b.gameObject.layer))
             {
                 return PairKind.None;
             }
@@ -232,18 +232,15 @@ namespace UnityEngine
             {
                 return new Collision(other, relative, new ContactPoint[0]);
             }
-            Contact(self, other, out Vector3 point, out Vector3 normal, out float separation);
+            Contact(self, other, out Vector3 point, out Vector3 normal);
             var contact = new ContactPoint();
             contact.m_Point = point;
             contact.m_Normal = normal;
-            contact.m_ThisCollider = self;
-            contact.m_OtherCollider = other;
-            contact.m_Separation = separation;
             return new Collision(other, relative, new[] { contact });
         }
 
         /// <summary>One contact, the same point for both sides: midway between the two surfaces.</summary>
-        static void Contact(Collider self, Collider other, out Vector3 point, out Vector3 normal, out float separation)
+        static void Contact(Collider self, Collider other, out Vector3 point, out Vector3 normal)
         {
             if (self.IsSphere || other.IsSphere)
             {
@@ -274,7 +271,6 @@ namespace UnityEngine
                     otherSurface = oc + normal * orad;
                 }
                 point = (selfSurface + otherSurface) * 0.5f;
-                separation = Vector3.Dot(selfSurface - otherSurface, normal);
                 return;
             }
             Bounds a = self.bounds;
@@ -300,7 +296,6 @@ namespace UnityEngine
             bool above = upDepth <= downDepth;
             normal[axis] = above ? 1f : -1f;
             point[axis] = above ? (b.max[axis] + a.min[axis]) * 0.5f : (b.min[axis] + a.max[axis]) * 0.5f;
-            separation = -best;
         }
 
         static Vector3 Direction(Vector3 v) => v.sqrMagnitude > 1e-12f ? v.normalized : Vector3.up;

@@ -7,46 +7,29 @@ namespace UnityEngine
     public enum ForceMode
     {
         Force = 0,
-        Acceleration = 5,
-        Impulse = 1,
-        VelocityChange = 2
+        Impulse = 1
     }
 
     [Flags]
     public enum RigidbodyConstraints
     {
-        None = 0,
         FreezePositionX = 2,
         FreezePositionY = 4,
         FreezePositionZ = 8,
         FreezeRotationX = 16,
         FreezeRotationY = 32,
         FreezeRotationZ = 64,
-        FreezePosition = 14,
-        FreezeRotation = 112,
         FreezeAll = 126
-    }
-
-    public enum RigidbodyInterpolation
-    {
-        None = 0,
-        Interpolate = 1,
-        Extrapolate = 2
     }
 
     public enum CollisionDetectionMode
     {
-        Discrete = 0,
-        Continuous = 1,
-        ContinuousDynamic = 2,
-        ContinuousSpeculative = 3
     }
 
     public enum QueryTriggerInteraction
     {
         UseGlobal = 0,
-        Ignore = 1,
-        Collide = 2
+        Ignore = 1
     }
 
     public class PhysicMaterial : Object
@@ -66,56 +49,31 @@ namespace UnityEngine
         public Vector3 point
         {
             get { return m_Point; }
-            set { m_Point = value; }
         }
 
         public Vector3 normal
         {
             get { return m_Normal; }
-            set { m_Normal = value; }
         }
 
         public float distance
         {
             get { return m_Distance; }
-            set { m_Distance = value; }
         }
 
         public Collider collider => m_Collider;
 
         public Rigidbody rigidbody => m_Collider != null ? m_Collider.attachedRigidbody : null;
-
-        public Transform transform
-        {
-            get
-            {
-                Rigidbody body = rigidbody;
-                if (body != null)
-                {
-                    return body.transform;
-                }
-                return m_Collider != null ? m_Collider.transform : null;
-            }
-        }
     }
 
     public struct ContactPoint
     {
         internal Vector3 m_Point;
         internal Vector3 m_Normal;
-        internal Collider m_ThisCollider;
-        internal Collider m_OtherCollider;
-        internal float m_Separation;
 
         public Vector3 point => m_Point;
 
         public Vector3 normal => m_Normal;
-
-        public Collider thisCollider => m_ThisCollider;
-
-        public Collider otherCollider => m_OtherCollider;
-
-        public float separation => m_Separation;
     }
 
     /// <summary>What a receiver of OnCollisionEnter/Stay/Exit learns about the other collider.</summary>
@@ -136,17 +94,9 @@ namespace UnityEngine
 
         public Collider collider => m_Collider;
 
-        public Rigidbody rigidbody => m_Rigidbody;
-
-        public Transform transform => m_Rigidbody != null ? m_Rigidbody.transform : (m_Collider != null ? m_Collider.transform : null);
-
         public GameObject gameObject => m_Rigidbody != null ? m_Rigidbody.gameObject : (m_Collider != null ? m_Collider.gameObject : null);
 
         public Vector3 relativeVelocity => m_RelativeVelocity;
-
-        public int contactCount => m_Contacts.Length;
-
-        public ContactPoint[] contacts => (ContactPoint[])m_Contacts.Clone();
 
         public ContactPoint GetContact(int index)
         {

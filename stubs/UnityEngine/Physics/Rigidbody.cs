@@ -16,7 +16,6 @@ namespace UnityEngine
         bool m_IsKinematic;
         bool m_DetectCollisions = true;
         RigidbodyConstraints m_Constraints;
-        RigidbodyInterpolation m_Interpolation;
         CollisionDetectionMode m_CollisionDetectionMode;
         float m_SleepThreshold = 0.005f;
         float m_MaxDepenetrationVelocity = 10f;
@@ -75,12 +74,6 @@ namespace UnityEngine
             set { m_Constraints = value; }
         }
 
-        public RigidbodyInterpolation interpolation
-        {
-            get { return m_Interpolation; }
-            set { m_Interpolation = value; }
-        }
-
         public CollisionDetectionMode collisionDetectionMode
         {
             get { return m_CollisionDetectionMode; }
@@ -102,13 +95,11 @@ namespace UnityEngine
         public Vector3 position
         {
             get { return transform.position; }
-            set { transform.position = value; }
         }
 
         public Quaternion rotation
         {
             get { return transform.rotation; }
-            set { transform.rotation = value; }
         }
 
         public void MovePosition(Vector3 position)
@@ -130,15 +121,6 @@ namespace UnityEngine
             m_Velocity += Change(force, mode);
         }
 
-        public void AddTorque(Vector3 torque, ForceMode mode = ForceMode.Force)
-        {
-            if (m_IsKinematic)
-            {
-                return;
-            }
-            m_AngularVelocity += Change(torque, mode);
-        }
-
         public void WakeUp()
         {
         }
@@ -150,8 +132,6 @@ namespace UnityEngine
             {
                 case ForceMode.Force:
                     return amount * (Time.fixedDeltaTime / m);
-                case ForceMode.Acceleration:
-                    return amount * Time.fixedDeltaTime;
                 case ForceMode.Impulse:
                     return amount / m;
                 default:

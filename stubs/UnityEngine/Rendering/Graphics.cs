@@ -1,6 +1,6 @@
 // Stand-in for the Unity engine (UnityEngine.Graphics, ComputeShader, ComputeBuffer, ScreenCapture,
-// UnityEngine.Rendering.ShadowCastingMode): compute-shader values and buffer data are stored; draws,
-// blits and dispatches do nothing; a screen capture writes a blank PNG of the screen's size.
+// UnityEngine.Rendering.ShadowCastingMode): compute-shader values are stored; draws, blits and
+// dispatches do nothing; a screen capture writes a blank PNG of the screen's size.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -11,9 +11,7 @@ namespace UnityEngine.Rendering
     public enum ShadowCastingMode
     {
         Off = 0,
-        On = 1,
-        TwoSided = 2,
-        ShadowsOnly = 3
+        On = 1
     }
 }
 
@@ -42,8 +40,6 @@ namespace UnityEngine
 
     public sealed class ComputeBuffer : IDisposable
     {
-        Array data;
-
         public ComputeBuffer(int count, int stride)
         {
             if (count <= 0 || stride <= 0)
@@ -58,27 +54,12 @@ namespace UnityEngine
 
         public int stride { get; }
 
-        public bool IsValid() => !released;
-
-        bool released;
-
         public void SetData(Array data)
         {
-            this.data = (Array)data.Clone();
-        }
-
-        public void GetData(Array data)
-        {
-            if (this.data != null)
-            {
-                Array.Copy(this.data, data, Math.Min(this.data.Length, data.Length));
-            }
         }
 
         public void Release()
         {
-            released = true;
-            data = null;
         }
 
         public void Dispose() => Release();

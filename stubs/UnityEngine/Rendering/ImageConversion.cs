@@ -12,21 +12,20 @@ namespace UnityEngine
         static readonly byte[] Signature = { 137, 80, 78, 71, 13, 10, 26, 10 };
         static uint[] crcTable;
 
-        /// <summary>RGB for an RGB24 texture, RGBA otherwise; the top row of the file is the texture's last row.</summary>
+        /// <summary>RGBA; the top row of the file is the texture's last row.</summary>
         public static byte[] EncodeToPNG(this Texture2D tex)
         {
-            return EncodePng(tex.width, tex.height, tex.pixels, tex.HasAlpha);
+            return EncodePng(tex.width, tex.height, tex.pixels, true);
         }
 
         /// <summary>Replaces size and pixels with the PNG's; false (texture unchanged) when the data is not a readable PNG.</summary>
-        public static bool LoadImage(this Texture2D tex, byte[] data, bool markNonReadable = false)
+        public static bool LoadImage(this Texture2D tex, byte[] data)
         {
             if (!TryDecodePng(data, out int width, out int height, out Color32[] pixels))
             {
                 Debug.LogError("LoadImage: the data is not a PNG that can be read (8-bit, non-interlaced).");
                 return false;
             }
-            tex.format = TextureFormat.ARGB32;
             tex.Allocate(width, height);
             Array.Copy(pixels, tex.pixels, pixels.Length);
             return true;

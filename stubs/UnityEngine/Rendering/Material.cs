@@ -17,9 +17,6 @@ namespace UnityEngine
         public Dictionary<int, Vector4[]> vectorArrays = new Dictionary<int, Vector4[]>();
         public Dictionary<int, ComputeBuffer> buffers = new Dictionary<int, ComputeBuffer>();
 
-        public bool IsEmpty => floats.Count + colors.Count + vectors.Count + matrices.Count + textures.Count
-            + floatArrays.Count + vectorArrays.Count + buffers.Count == 0;
-
         public void Clear()
         {
             floats.Clear();
@@ -55,8 +52,6 @@ namespace UnityEngine
         public static T Get<T>(Dictionary<int, T> values, int id) => values.TryGetValue(id, out var v) ? v : default;
 
         public static T[] CopyArray<T>(T[] values) => values == null ? null : (T[])values.Clone();
-
-        public static T[] CopyList<T>(List<T> values) => values?.ToArray();
     }
 
     public sealed class Shader : Object
@@ -82,43 +77,12 @@ namespace UnityEngine
         /// <summary>A shader by name; without shader assets each call gives a placeholder with that name.</summary>
         public static Shader Find(string name) => new Shader { name = name };
 
-        public static void SetGlobalFloat(string name, float value) => SetGlobalFloat(PropertyToID(name), value);
-
         public static void SetGlobalFloat(int nameID, float value) => globals.floats[nameID] = value;
-
-        public static float GetGlobalFloat(string name) => GetGlobalFloat(PropertyToID(name));
-
-        public static float GetGlobalFloat(int nameID) => ShaderProperties.Get(globals.floats, nameID);
-
-        public static void SetGlobalInt(string name, int value) => SetGlobalFloat(name, value);
-
-        public static void SetGlobalInt(int nameID, int value) => SetGlobalFloat(nameID, value);
-
-        public static int GetGlobalInt(string name) => (int)GetGlobalFloat(name);
-
-        public static int GetGlobalInt(int nameID) => (int)GetGlobalFloat(nameID);
-
-        public static void SetGlobalColor(string name, Color value) => SetGlobalColor(PropertyToID(name), value);
-
-        public static void SetGlobalColor(int nameID, Color value) => globals.colors[nameID] = value;
-
-        public static Color GetGlobalColor(string name) => GetGlobalColor(PropertyToID(name));
-
-        public static Color GetGlobalColor(int nameID) => ShaderProperties.Get(globals.colors, nameID);
-
-        public static void SetGlobalVector(string name, Vector4 value) => SetGlobalVector(PropertyToID(name), value);
-
-        public static void SetGlobalVector(int nameID, Vector4 value) => globals.vectors[nameID] = value;
-
-        public static Vector4 GetGlobalVector(string name) => GetGlobalVector(PropertyToID(name));
-
-        public static Vector4 GetGlobalVector(int nameID) => ShaderProperties.Get(globals.vectors, nameID);
     }
 
     public class Material : Object
     {
         static readonly int MainTexId = Shader.PropertyToID("_MainTex");
-        static readonly int ColorId = Shader.PropertyToID("_Color");
 
         internal ShaderProperties properties = new ShaderProperties();
         internal List<string> keywords = new List<string>();
@@ -149,112 +113,31 @@ namespace UnityEngine
 
         public int renderQueue { get; set; } = -1;
 
-        public Color color
-        {
-            get => properties.colors.TryGetValue(ColorId, out var c) ? c : new Color(1f, 1f, 1f, 1f);
-            set => SetColor(ColorId, value);
-        }
-
         public Texture mainTexture
         {
             get => GetTexture(MainTexId);
             set => SetTexture(MainTexId, value);
         }
 
-        public string[] shaderKeywords
-        {
-            get => keywords.ToArray();
-            set => keywords = new List<string>(value ?? new string[0]);
-        }
-
-        public bool HasProperty(string name) => HasProperty(Shader.PropertyToID(name));
-
-        public bool HasProperty(int nameID) => properties.floats.ContainsKey(nameID) || properties.colors.ContainsKey(nameID)
-            || properties.vectors.ContainsKey(nameID) || properties.matrices.ContainsKey(nameID)
-            || properties.textures.ContainsKey(nameID) || properties.floatArrays.ContainsKey(nameID)
-            || properties.vectorArrays.ContainsKey(nameID) || properties.buffers.ContainsKey(nameID);
-
-        public void EnableKeyword(string keyword)
-        {
-            if (!keywords.Contains(keyword))
-            {
-                keywords.Add(keyword);
-            }
-        }
-
-        public void DisableKeyword(string keyword) => keywords.Remove(keyword);
-
-        public bool IsKeywordEnabled(string keyword) => keywords.Contains(keyword);
-
         public void SetFloat(string name, float value) => SetFloat(Shader.PropertyToID(name), value);
 
         public void SetFloat(int nameID, float value) => properties.floats[nameID] = value;
 
-        public float GetFloat(string name) => GetFloat(Shader.PropertyToID(name));
-
-        public float GetFloat(int nameID) => ShaderProperties.Get(properties.floats, nameID);
-
-        public void SetInt(string name, int value) => SetFloat(name, value);
-
         public void SetInt(int nameID, int value) => SetFloat(nameID, value);
-
-        public int GetInt(string name) => (int)GetFloat(name);
-
-        public int GetInt(int nameID) => (int)GetFloat(nameID);
 
         public void SetColor(string name, Color value) => SetColor(Shader.PropertyToID(name), value);
 
         public void SetColor(int nameID, Color value) => properties.colors[nameID] = value;
 
-        public Color GetColor(string name) => GetColor(Shader.PropertyToID(name));
-
-        public Color GetColor(int nameID) => ShaderProperties.Get(properties.colors, nameID);
-
-        public void SetVector(string name, Vector4 value) => SetVector(Shader.PropertyToID(name), value);
-
-        public void SetVector(int nameID, Vector4 value) => properties.vectors[nameID] = value;
-
-        public Vector4 GetVector(string name) => GetVector(Shader.PropertyToID(name));
-
-        public Vector4 GetVector(int nameID) => ShaderProperties.Get(properties.vectors, nameID);
-
         public void SetMatrix(string name, Matrix4x4 value) => SetMatrix(Shader.PropertyToID(name), value);
 
         public void SetMatrix(int nameID, Matrix4x4 value) => properties.matrices[nameID] = value;
 
-        public Matrix4x4 GetMatrix(string name) => GetMatrix(Shader.PropertyToID(name));
-
-        public Matrix4x4 GetMatrix(int nameID) => ShaderProperties.Get(properties.matrices, nameID);
-
-        public void SetTexture(string name, Texture value) => SetTexture(Shader.PropertyToID(name), value);
-
         public void SetTexture(int nameID, Texture value) => properties.textures[nameID] = value;
-
-        public Texture GetTexture(string name) => GetTexture(Shader.PropertyToID(name));
 
         public Texture GetTexture(int nameID) => ShaderProperties.Get(properties.textures, nameID);
 
-        public void SetFloatArray(string name, float[] values) => SetFloatArray(Shader.PropertyToID(name), values);
-
         public void SetFloatArray(int nameID, float[] values) => properties.floatArrays[nameID] = ShaderProperties.CopyArray(values);
-
-        public void SetFloatArray(int nameID, List<float> values) => properties.floatArrays[nameID] = ShaderProperties.CopyList(values);
-
-        public float[] GetFloatArray(string name) => GetFloatArray(Shader.PropertyToID(name));
-
-        public float[] GetFloatArray(int nameID) => ShaderProperties.CopyArray(ShaderProperties.Get(properties.floatArrays, nameID));
-
-        public void SetVectorArray(string name, Vector4[] values) => SetVectorArray(Shader.PropertyToID(name), values);
-
-        public void SetVectorArray(int nameID, Vector4[] values) => properties.vectorArrays[nameID] = ShaderProperties.CopyArray(values);
-
-        public void SetVectorArray(int nameID, List<Vector4> values) => properties.vectorArrays[nameID] = ShaderProperties.CopyList(values);
-
-        public Vector4[] GetVectorArray(string name) => GetVectorArray(Shader.PropertyToID(name));
-
-        public Vector4[] GetVectorArray(int nameID) => ShaderProperties.CopyArray(ShaderProperties.Get(properties.vectorArrays, nameID));
-
-        public void SetBuffer(string name, ComputeBuffer value) => SetBuffer(Shader.PropertyToID(name), value);
 
         public void SetBuffer(int nameID, ComputeBuffer value) => properties.buffers[nameID] = value;
     }
@@ -263,11 +146,7 @@ namespace UnityEngine
     {
         internal ShaderProperties properties = new ShaderProperties();
 
-        public bool isEmpty => properties.IsEmpty;
-
         public void Clear() => properties.Clear();
-
-        public void SetFloat(string name, float value) => SetFloat(Shader.PropertyToID(name), value);
 
         public void SetFloat(int nameID, float value) => properties.floats[nameID] = value;
 
@@ -275,15 +154,9 @@ namespace UnityEngine
 
         public float GetFloat(int nameID) => ShaderProperties.Get(properties.floats, nameID);
 
-        public void SetInt(string name, int value) => SetFloat(name, value);
-
         public void SetInt(int nameID, int value) => SetFloat(nameID, value);
 
         public int GetInt(string name) => (int)GetFloat(name);
-
-        public int GetInt(int nameID) => (int)GetFloat(nameID);
-
-        public void SetColor(string name, Color value) => SetColor(Shader.PropertyToID(name), value);
 
         public void SetColor(int nameID, Color value) => properties.colors[nameID] = value;
 
@@ -291,38 +164,6 @@ namespace UnityEngine
 
         public Color GetColor(int nameID) => ShaderProperties.Get(properties.colors, nameID);
 
-        public void SetVector(string name, Vector4 value) => SetVector(Shader.PropertyToID(name), value);
-
-        public void SetVector(int nameID, Vector4 value) => properties.vectors[nameID] = value;
-
-        public Vector4 GetVector(string name) => GetVector(Shader.PropertyToID(name));
-
-        public Vector4 GetVector(int nameID) => ShaderProperties.Get(properties.vectors, nameID);
-
-        public void SetTexture(string name, Texture value) => SetTexture(Shader.PropertyToID(name), value);
-
-        public void SetTexture(int nameID, Texture value) => properties.textures[nameID] = value;
-
-        public Texture GetTexture(string name) => GetTexture(Shader.PropertyToID(name));
-
-        public Texture GetTexture(int nameID) => ShaderProperties.Get(properties.textures, nameID);
-
-        public void SetFloatArray(string name, float[] values) => SetFloatArray(Shader.PropertyToID(name), values);
-
-        public void SetFloatArray(int nameID, float[] values) => properties.floatArrays[nameID] = ShaderProperties.CopyArray(values);
-
-        public float[] GetFloatArray(string name) => GetFloatArray(Shader.PropertyToID(name));
-
-        public float[] GetFloatArray(int nameID) => ShaderProperties.CopyArray(ShaderProperties.Get(properties.floatArrays, nameID));
-
-        public void SetVectorArray(string name, Vector4[] values) => SetVectorArray(Shader.PropertyToID(name), values);
-
         public void SetVectorArray(int nameID, Vector4[] values) => properties.vectorArrays[nameID] = ShaderProperties.CopyArray(values);
-
-        public void SetVectorArray(int nameID, List<Vector4> values) => properties.vectorArrays[nameID] = ShaderProperties.CopyList(values);
-
-        public Vector4[] GetVectorArray(string name) => GetVectorArray(Shader.PropertyToID(name));
-
-        public Vector4[] GetVectorArray(int nameID) => ShaderProperties.CopyArray(ShaderProperties.Get(properties.vectorArrays, nameID));
     }
 }

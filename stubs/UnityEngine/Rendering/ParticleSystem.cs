@@ -7,20 +7,6 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-    public enum ParticleSystemCurveMode
-    {
-        Constant = 0,
-        Curve = 1,
-        TwoCurves = 2,
-        TwoConstants = 3
-    }
-
-    public enum ParticleSystemStopBehavior
-    {
-        StopEmittingAndClear = 0,
-        StopEmitting = 1
-    }
-
     public sealed class ParticleSystem : Component
     {
         // Settings, copied by Instantiate.
@@ -29,20 +15,16 @@ namespace UnityEngine
         bool playOnAwake = true;
         MinMaxCurve startLifetime = 5f;
         MinMaxCurve startSpeed = 5f;
-        bool startSize3D;
         MinMaxCurve startSizeX = 1f;
         MinMaxCurve startSizeY = 1f;
         MinMaxCurve startSizeZ = 1f;
         MinMaxCurve gravityModifier = 0f;
         int maxParticles = 1000;
-        float simulationSpeed = 1f;
-        bool emissionEnabled = true;
         MinMaxCurve rateOverTime = 10f;
         bool collisionEnabled;
         LayerMask collidesWith = -1;
         bool sendCollisionMessages;
         MinMaxCurve bounce = 1f;
-        MinMaxCurve dampen = 0f;
         MinMaxCurve lifetimeLoss = 0f;
 
         // Run state, fresh in each copy.
@@ -60,7 +42,6 @@ namespace UnityEngine
             public float age;
             public float lifetime;
             public float gravity;
-            public float size;
         }
 
         public ParticleSystem()
@@ -79,24 +60,6 @@ namespace UnityEngine
 
         public bool isEmitting => emitting;
 
-        public bool isStopped => !playing;
-
-        public int particleCount => particles.Count;
-
-        public float time => systemTime;
-
-        public bool IsAlive(bool withChildren = true)
-        {
-            foreach (var ps in Systems(withChildren))
-            {
-                if (ps.emitting || ps.particles.Count > 0)
-                {
-                    return true;
-                }
-            }
-            return false;
-        }
-
         public void Play(bool withChildren = true)
         {
             foreach (var ps in Systems(withChildren))
@@ -112,40 +75,17 @@ namespace UnityEngine
             }
         }
 
-        public void Stop(bool withChildren = true, ParticleSystemStopBehavior stopBehavior = ParticleSystemStopBehavior.StopEmitting)
+        public void Stop()
         {
-            foreach (var ps in Systems(withChildren))
+            foreach (var ps in Systems(true))
             {
                 ps.controlled = true;
                 ps.emitting = false;
-                if (stopBehavior == ParticleSystemStopBehavior.StopEmittingAndClear)
-                {
-                    ps.particles.Clear();
-                }
                 if (ps.particles.Count == 0)
                 {
                     ps.playing = false;
                 }
             }
-        }
-
-        public void Clear(bool withChildren = true)
-        {
-            foreach (var ps in Systems(withChildren))
-            {
-                ps.controlled = true;
-                ps.particles.Clear();
-                if (!ps.emitting)
-                {
-                    ps.playing = false;
-                }
-            }
-        }
-
-        public void Emit(int count)
-        {
-            controlled = true;
-            Spawn(count);
         }
 
         List<ParticleSystem> Systems(bool withChildren)
@@ -171,16 +111,14 @@ namespace UnityEngine
                 return;
             }
             var t = transform;
-            float normalized = duration > 0f ? systemTime / duration : 0f;
             for (int i = 0; i < count && particles.Count < maxParticles; i++)
             {
                 particles.Add(new Live
                 {
                     position = t.position,
-                    velocity = t.forward * startSpeed.Sample(normalized),
-                    lifetime = startLifetime.Sample(normalized),
-                    gravity = gravityModifier.Sample(normalized),
-                    size = startSizeX.Sample(normalized)
+                    velocity = t.forward * startSpeed.constant,
+                    lifetime = startLifetime.constant,
+                    gravity = gravityModifier.constant
                 });
             }
         }
@@ -200,7 +138,7 @@ namespace UnityEngine
             {
                 return;
             }
-            float dt = deltaTime * simulationSpeed;
+            float dt = deltaTime;
             if (emitting)
             {
                 systemTime += dt;
@@ -210,13 +148,10 @@ namespace UnityEngine
                 }
                 else
                 {
-                    if (emissionEnabled)
-                    {
-                        emitAccumulator += Mathf.Max(0f, rateOverTime.Sample(duration > 0f ? systemTime / duration : 0f)) * dt;
-                        int n = (int)emitAccumulator;
-                        emitAccumulator -= n;
-                        Spawn(n);
-                    }
+                    emitAccumulator += Mathf.Max(0f, rateOverTime.constant) * dt;
+                    int n = (int)emitAccumulator;
+                    emitAccumulator -= n;
+                    Spawn(n);
                     if (loop && duration > 0f && systemTime >= duration)
                     {
                         systemTime -= duration;
@@ -249,9 +184,9 @@ namespace UnityEngine
                     var n = hit.normal;
                     var normalPart = n * Vector3.Dot(p.velocity, n);
                     var tangent = p.velocity - normalPart;
-                    p.velocity = (tangent - normalPart * bounce.Sample(0f)) * (1f - dampen.Sample(0f));
+                    p.velocity = tangent - normalPart * bounce.constant;
                     p.position = hit.point + n * 0.001f;
-                    p.age += p.lifetime * lifetimeLoss.Sample(0f);
+                    p.age += p.lifetime * lifetimeLoss.constant;
                     if (p.age >= p.lifetime)
                     {
                         particles.RemoveAt(i);
@@ -280,108 +215,17 @@ namespace UnityEngine
             }
         }
 
+        /// <summary>Only constants are set (from a float), so a curve is its constant.</summary>
         public struct MinMaxCurve
         {
             public MinMaxCurve(float constant)
             {
-                mode = ParticleSystemCurveMode.Constant;
                 this.constant = constant;
-                constantMin = 0f;
-                constantMax = constant;
-                curveMultiplier = 0f;
-                curve = null;
-                curveMin = null;
-                curveMax = null;
             }
 
-            public MinMaxCurve(float min, float max) : this(max)
-            {
-                mode = ParticleSystemCurveMode.TwoConstants;
-                constantMin = min;
-            }
-
-            public MinMaxCurve(float multiplier, AnimationCurve curve) : this(0f)
-            {
-                mode = ParticleSystemCurveMode.Curve;
-                curveMultiplier = multiplier;
-                this.curve = curve;
-                curveMax = curve;
-            }
-
-            public MinMaxCurve(float multiplier, AnimationCurve min, AnimationCurve max) : this(0f)
-            {
-                mode = ParticleSystemCurveMode.TwoCurves;
-                curveMultiplier = multiplier;
-                curveMin = min;
-                curveMax = max;
-                curve = max;
-            }
-
-            public ParticleSystemCurveMode mode { get; set; }
-
-            public float constant { get; set; }
-
-            public float constantMin { get; set; }
-
-            public float constantMax { get; set; }
-
-            public float curveMultiplier { get; set; }
-
-            public AnimationCurve curve { get; set; }
-
-            public AnimationCurve curveMin { get; set; }
-
-            public AnimationCurve curveMax { get; set; }
+            public float constant { get; }
 
             public static implicit operator MinMaxCurve(float constant) => new MinMaxCurve(constant);
-
-            public float Evaluate(float time) => Evaluate(time, 1f);
-
-            public float Evaluate(float time, float lerpFactor)
-            {
-                switch (mode)
-                {
-                    case ParticleSystemCurveMode.TwoConstants:
-                        return Mathf.Lerp(constantMin, constantMax, lerpFactor);
-                    case ParticleSystemCurveMode.Curve:
-                        return curve == null ? 0f : curve.Evaluate(time) * curveMultiplier;
-                    case ParticleSystemCurveMode.TwoCurves:
-                        float min = curveMin == null ? 0f : curveMin.Evaluate(time);
-                        float max = curveMax == null ? 0f : curveMax.Evaluate(time);
-                        return Mathf.Lerp(min, max, lerpFactor) * curveMultiplier;
-                    default:
-                        return constant;
-                }
-            }
-
-            internal float Sample(float time) => mode == ParticleSystemCurveMode.Constant ? constant : Evaluate(time, Random.value);
-
-            /// <summary>Unity's "...Multiplier" view: the constant, the upper constant (scaling the lower), or the curve multiplier.</summary>
-            internal float Multiplier
-            {
-                get => mode == ParticleSystemCurveMode.Constant ? constant
-                    : mode == ParticleSystemCurveMode.TwoConstants ? constantMax : curveMultiplier;
-            }
-
-            internal MinMaxCurve WithMultiplier(float value)
-            {
-                var c = this;
-                switch (mode)
-                {
-                    case ParticleSystemCurveMode.Constant:
-                        c.constant = value;
-                        c.constantMax = value;
-                        break;
-                    case ParticleSystemCurveMode.TwoConstants:
-                        c.constantMin = constantMax != 0f ? constantMin * value / constantMax : value;
-                        c.constantMax = value;
-                        break;
-                    default:
-                        c.curveMultiplier = value;
-                        break;
-                }
-                return c;
-            }
         }
 
         public struct MainModule
@@ -417,101 +261,40 @@ namespace UnityEngine
                 set => ps.startLifetime = value;
             }
 
-            public float startLifetimeMultiplier
-            {
-                get => ps.startLifetime.Multiplier;
-                set => ps.startLifetime = ps.startLifetime.WithMultiplier(value);
-            }
-
             public MinMaxCurve startSpeed
             {
                 get => ps.startSpeed;
                 set => ps.startSpeed = value;
             }
 
-            public float startSpeedMultiplier
-            {
-                get => ps.startSpeed.Multiplier;
-                set => ps.startSpeed = ps.startSpeed.WithMultiplier(value);
-            }
-
-            public bool startSize3D
-            {
-                get => ps.startSize3D;
-                set => ps.startSize3D = value;
-            }
-
-            /// <summary>The same curve as startSizeX, as in Unity.</summary>
-            public MinMaxCurve startSize
-            {
-                get => ps.startSizeX;
-                set => ps.startSizeX = value;
-            }
-
             public float startSizeMultiplier
             {
-                get => ps.startSizeX.Multiplier;
-                set => ps.startSizeX = ps.startSizeX.WithMultiplier(value);
-            }
-
-            public MinMaxCurve startSizeX
-            {
-                get => ps.startSizeX;
+                get => ps.startSizeX.constant;
                 set => ps.startSizeX = value;
             }
 
             public float startSizeXMultiplier
             {
-                get => ps.startSizeX.Multiplier;
-                set => ps.startSizeX = ps.startSizeX.WithMultiplier(value);
-            }
-
-            public MinMaxCurve startSizeY
-            {
-                get => ps.startSizeY;
-                set => ps.startSizeY = value;
+                get => ps.startSizeX.constant;
+                set => ps.startSizeX = value;
             }
 
             public float startSizeYMultiplier
             {
-                get => ps.startSizeY.Multiplier;
-                set => ps.startSizeY = ps.startSizeY.WithMultiplier(value);
-            }
-
-            public MinMaxCurve startSizeZ
-            {
-                get => ps.startSizeZ;
-                set => ps.startSizeZ = value;
+                get => ps.startSizeY.constant;
+                set => ps.startSizeY = value;
             }
 
             public float startSizeZMultiplier
             {
-                get => ps.startSizeZ.Multiplier;
-                set => ps.startSizeZ = ps.startSizeZ.WithMultiplier(value);
+                get => ps.startSizeZ.constant;
+                set => ps.startSizeZ = value;
             }
 
             public MinMaxCurve gravityModifier
             {
                 get => ps.gravityModifier;
                 set => ps.gravityModifier = value;
-            }
-
-            public float gravityModifierMultiplier
-            {
-                get => ps.gravityModifier.Multiplier;
-                set => ps.gravityModifier = ps.gravityModifier.WithMultiplier(value);
-            }
-
-            public int maxParticles
-            {
-                get => ps.maxParticles;
-                set => ps.maxParticles = Math.Max(0, value);
-            }
-
-            public float simulationSpeed
-            {
-                get => ps.simulationSpeed;
-                set => ps.simulationSpeed = value;
             }
         }
 
@@ -524,12 +307,6 @@ namespace UnityEngine
                 this.ps = ps;
             }
 
-            public bool enabled
-            {
-                get => ps.emissionEnabled;
-                set => ps.emissionEnabled = value;
-            }
-
             public MinMaxCurve rateOverTime
             {
                 get => ps.rateOverTime;
@@ -538,8 +315,8 @@ namespace UnityEngine
 
             public float rateOverTimeMultiplier
             {
-                get => ps.rateOverTime.Multiplier;
-                set => ps.rateOverTime = ps.rateOverTime.WithMultiplier(value);
+                get => ps.rateOverTime.constant;
+                set => ps.rateOverTime = value;
             }
         }
 
@@ -576,34 +353,10 @@ namespace UnityEngine
                 set => ps.bounce = value;
             }
 
-            public float bounceMultiplier
-            {
-                get => ps.bounce.Multiplier;
-                set => ps.bounce = ps.bounce.WithMultiplier(value);
-            }
-
-            public MinMaxCurve dampen
-            {
-                get => ps.dampen;
-                set => ps.dampen = value;
-            }
-
-            public float dampenMultiplier
-            {
-                get => ps.dampen.Multiplier;
-                set => ps.dampen = ps.dampen.WithMultiplier(value);
-            }
-
             public MinMaxCurve lifetimeLoss
             {
                 get => ps.lifetimeLoss;
                 set => ps.lifetimeLoss = value;
-            }
-
-            public float lifetimeLossMultiplier
-            {
-                get => ps.lifetimeLoss.Multiplier;
-                set => ps.lifetimeLoss = ps.lifetimeLoss.WithMultiplier(value);
             }
         }
     }

@@ -5,7 +5,6 @@ namespace UnityEngine
     public enum RenderMode
     {
         ScreenSpaceOverlay = 0,
-        ScreenSpaceCamera = 1,
         WorldSpace = 2
     }
 
@@ -13,10 +12,6 @@ namespace UnityEngine
     {
         [SerializeField] RenderMode m_RenderMode = RenderMode.ScreenSpaceOverlay;
         [SerializeField] Camera m_Camera;
-        [SerializeField] int m_SortingOrder;
-        [SerializeField] bool m_OverrideSorting;
-        [SerializeField] float m_ScaleFactor = 1f;
-        [SerializeField] float m_PlaneDistance = 100f;
 
         public RenderMode renderMode
         {
@@ -30,29 +25,10 @@ namespace UnityEngine
             set => m_Camera = value;
         }
 
-        public int sortingOrder
-        {
-            get => isRootCanvas || m_OverrideSorting ? m_SortingOrder : rootCanvas.sortingOrder;
-            set => m_SortingOrder = value;
-        }
+        // Nothing sets the sorting order or the scale factor: Unity's defaults.
+        public int sortingOrder => 0;
 
-        public bool overrideSorting
-        {
-            get => m_OverrideSorting;
-            set => m_OverrideSorting = value;
-        }
-
-        public float scaleFactor
-        {
-            get => m_ScaleFactor;
-            set => m_ScaleFactor = value;
-        }
-
-        public float planeDistance
-        {
-            get => m_PlaneDistance;
-            set => m_PlaneDistance = value;
-        }
+        public float scaleFactor => 1f;
 
         public bool isRootCanvas
         {
@@ -99,17 +75,8 @@ namespace UnityEngine
                 {
                     return null;
                 }
-                if (root.m_RenderMode == RenderMode.ScreenSpaceCamera)
-                {
-                    // Laid out in screen pixels like an overlay (see RectTransform).
-                    return null;
-                }
                 return root.m_Camera != null ? root.m_Camera : Camera.main;
             }
-        }
-
-        public static void ForceUpdateCanvases()
-        {
         }
     }
 }

@@ -10,12 +10,6 @@ namespace UnityEngine.UI
     {
         [SerializeField] bool m_IgnoreReversedGraphics = true;
 
-        public bool ignoreReversedGraphics
-        {
-            get => m_IgnoreReversedGraphics;
-            set => m_IgnoreReversedGraphics = value;
-        }
-
         Canvas canvas => GetComponent<Canvas>();
 
         public override Camera eventCamera
@@ -129,10 +123,7 @@ namespace UnityEngine.UI
                 module = this,
                 distance = distance,
                 depth = depth,
-                sortingOrder = sortingOrder,
-                worldPosition = world,
-                worldNormal = -rect.forward,
-                screenPosition = screen
+                sortingOrder = sortingOrder
             });
         }
     }

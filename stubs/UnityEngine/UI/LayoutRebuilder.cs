@@ -7,9 +7,5 @@ namespace UnityEngine.UI
         public static void MarkLayoutForRebuild(RectTransform rect)
         {
         }
-
-        public static void ForceRebuildLayoutImmediate(RectTransform layoutRoot)
-        {
-        }
     }
 }

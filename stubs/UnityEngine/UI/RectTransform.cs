@@ -6,12 +6,6 @@ namespace UnityEngine
 {
     public sealed class RectTransform : Transform
     {
-        public enum Axis
-        {
-            Horizontal = 0,
-            Vertical = 1
-        }
-
         Vector2 m_AnchorMin = new Vector2(0.5f, 0.5f);
         Vector2 m_AnchorMax = new Vector2(0.5f, 0.5f);
         Vector2 m_AnchoredPosition;
@@ -53,23 +47,6 @@ namespace UnityEngine
                 return m_AnchoredPosition;
             }
             set => Change(() => m_AnchoredPosition = value);
-        }
-
-        public Vector3 anchoredPosition3D
-        {
-            get
-            {
-                Sync();
-                return new Vector3(m_AnchoredPosition.x, m_AnchoredPosition.y, localPosition.z);
-            }
-            set
-            {
-                Change(() => m_AnchoredPosition = new Vector2(value.x, value.y));
-                var p = localPosition;
-                p.z = value.z;
-                localPosition = p;
-                writtenLocal = localPosition;
-            }
         }
 
         public Vector2 sizeDelta
@@ -137,17 +114,6 @@ namespace UnityEngine
                 Vector2 size = Size();
                 return new Rect(-m_Pivot.x * size.x, -m_Pivot.y * size.y, size.x, size.y);
             }
-        }
-
-        public void SetSizeWithCurrentAnchors(Axis axis, float size)
-        {
-            Change(() =>
-            {
-                int i = (int)axis;
-                Vector2 d = m_SizeDelta;
-                d[i] = size - ParentSize()[i] * (m_AnchorMax[i] - m_AnchorMin[i]);
-                m_SizeDelta = d;
-            });
         }
 
         public void GetLocalCorners(Vector3[] fourCornersArray)
@@ -344,28 +310,6 @@ namespace UnityEngine
             }
             worldPoint = ray.GetPoint(enter);
             return true;
-        }
-
-        public static bool ScreenPointToLocalPointInRectangle(RectTransform rect, Vector2 screenPoint, Camera cam, out Vector2 localPoint)
-        {
-            localPoint = Vector2.zero;
-            if (!ScreenPointToWorldPointInRectangle(rect, screenPoint, cam, out Vector3 world))
-            {
-                return false;
-            }
-            Vector3 local = rect.InverseTransformPoint(world);
-            localPoint = new Vector2(local.x, local.y);
-            return true;
-        }
-
-        public static bool RectangleContainsScreenPoint(RectTransform rect, Vector2 screenPoint)
-        {
-            return RectangleContainsScreenPoint(rect, screenPoint, null);
-        }
-
-        public static bool RectangleContainsScreenPoint(RectTransform rect, Vector2 screenPoint, Camera cam)
-        {
-            return ScreenPointToLocalPointInRectangle(rect, screenPoint, cam, out Vector2 local) && rect.rect.Contains(local);
         }
 
         public static Vector2 WorldToScreenPoint(Camera cam, Vector3 worldPoint)

@@ -10,27 +10,14 @@ namespace UnityEngine.UI
 {
     public class ScrollRect : UIBehaviour, IScrollHandler
     {
-        public enum MovementType
-        {
-            Unrestricted,
-            Elastic,
-            Clamped
-        }
-
         [Serializable]
         public class ScrollRectEvent : UnityEvent<Vector2>
         {
         }
 
         [SerializeField] RectTransform m_Content;
-        [SerializeField] RectTransform m_Viewport;
-        [SerializeField] bool m_Horizontal = true;
-        [SerializeField] bool m_Vertical = true;
-        [SerializeField] MovementType m_MovementType = MovementType.Elastic;
-        [SerializeField] float m_ScrollSensitivity = 1f;
         [SerializeField] ScrollRectEvent m_OnValueChanged = new ScrollRectEvent();
 
-        [NonSerialized] Vector2 m_Velocity;
         [NonSerialized] bool m_HasPrev;
         [NonSerialized] Vector2 m_PrevPosition;
         [NonSerialized] Vector4 m_PrevContent;
@@ -42,75 +29,27 @@ namespace UnityEngine.UI
             set => m_Content = value;
         }
 
-        public RectTransform viewport
-        {
-            get => m_Viewport;
-            set => m_Viewport = value;
-        }
-
-        public bool horizontal
-        {
-            get => m_Horizontal;
-            set => m_Horizontal = value;
-        }
-
-        public bool vertical
-        {
-            get => m_Vertical;
-            set => m_Vertical = value;
-        }
-
-        public MovementType movementType
-        {
-            get => m_MovementType;
-            set => m_MovementType = value;
-        }
-
-        public float scrollSensitivity
-        {
-            get => m_ScrollSensitivity;
-            set => m_ScrollSensitivity = value;
-        }
-
-        public Vector2 velocity
-        {
-            get => m_Velocity;
-            set => m_Velocity = value;
-        }
-
         public ScrollRectEvent onValueChanged
         {
             get => m_OnValueChanged;
-            set => m_OnValueChanged = value;
         }
 
-        protected RectTransform viewRect => m_Viewport != null ? m_Viewport : transform as RectTransform;
+        protected RectTransform viewRect => transform as RectTransform;
 
         public Vector2 normalizedPosition
         {
             get => new Vector2(horizontalNormalizedPosition, verticalNormalizedPosition);
-            set
-            {
-                SetNormalizedPosition(value.x, 0);
-                SetNormalizedPosition(value.y, 1);
-            }
         }
 
         public float horizontalNormalizedPosition
         {
             get => GetNormalizedPosition(0);
-            set => SetNormalizedPosition(value, 0);
         }
 
         public float verticalNormalizedPosition
         {
             get => GetNormalizedPosition(1);
             set => SetNormalizedPosition(value, 1);
-        }
-
-        public virtual void StopMovement()
-        {
-            m_Velocity = Vector2.zero;
         }
 
         public virtual void OnScroll(PointerEventData data)
@@ -122,23 +61,7 @@ namespace UnityEngine.UI
             Vector2 delta = data.scrollDelta;
             // Wheel up shows what is above: the content moves down.
             delta.y *= -1f;
-            if (m_Vertical && !m_Horizontal)
-            {
-                if (Mathf.Abs(delta.x) > Mathf.Abs(delta.y))
-                {
-                    delta.y = delta.x;
-                }
-                delta.x = 0f;
-            }
-            if (m_Horizontal && !m_Vertical)
-            {
-                if (Mathf.Abs(delta.y) > Mathf.Abs(delta.x))
-                {
-                    delta.x = delta.y;
-                }
-                delta.y = 0f;
-            }
-            m_Content.anchoredPosition += delta * m_ScrollSensitivity;
+            m_Content.anchoredPosition += delta;
             Restrict();
         }
 
@@ -165,20 +88,12 @@ namespace UnityEngine.UI
         /// lies within it).</summary>
         void Restrict()
         {
-            if (m_MovementType == MovementType.Unrestricted || m_Content == null)
+            if (m_Content == null)
             {
                 return;
             }
             Bounds(out Vector4 c, out Vector4 v);
-            var offset = Vector2.zero;
-            if (m_Horizontal)
-            {
-                offset.x = Offset(c.x, c.z, v.x, v.z);
-            }
-            if (m_Vertical)
-            {
-                offset.y = Offset(c.y, c.w, v.y, v.w);
-            }
+            var offset = new Vector2(Offset(c.x, c.z, v.x, v.z), Offset(c.y, c.w, v.y, v.w));
             if (offset != Vector2.zero)
             {
                 m_Content.anchoredPosition += offset;

@@ -54,10 +54,5 @@ namespace UnityEngine.EventSystems
             raycasters.Remove(this);
             base.OnDisable();
         }
-
-        public override string ToString()
-        {
-            return "Name: " + gameObject + "\neventCamera: " + eventCamera + "\nsortOrderPriority: " + sortOrderPriority;
-        }
     }
 }

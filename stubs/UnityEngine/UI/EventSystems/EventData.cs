@@ -6,42 +6,12 @@ namespace UnityEngine.EventSystems
 {
     public abstract class AbstractEventData
     {
-        protected bool m_Used;
-
-        public virtual void Reset()
-        {
-            m_Used = false;
-        }
-
-        public virtual void Use()
-        {
-            m_Used = true;
-        }
-
-        public virtual bool used => m_Used;
     }
 
     public class BaseEventData : AbstractEventData
     {
-        readonly EventSystem m_EventSystem;
-
         public BaseEventData(EventSystem eventSystem)
         {
-            m_EventSystem = eventSystem;
-        }
-
-        public BaseInputModule currentInputModule => m_EventSystem != null ? m_EventSystem.currentInputModule : null;
-
-        public GameObject selectedObject
-        {
-            get => m_EventSystem != null ? m_EventSystem.currentSelectedGameObject : null;
-            set
-            {
-                if (m_EventSystem != null)
-                {
-                    m_EventSystem.SetSelectedGameObject(value, this);
-                }
-            }
         }
     }
 
@@ -49,17 +19,7 @@ namespace UnityEngine.EventSystems
     {
         public enum InputButton
         {
-            Left = 0,
-            Right = 1,
-            Middle = 2
-        }
-
-        public enum FramePressState
-        {
-            Pressed,
-            Released,
-            PressedAndReleased,
-            NotChanged
+            Left = 0
         }
 
         GameObject m_PointerPress;
@@ -125,24 +85,9 @@ namespace UnityEngine.EventSystems
             }
         }
 
-        public Camera enterEventCamera => pointerCurrentRaycast.module == null ? null : pointerCurrentRaycast.module.eventCamera;
-
-        public Camera pressEventCamera => pointerPressRaycast.module == null ? null : pointerPressRaycast.module.eventCamera;
-
         public bool IsPointerMoving()
         {
             return delta.sqrMagnitude > 0f;
-        }
-
-        public bool IsScrolling()
-        {
-            return scrollDelta.sqrMagnitude > 0f;
-        }
-
-        public override string ToString()
-        {
-            return "<b>Position</b>: " + position + "\n<b>pointerEnter</b>: " + pointerEnter + "\n<b>pointerPress</b>: " + pointerPress
-                + "\n<b>pointerCurrentRaycast</b>: " + pointerCurrentRaycast;
         }
     }
 
@@ -160,23 +105,6 @@ namespace UnityEngine.EventSystems
         public float distance;
         public float index;
         public int depth;
-        public int sortingLayer;
         public int sortingOrder;
-        public Vector3 worldPosition;
-        public Vector3 worldNormal;
-        public Vector2 screenPosition;
-        public int displayIndex;
-
-        public bool isValid => module != null && gameObject != null;
-
-        public void Clear()
-        {
-            this = default(RaycastResult);
-        }
-
-        public override string ToString()
-        {
-            return isValid ? "Name: " + gameObject + "\nmodule: " + module + "\ndistance: " + distance + "\ndepth: " + depth : "";
-        }
     }
 }

@@ -9,13 +9,9 @@ namespace UnityEngine.EventSystems
     {
         static readonly List<EventSystem> systems = new List<EventSystem>();
 
-        [SerializeField] GameObject m_FirstSelected;
-        [SerializeField] bool m_sendNavigationEvents = true;
         [SerializeField] int m_DragThreshold = 10;
 
         [System.NonSerialized] BaseInputModule m_CurrentInputModule;
-        [System.NonSerialized] GameObject m_CurrentSelected;
-        [System.NonSerialized] bool m_SelectionGuard;
         [System.NonSerialized] PointerEventData m_Mouse;
         [System.NonSerialized] List<RaycastResult> m_RaycastResults = new List<RaycastResult>();
 
@@ -26,33 +22,6 @@ namespace UnityEngine.EventSystems
                 systems.RemoveAll(s => s == null);
                 return systems.Count > 0 ? systems[0] : null;
             }
-            set
-            {
-                int index = systems.IndexOf(value);
-                if (index >= 0)
-                {
-                    systems.RemoveAt(index);
-                    systems.Insert(0, value);
-                }
-            }
-        }
-
-        public bool sendNavigationEvents
-        {
-            get => m_sendNavigationEvents;
-            set => m_sendNavigationEvents = value;
-        }
-
-        public int pixelDragThreshold
-        {
-            get => m_DragThreshold;
-            set => m_DragThreshold = value;
-        }
-
-        public GameObject firstSelectedGameObject
-        {
-            get => m_FirstSelected;
-            set => m_FirstSelected = value;
         }
 
         public BaseInputModule currentInputModule
@@ -66,10 +35,6 @@ namespace UnityEngine.EventSystems
                 return m_CurrentInputModule;
             }
         }
-
-        public GameObject currentSelectedGameObject => m_CurrentSelected;
-
-        public bool alreadySelecting => m_SelectionGuard;
 
         protected override void OnEnable()
         {
@@ -96,28 +61,6 @@ namespace UnityEngine.EventSystems
                 }
             }
             return null;
-        }
-
-        public void SetSelectedGameObject(GameObject selected)
-        {
-            SetSelectedGameObject(selected, new BaseEventData(this));
-        }
-
-        public void SetSelectedGameObject(GameObject selected, BaseEventData pointer)
-        {
-            if (m_SelectionGuard)
-            {
-                Debug.LogError("Attempting to select " + selected + " while already selecting an object.");
-                return;
-            }
-            m_SelectionGuard = true;
-            if (selected != m_CurrentSelected)
-            {
-                ExecuteEvents.Execute(m_CurrentSelected, pointer, ExecuteEvents.deselectHandler);
-                m_CurrentSelected = selected;
-                ExecuteEvents.Execute(m_CurrentSelected, pointer, ExecuteEvents.selectHandler);
-            }
-            m_SelectionGuard = false;
         }
 
         public void RaycastAll(PointerEventData eventData, List<RaycastResult> raycastResults)
@@ -160,16 +103,6 @@ namespace UnityEngine.EventSystems
             return a.index.CompareTo(b.index);
         }
 
-        public bool IsPointerOverGameObject()
-        {
-            return IsPointerOverGameObject(PointerInputModule.kMouseLeftId);
-        }
-
-        public bool IsPointerOverGameObject(int pointerId)
-        {
-            return m_Mouse != null && m_Mouse.pointerEnter != null;
-        }
-
         PointerEventData MousePointer()
         {
             if (m_Mouse == null)
@@ -203,24 +136,18 @@ namespace UnityEngine.EventSystems
 
             bool first = m_Mouse == null;
             var data = MousePointer();
-            data.Reset();
             data.delta = first ? Vector2.zero : position - data.position;
             data.position = position;
             data.scrollDelta = scroll;
             data.button = PointerEventData.InputButton.Left;
             RaycastAll(data, m_RaycastResults);
             var hit = m_RaycastResults.Count > 0 ? m_RaycastResults[0] : default(RaycastResult);
-            hit.screenPosition = position;
             data.pointerCurrentRaycast = hit;
             m_RaycastResults.Clear();
 
-            var state = pressed && released ? PointerEventData.FramePressState.PressedAndReleased
-                : pressed ? PointerEventData.FramePressState.Pressed
-                : released ? PointerEventData.FramePressState.Released
-                : PointerEventData.FramePressState.NotChanged;
             if (module != null)
             {
-                module.m_MouseState.SetButtonState(PointerEventData.InputButton.Left, state, data);
+                module.m_MouseState.SetButtonState(PointerEventData.InputButton.Left, data);
             }
 
             GameObject over = hit.gameObject;
@@ -252,12 +179,6 @@ namespace UnityEngine.EventSystems
             data.useDragThreshold = true;
             data.pressPosition = data.position;
             data.pointerPressRaycast = data.pointerCurrentRaycast;
-
-            // A press outside the selected object's handler clears the selection.
-            if (system != null && ExecuteEvents.GetEventHandler<ISelectHandler>(over) != system.currentSelectedGameObject)
-            {
-                system.SetSelectedGameObject(null, data);
-            }
 
             var pressed = ExecuteEvents.ExecuteHierarchy(over, data, ExecuteEvents.pointerDownHandler);
             var click = ExecuteEvents.GetEventHandler<IPointerClickHandler>(over);
@@ -398,7 +319,6 @@ namespace UnityEngine.EventSystems
             }
             var system = current;
             var data = system != null ? system.MousePointer() : new PointerEventData(null) { pointerId = PointerInputModule.kMouseLeftId };
-            data.Reset();
             data.button = PointerEventData.InputButton.Left;
             var canvas = target.GetComponentInParent<Canvas>();
             BaseRaycaster raycaster = canvas != null ? canvas.GetComponentInParent<BaseRaycaster>() : null;
@@ -408,9 +328,7 @@ namespace UnityEngine.EventSystems
             data.pointerCurrentRaycast = new RaycastResult
             {
                 gameObject = target,
-                module = raycaster,
-                screenPosition = screen,
-                worldPosition = target.transform.position
+                module = raycaster
             };
             HandlePointerExitAndEnter(data, target);
             Press(system, data, target);

@@ -60,21 +60,6 @@ namespace UnityEngine.EventSystems
         void OnScroll(PointerEventData eventData);
     }
 
-    public interface ISelectHandler : IEventSystemHandler
-    {
-        void OnSelect(BaseEventData eventData);
-    }
-
-    public interface IDeselectHandler : IEventSystemHandler
-    {
-        void OnDeselect(BaseEventData eventData);
-    }
-
-    public interface ISubmitHandler : IEventSystemHandler
-    {
-        void OnSubmit(BaseEventData eventData);
-    }
-
     public static class ExecuteEvents
     {
         public delegate void EventFunction<T1>(T1 handler, BaseEventData eventData);
@@ -117,12 +102,6 @@ namespace UnityEngine.EventSystems
 
         public static EventFunction<IScrollHandler> scrollHandler { get; } =
             (h, d) => h.OnScroll(ValidateEventData<PointerEventData>(d));
-
-        public static EventFunction<ISelectHandler> selectHandler { get; } = (h, d) => h.OnSelect(d);
-
-        public static EventFunction<IDeselectHandler> deselectHandler { get; } = (h, d) => h.OnDeselect(d);
-
-        public static EventFunction<ISubmitHandler> submitHandler { get; } = (h, d) => h.OnSubmit(d);
 
         static List<T> Handlers<T>(GameObject go) where T : IEventSystemHandler
         {

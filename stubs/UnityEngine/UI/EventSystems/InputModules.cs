@@ -7,8 +7,6 @@ namespace UnityEngine.EventSystems
 {
     public class BaseInput : UIBehaviour
     {
-        public virtual bool mousePresent => Input.mousePresent;
-
         public virtual Vector2 mousePosition => Input.mousePosition;
 
         public virtual Vector2 mouseScrollDelta => Input.mouseScrollDelta;
@@ -33,8 +31,6 @@ namespace UnityEngine.EventSystems
     {
         BaseInput m_DefaultInput;
         [SerializeField] BaseInput m_InputOverride;
-
-        protected EventSystem eventSystem => GetComponent<EventSystem>();
 
         public BaseInput input
         {
@@ -62,10 +58,6 @@ namespace UnityEngine.EventSystems
             set => m_InputOverride = value;
         }
 
-        public virtual void Process()
-        {
-        }
-
         public virtual void UpdateModule()
         {
         }
@@ -79,26 +71,13 @@ namespace UnityEngine.EventSystems
     public abstract class PointerInputModule : BaseInputModule
     {
         public const int kMouseLeftId = -1;
-        public const int kMouseRightId = -2;
-        public const int kMouseMiddleId = -3;
 
         /// <summary>The mouse buttons' state as of the last frame the EventSystem processed.</summary>
         public readonly MouseState m_MouseState = new MouseState();
 
         public class MouseButtonEventData
         {
-            public PointerEventData.FramePressState buttonState;
             public PointerEventData buttonData;
-
-            public bool PressedThisFrame()
-            {
-                return buttonState == PointerEventData.FramePressState.Pressed || buttonState == PointerEventData.FramePressState.PressedAndReleased;
-            }
-
-            public bool ReleasedThisFrame()
-            {
-                return buttonState == PointerEventData.FramePressState.Released || buttonState == PointerEventData.FramePressState.PressedAndReleased;
-            }
         }
 
         public class ButtonState
@@ -111,16 +90,6 @@ namespace UnityEngine.EventSystems
         {
             readonly List<ButtonState> trackedButtons = new List<ButtonState>();
 
-            public bool AnyPressesThisFrame()
-            {
-                return trackedButtons.Exists(b => b.eventData.PressedThisFrame());
-            }
-
-            public bool AnyReleasesThisFrame()
-            {
-                return trackedButtons.Exists(b => b.eventData.ReleasedThisFrame());
-            }
-
             public ButtonState GetButtonState(PointerEventData.InputButton button)
             {
                 var state = trackedButtons.Find(b => b.button == button);
@@ -132,10 +101,9 @@ namespace UnityEngine.EventSystems
                 return state;
             }
 
-            public void SetButtonState(PointerEventData.InputButton button, PointerEventData.FramePressState stateForMouseButton, PointerEventData data)
+            public void SetButtonState(PointerEventData.InputButton button, PointerEventData data)
             {
                 var state = GetButtonState(button);
-                state.eventData.buttonState = stateForMouseButton;
                 state.eventData.buttonData = data;
             }
         }
