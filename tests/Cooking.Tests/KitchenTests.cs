@@ -115,6 +115,14 @@ namespace Cooking.Tests
             interaction.allBlocker.Unset(interaction);
             Run("frames 1");
             Assert.True(WorldClickManager.Instance.IsActivated);
+
+            // While food is carried, the world clicks, the bottles and the trays are off.
+            PointAt(Object.FindObjectsOfType<FoodController>().First(f => f.name == "Garlic").transform.position);
+            Run("wait 0.2", "press Pick", "release Pick", "frames 1");
+            Assert.True(interaction.FoodMovingManager.IsDragging);
+            Assert.False(WorldClickManager.Instance.IsActivated);
+            Assert.False(Find<Seasoning.SeasoningBoxManager>().IsActivated);
+            Assert.False(Find<FoodPlacerMovingManager>().isActivated);
         }
 
         [Fact]
