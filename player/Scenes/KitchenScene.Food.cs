@@ -224,7 +224,7 @@ namespace GamePlayer
             return (placer, target);
         }
 
-        static FoodController MakeFood(string tag, Vector3 size, Transform parent)
+        internal static FoodController MakeFood(string tag, Vector3 size, Transform parent)
         {
             var config = ScriptableObject.CreateInstance<FoodConfig>();
             config.name = tag;
