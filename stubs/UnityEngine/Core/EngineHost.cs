@@ -160,19 +160,19 @@ namespace UnityEngine
             }
             else
             {
-                foreach (var go in list)
+                DeactivateAll(list);
+            }
+        }
+
+        /// <summary>Stops the coroutines of each script and sends OnDisable, as a deactivation does.</summary>
+        static void DeactivateAll(List<GameObject> list)
+        {
+            foreach (var go in list)
+            {
+                foreach (var c in go.components.ToArray())
                 {
-                    foreach (var c in go.components.ToArray())
-                    {
-                        if (c is MonoBehaviour mb)
-                        {
-                            foreach (var co in mb.coroutines.ToArray())
-                            {
-                                co.Stop();
-                            }
-                        }
-                        Deactivate(c);
-                    }
+                    (c as MonoBehaviour)?.StopAllCoroutines();
+                    Deactivate(c);
                 }
             }
         }
@@ -192,20 +192,7 @@ namespace UnityEngine
             {
                 var list = new List<GameObject>();
                 Collect(go, list);
-                foreach (var g in list)
-                {
-                    foreach (var c in g.components.ToArray())
-                    {
-                        if (c is MonoBehaviour mb)
-                        {
-                            foreach (var co in mb.coroutines.ToArray())
-                            {
-                                co.Stop();
-                            }
-                        }
-                        Deactivate(c);
-                    }
-                }
+                DeactivateAll(list);
                 foreach (var g in list)
                 {
                     foreach (var c in g.components.ToArray())
