@@ -40,7 +40,7 @@ namespace GamePlayer
                     Input.SetKey(Enum.Parse<KeyCode>(arg, true), false);
                     break;
                 case "mouse":
-                    Input.SetMousePosition(new Vector2(F(args[0]), F(args[1])));
+                    output = Mouse(arg, args);
                     break;
                 case "press":
                     ReInput.SetButton(Action(arg), true);
@@ -76,6 +76,25 @@ namespace GamePlayer
                 throw new ArgumentException("no such action: " + nameOrId);
             }
             return id;
+        }
+
+        /// <summary>Moves the mouse to screen pixels, or onto the named active object as the main camera sees it.</summary>
+        static string Mouse(string arg, string[] args)
+        {
+            if (args.Length == 2 && float.TryParse(args[0], NumberStyles.Float, CultureInfo.InvariantCulture, out float x)
+                && float.TryParse(args[1], NumberStyles.Float, CultureInfo.InvariantCulture, out float y))
+            {
+                Input.SetMousePosition(new Vector2(x, y));
+                return null;
+            }
+            var target = GameObject.Find(arg);
+            if (target == null)
+            {
+                return "no active object named " + arg;
+            }
+            var p = Camera.main.WorldToScreenPoint(target.transform.position);
+            Input.SetMousePosition(new Vector2(p.x, p.y));
+            return null;
         }
 
         static string Click(string name)

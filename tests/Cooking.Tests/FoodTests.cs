@@ -32,7 +32,7 @@ namespace Cooking.Tests
 
         void EnterCuttingView()
         {
-            PointAt(GameObject.Find("CuttingBoard").transform.position);
+            PointAt("CuttingBoard");
             Run("wait 0.2", "press Pick", "release Pick", "wait 0.2");
             Assert.Equal("CuttingView", ViewsManager.Instance.CurrentView.name);
         }
@@ -129,7 +129,7 @@ namespace Cooking.Tests
             var start = beef.transform.position;
             PointAt(start);
             Run("wait 0.1", "press Pick", "release Pick");
-            PointAt(GameObject.Find("CuttingBoard").transform.position);
+            PointAt("CuttingBoard");
             Run("wait 0.2");
             Assert.NotEqual(start, beef.transform.position);
 
@@ -208,7 +208,7 @@ namespace Cooking.Tests
             var garlic = Foods("Garlic")[0];
             PointAt(beef.transform.position);
             Run("wait 0.1", "press Pick", "release Pick");
-            PointAt(GameObject.Find("CuttingBoard").transform.position);
+            PointAt("CuttingBoard");
             Run("wait 0.1", "press Pick", "release Pick", "frames 2");
             Assert.Same(Placer("CuttingBoard"), beef.currentPlacer);
 
@@ -236,7 +236,7 @@ namespace Cooking.Tests
             var beef = Foods("Beef")[0];
             PointAt(beef.transform.position);
             Run("wait 0.1", "press Pick", "release Pick");
-            PointAt(GameObject.Find("CuttingBoard").transform.position);
+            PointAt("CuttingBoard");
             Run("wait 0.2");
             var group = beef.transform.parent;
 

@@ -44,13 +44,16 @@ namespace Cooking.Tests
             Run(FormattableString.Invariant($"mouse {p.x} {p.y}"));
         }
 
+        /// <summary>Moves the mouse onto the named active object, as a user does.</summary>
+        protected void PointAt(string name) => Run("mouse " + name);
+
         /// <summary>
         /// Looks into the fridge and back: until a level's first visit there the fridge view keeps
         /// food, bottles and trays blocked.
         /// </summary>
         protected void VisitFridge()
         {
-            PointAt(GameObject.Find("FridgeDoor").transform.position);
+            PointAt("FridgeDoor");
             Run("wait 0.2", "press Pick", "release Pick", "frames 2", "press Unfocus", "release Unfocus", "frames 2");
         }
 

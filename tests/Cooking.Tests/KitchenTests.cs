@@ -36,11 +36,20 @@ namespace Cooking.Tests
         }
 
         [Fact]
+        public void MouseOntoANamedObjectShowsItsHint()
+        {
+            Boot("Title");
+            Run("click StartButton", "wait 2", "mouse FridgeDoor", "wait 0.3");
+            Assert.Contains("text: LeftText \"Look\"", Run("show"));
+            Assert.Equal("no active object named Nothing", Run("mouse Nothing"));
+        }
+
+        [Fact]
         public void WorldButtonHighlightsEntersItsViewAndBackReturns()
         {
             Boot("Kitchen");
             var tree = GameObject.Find("Tree");
-            PointAt(tree.transform.position);
+            PointAt("Tree");
             Run("wait 0.2");
             Assert.True(tree.GetComponent<OutlineComponent>().enabled);
             Assert.Equal("Look", HudText(OperationButton.Left));
@@ -253,7 +262,7 @@ namespace Cooking.Tests
         public void RecipePaperOpensItsViewAndTrailerHidesTheCursor()
         {
             Boot("Kitchen");
-            PointAt(GameObject.Find("RecipePaper").transform.position);
+            PointAt("RecipePaper");
             Run("wait 0.2");
             Assert.Equal("Read", HudText(OperationButton.Left));
             Run("press Pick", "release Pick");

@@ -20,7 +20,7 @@ namespace Cooking.Tests
 
         void Click(string name)
         {
-            PointAt(GameObject.Find(name).transform.position);
+            PointAt(name);
             Run("wait 0.2", "press Pick", "release Pick", "frames 2");
         }
 
