@@ -24,8 +24,8 @@ namespace GamePlayer
         static readonly (string tag, Vector3 size)[] Ingredients =
         {
             (Tags.Beef, new Vector3(0.08f, 0.03f, 0.06f)),
-            (Tags.GreenPepper, new Vector3(0.05f, 0.04f, 0.08f)),
-            (Tags.RedPepper, new Vector3(0.05f, 0.04f, 0.08f)),
+            (Tags.GreenPepper, new Vector3(0.04f, 0.04f, 0.08f)),
+            (Tags.RedPepper, new Vector3(0.04f, 0.04f, 0.08f)),
             (Tags.Garlic, new Vector3(0.025f, 0.025f, 0.025f)),
             (Tags.LargeScallion, new Vector3(0.03f, 0.03f, 0.2f)),
         };
@@ -229,6 +229,9 @@ namespace GamePlayer
             var config = ScriptableObject.CreateInstance<FoodConfig>();
             config.name = tag;
             config.localizedName = "Food/" + tag;
+            // As the ingredients' assets: food ripens at frying heat, and the peppers are hot.
+            config.ripeSpeedAtTemp = AnimationCurve.Linear(20, 0, 200, 1);
+            config.spicyPerSize = tag == Tags.RedPepper ? 2 : tag == Tags.GreenPepper ? 0.5f : 0;
             var sfx = "event:/Foods/" + (tag.EndsWith("Pepper") ? "Pepper" : tag) + "/";
             config.cutSfx = sfx + "Cut";
             config.pickSfx = sfx + "PickUp";

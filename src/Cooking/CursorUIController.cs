@@ -342,8 +342,8 @@ namespace Cooking{
 
             interactables.Remove(buttonType);
             // Leaving the Left target cancels a pending press, so release does not fire on an
-            // object no longer under the cursor.
-            if(isExist.buttonType == 0 && leftButtonState.IsNow(ButtonState.Down)){
+            // object no longer under the cursor, and ends the hover that it held.
+            if(isExist.buttonType == 0 && (leftButtonState.IsNow(ButtonState.Down) || leftButtonState.IsNow(ButtonState.Hover))){
                 leftButtonState.ChangeState(ButtonState.Normal);
             }
             

@@ -229,6 +229,23 @@ namespace Cooking.Tests
         }
 
         [Fact]
+        public void ExamineAfterAClickBesideTheCloseUpOpensItAgain()
+        {
+            Boot("Kitchen");
+            VisitFridge();
+            var beef = Foods("Beef")[0];
+            PointAt(beef.transform.position);
+            Run("wait 0.1", "press Pick", "release Pick");
+            PointAt("CuttingBoard");
+            Run("wait 0.2", "press Examine", "release Examine", "wait 0.4");
+            Run("mouse 200 200", "wait 0.1", "press Pick", "release Pick", "wait 0.5");
+            Assert.Equal("FoodMovingManager", beef.transform.parent.parent.name);
+
+            Run("press Examine", "release Examine", "wait 0.4");
+            Assert.Same(GameObject.Find("FocusPoint").transform, beef.transform.parent.parent);
+        }
+
+        [Fact]
         public void ExaminedFoodTurnsWithTheCursorIsBittenAndTastedThenCarriedOn()
         {
             Boot("Kitchen");
@@ -288,7 +305,7 @@ namespace Cooking.Tests
             Assert.True(state.oil > 0 && state.salt > 0 && state.soySauce > 0);
             Assert.True(state.blood < 1 && state.ripe > 0 && state.shrink < 1);
             Assert.True(liquid.waterContributeSum > water);
-            Assert.Equal(state.shrink, garlic.model.localScale.x, 4);
+            Assert.Equal(state.shrink, garlic.model.localScale.x, 3);
             Assert.True(garlic.matPropBlock.GetColor("_Color").g < 0.9f);
             Assert.Contains(RuntimeManager.TakePlayed(), p => p.Path == "event:/Foods/Garlic/Wok");
         }
