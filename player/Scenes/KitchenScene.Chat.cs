@@ -49,6 +49,7 @@ namespace GamePlayer
             var reply = ChatButton("ReplyButton", actions, new Vector2(-60, 55), new Vector2(220, 40), null, "PhoneUI/Reply");
             var icon = Common.Rect("ReplyIcon", reply.transform, new Vector2(90, 0), new Vector2(20, 20)).gameObject;
             var emoji = ChatButton("EmojiButton", actions, new Vector2(140, 55), new Vector2(60, 40), "☺", null);
+            app.Set("cameraButton", ChatButton("CameraButton", actions, new Vector2(80, 55), new Vector2(50, 40), "📷", null));
             var options = Common.Rect("Options", actions, new Vector2(0, -20), new Vector2(360, 110));
             var optionButtons = new List<Button>();
             for (int i = 0; i < 3; i++)

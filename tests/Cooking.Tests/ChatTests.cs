@@ -68,7 +68,7 @@ namespace Cooking.Tests
             Assert.False(Nainai.isCookingFinished);
             Nainai.OnHalfServed();
             Run("wait 6.5");
-            Assert.Equal("MessageLeft: It smells good from here!", Chat().Last());
+            Assert.Equal("MessageLeft: Ring the bell to serve it. When I have eaten, send me a photo of the dish.", Chat().Last());
             Assert.True(Nainai.isCookingFinished);
             Assert.False(Nainai.isTalkingFinished);
         }
@@ -104,7 +104,7 @@ namespace Cooking.Tests
             var photo = Rows().Last(r => r.name.StartsWith("MessageRight"));
             Assert.True(photo.Find("Photo").gameObject.activeSelf);
             Assert.Equal("MessageLeft: Is that the tree by the window? Your grandpa planted it.", Chat().Last());
-            Assert.True(Nainai.isTalkingFinished);
+            Assert.False(Nainai.isTalkingFinished);
 
             LocalizationManager.CurrentLanguageCode = "zh-CN";
             Random.InitState(1);

@@ -2,6 +2,7 @@ using System;
 using System.Collections;
 using Cooking.Phone;
 using UnityEngine;
+using UnityEngine.UI;
 using Yarn.Unity;
 
 namespace Cooking.MobileSim
@@ -9,7 +10,7 @@ namespace Cooking.MobileSim
     /// <summary>
     /// The chat with Nainai, the phone's home screen (the other apps open over it). Dialogue
     /// nodes run into it; her messages arrive after a typing pause and raise onReceiveNewMessage;
-    /// the player's answers, photos and emoji are shown as own messages and passed to
+    /// the player's answers, photos (from its camera button) and emoji are shown as own messages and passed to
     /// GameManager.Events.
     /// </summary>
     public class MessageApp : BaseApp
@@ -17,6 +18,8 @@ namespace Cooking.MobileSim
         [SerializeField] protected MessagesUI messagesUI;
         [SerializeField] protected DialogueRunner dialogueRunner;
         [SerializeField] protected PhoneAPI phoneAPI;
+        // Opens the camera from the chat; a photo taken is sent to Nainai.
+        [SerializeField] protected Button cameraButton;
         [SerializeField] protected float typingDuration = 1f;
 
         /// <summary>
@@ -32,6 +35,7 @@ namespace Cooking.MobileSim
             base.Awake();
             IsActivated = true;
             messagesUI.onSelectEmoji += HandleSelectEmoji;
+            cameraButton.onClick.AddListener(() => SendPhoto(null, true));
         }
 
         /// <summary>

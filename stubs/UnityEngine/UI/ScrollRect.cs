@@ -126,7 +126,7 @@ namespace UnityEngine.UI
             float viewMin = v[axis], viewSize = v[axis + 2] - v[axis];
             if (contentSize <= viewSize || Mathf.Approximately(contentSize, viewSize))
             {
-                return viewMin > contentMin ? 1f : 0f;
+                return viewMin - contentMin > 0.001f ? 1f : 0f;
             }
             return (viewMin - contentMin) / (contentSize - viewSize);
         }
