@@ -61,6 +61,8 @@ namespace Cooking.Tests
             Assert.False(GameObject.Find("Option2"));
             Run("click Option1", "wait 1.5");
             Assert.Equal(new[] { "MessageRight: I know what to make.", "MessageLeft: Good. Show me when it is done." }, Chat().TakeLast(2));
+            Assert.False(GameObject.Find("NewMessageButton"));
+            Assert.InRange(Scroll.verticalNormalizedPosition, 0, 0.001f);
 
             GameManager.Events.onCloseFridge();
             Run("wait 1.5");
