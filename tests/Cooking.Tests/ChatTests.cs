@@ -29,7 +29,6 @@ namespace Cooking.Tests
         /// <summary>Brings up the folded phone and picks it up to read, as the player does.</summary>
         void Watch()
         {
-            MonoSingleton<PhoneController>.Instance.RevealPhone();
             Run("wait 0.3", "mouse 1488 162", "wait 0.3", "press Pick", "release Pick", "wait 0.5");
         }
 

@@ -25,10 +25,9 @@ namespace Cooking.Tests
         static PhoneState State => ((StateMachine<PhoneState>)Phone.Get("phoneState")).CurrentStateID;
         static bool ScreenOn => ((Canvas)OS.Get("screenCanvas")).enabled;
 
-        /// <summary>Reveals the folded phone and picks it up to watch, as the player does.</summary>
+        /// <summary>Picks the folded phone up to watch, as the player does.</summary>
         void Watch()
         {
-            Phone.RevealPhone();
             Run("wait 0.3", OnFoldedPhone, "wait 0.3", "press Pick", "release Pick", "wait 0.5");
             Assert.Equal(PhoneState.Watching, State);
         }
@@ -37,9 +36,6 @@ namespace Cooking.Tests
         public void PhoneFoldsInItsViewsRisesUnderTheCursorAndIsWatched()
         {
             Boot("Kitchen");
-            Assert.Equal(PhoneState.Hiding, State);
-            Assert.False(ScreenOn);
-            Phone.RevealPhone();
             Run("axis CameraX 1", "wait 0.3");
             Assert.Equal(PhoneState.Folding, State);
             Assert.True(Phone.transform.localPosition.x < -0.01f);
@@ -103,7 +99,6 @@ namespace Cooking.Tests
         public void VibratingShakesTheHand()
         {
             Boot("Kitchen");
-            Phone.RevealPhone();
             Run("wait 1");
             var hand = GameObject.Find("PhoneHand").transform;
             var rest = hand.localPosition;
@@ -120,7 +115,6 @@ namespace Cooking.Tests
         public void TheOSLocksWhenFoldedCountsUnreadMessagesAndFollowsTheOpenApp()
         {
             Boot("Kitchen");
-            Phone.RevealPhone();
             Run("wait 0.3");
             Assert.True(ScreenOn);
             Assert.True(OS.IsPhoneState(PhoneOSState.Sleep));

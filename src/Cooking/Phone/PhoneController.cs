@@ -129,8 +129,9 @@ namespace Cooking.Phone
         private void Start()
         {
             // Start, not Awake, picks the first state, so the OS and views have run Awake before
-            // Hiding_Enter touches them.
+            // Hiding_Enter touches them; then it follows a view entered by an earlier Start.
             phoneState.Start(PhoneState.Hiding);
+            HandleViewChange(false);
         }
 
         private void OnEnable()
