@@ -17,8 +17,9 @@ namespace GamePlayer
 
         /// <summary>
         /// The phone in the hand below the camera: folded at the lower right, raised right of the
-        /// middle to watch (its holding container points from the one pose to the other), its OS
-        /// on a world-space screen; and the printer that sticks photos on the fridge.
+        /// middle to watch (its holding container points from the one pose to the other, mostly
+        /// at the camera, so a hover lifts the phone under the cursor), its OS on a world-space
+        /// screen; and the printer that sticks photos on the fridge.
         /// </summary>
         static partial void Phone()
         {
@@ -29,9 +30,9 @@ namespace GamePlayer
             phoneAPI = ScriptableObject.CreateInstance<PhoneAPI>();
 
             var hand = Wire.Object("PhoneHand", mainCamera.transform).transform;
-            hand.localPosition = new Vector3(0.05f, 0.045f, 0.6f);
+            hand.localPosition = new Vector3(0, -0.025f, 0.35f);
             var holding = Wire.Object("PhoneHolding", hand).transform;
-            holding.localRotation = Quaternion.LookRotation(new Vector3(-0.2f, 0.9f, 0.39f));
+            holding.localRotation = Quaternion.LookRotation(new Vector3(-0.2f, 0.9f, -1f));
             var phone = Wire.Object("Phone", holding);
             // The body faces the camera whatever way the holding container points.
             var body = Wire.Object("PhoneBody", phone.transform).transform;

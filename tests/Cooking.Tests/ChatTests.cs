@@ -29,7 +29,7 @@ namespace Cooking.Tests
         /// <summary>Brings up the folded phone and picks it up to read, as the player does.</summary>
         void Watch()
         {
-            Run("wait 0.3", "mouse 1488 162", "wait 0.3", "press Pick", "release Pick", "wait 0.5");
+            Run("wait 0.3", "mouse Phone", "wait 0.3", "press Pick", "release Pick", "wait 0.5");
         }
 
         /// <summary>Sends a photo as the serving button does: the camera opens, shoot, send.</summary>

@@ -115,7 +115,7 @@ namespace Cooking.Tests
             Assert.Equal(RefrigeratorState.Close, State);
 
             // The first look at the phone lets the door work.
-            Run("wait 0.3", "mouse 1488 162", "wait 0.3", "press Pick", "release Pick", "wait 0.5", "mouse 700 700", "press Pick", "release Pick", "wait 0.5");
+            Run("wait 0.3", "mouse Phone", "wait 0.3", "press Pick", "release Pick", "wait 0.5", "mouse 700 700", "press Pick", "release Pick", "wait 0.5");
             Click(Door.position);
             Run("wait 0.3");
             Assert.Equal(RefrigeratorState.Open, State);

@@ -16,8 +16,8 @@ namespace Cooking.Tests
 {
     public class PhoneTests : GameTest
     {
-        // A screen point on the folded phone that stays on it when it rises under the cursor.
-        const string OnFoldedPhone = "mouse 1488 162";
+        // The middle of the folded phone, where a user aims at it.
+        const string OnFoldedPhone = "mouse Phone";
         const string OnBackground = "mouse 700 700";
 
         static PhoneController Phone => MonoSingleton<PhoneController>.Instance;
@@ -39,9 +39,10 @@ namespace Cooking.Tests
             Run("axis CameraX 1", "wait 0.3");
             Assert.Equal(PhoneState.Folding, State);
             Assert.True(Phone.transform.localPosition.x < -0.01f);
-            Run("axis CameraX 0", OnFoldedPhone, "wait 0.3");
+            RuntimeManager.TakePlayed();
+            Run("axis CameraX 0", OnFoldedPhone, "wait 1");
             Assert.Equal(PhoneState.FoldingHover, State);
-            Assert.Contains(RuntimeManager.TakePlayed(), p => p.Path == "event:/Phone/Hover");
+            Assert.Single(RuntimeManager.TakePlayed(), p => p.Path == "event:/Phone/Hover");
 
             Run("press Pick", "release Pick", "wait 0.5");
             Assert.Equal(PhoneState.Watching, State);
