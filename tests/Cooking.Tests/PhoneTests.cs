@@ -243,6 +243,10 @@ namespace Cooking.Tests
             Phone.OpenPhotoSelectApp(t => picked = t);
             Run("frames 1");
             Assert.Equal(2, photos.childCount);
+            Run("wait 0.5", "mouse Phone", "wait 0.2");
+            Assert.Equal("Use", HudText(OperationButton.Left));
+            Run("click PhotoItem(Clone)", "wait 0.2");
+            Assert.Null(HudText(OperationButton.Left));
         }
 
         [Fact]

@@ -215,6 +215,11 @@ namespace Cooking.Phone
         {
             handTrans.localRotation = handOriginLocalRotation;
             graphicRaycaster.enabled = false;
+            // Every way out drops both hints, so neither stays once the phone is no longer watched.
+            CursorUIController.Instance.ExitInteractable(this.phoneInteractable);
+            CursorUIController.Instance.ExitInteractable(this.backgroundInteractable);
+            this.isHoverPhone.Change(false);
+            this.isHoverBackground.Change(false);
             InteractionManager.Instance.allBlocker.Unset(this);
             Cooking.Audio.AudioManager.Play(FMODConstants.Events.Phone.MoveDown, transform);
             Cameras.EffectController.Instance.SetBlurWithFocus(false, 0.1f, Physics.DefaultRaycastLayers);
@@ -244,7 +249,6 @@ namespace Cooking.Phone
                 if (CookInput.Player.GetButtonDown(CookAction.Interact))
                 {
                     CursorUIController.Instance.ExitInteractable(this.backgroundInteractable);
-                    this.isHoverBackground.Change(false);
                     phoneState.ChangeState(PhoneState.Folding);
                 }
             }
