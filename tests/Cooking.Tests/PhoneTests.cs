@@ -16,8 +16,8 @@ namespace Cooking.Tests
 {
     public class PhoneTests : GameTest
     {
-        // A screen point on the folded phone that stays on it when it rises under the cursor.
-        const string OnFoldedPhone = "mouse 1488 162";
+        // The middle of the folded phone, where a user aims at it.
+        const string OnFoldedPhone = "mouse Phone";
         const string OnBackground = "mouse 700 700";
 
         static PhoneController Phone => MonoSingleton<PhoneController>.Instance;
@@ -25,10 +25,9 @@ namespace Cooking.Tests
         static PhoneState State => ((StateMachine<PhoneState>)Phone.Get("phoneState")).CurrentStateID;
         static bool ScreenOn => ((Canvas)OS.Get("screenCanvas")).enabled;
 
-        /// <summary>Reveals the folded phone and picks it up to watch, as the player does.</summary>
+        /// <summary>Picks the folded phone up to watch, as the player does.</summary>
         void Watch()
         {
-            Phone.RevealPhone();
             Run("wait 0.3", OnFoldedPhone, "wait 0.3", "press Pick", "release Pick", "wait 0.5");
             Assert.Equal(PhoneState.Watching, State);
         }
@@ -37,15 +36,13 @@ namespace Cooking.Tests
         public void PhoneFoldsInItsViewsRisesUnderTheCursorAndIsWatched()
         {
             Boot("Kitchen");
-            Assert.Equal(PhoneState.Hiding, State);
-            Assert.False(ScreenOn);
-            Phone.RevealPhone();
             Run("axis CameraX 1", "wait 0.3");
             Assert.Equal(PhoneState.Folding, State);
             Assert.True(Phone.transform.localPosition.x < -0.01f);
-            Run("axis CameraX 0", OnFoldedPhone, "wait 0.3");
+            RuntimeManager.TakePlayed();
+            Run("axis CameraX 0", OnFoldedPhone, "wait 1");
             Assert.Equal(PhoneState.FoldingHover, State);
-            Assert.Contains(RuntimeManager.TakePlayed(), p => p.Path == "event:/Phone/Hover");
+            Assert.Single(RuntimeManager.TakePlayed(), p => p.Path == "event:/Phone/Hover");
 
             Run("press Pick", "release Pick", "wait 0.5");
             Assert.Equal(PhoneState.Watching, State);
@@ -103,7 +100,6 @@ namespace Cooking.Tests
         public void VibratingShakesTheHand()
         {
             Boot("Kitchen");
-            Phone.RevealPhone();
             Run("wait 1");
             var hand = GameObject.Find("PhoneHand").transform;
             var rest = hand.localPosition;
@@ -120,7 +116,6 @@ namespace Cooking.Tests
         public void TheOSLocksWhenFoldedCountsUnreadMessagesAndFollowsTheOpenApp()
         {
             Boot("Kitchen");
-            Phone.RevealPhone();
             Run("wait 0.3");
             Assert.True(ScreenOn);
             Assert.True(OS.IsPhoneState(PhoneOSState.Sleep));
@@ -248,6 +243,10 @@ namespace Cooking.Tests
             Phone.OpenPhotoSelectApp(t => picked = t);
             Run("frames 1");
             Assert.Equal(2, photos.childCount);
+            Run("wait 0.5", "mouse Phone", "wait 0.2");
+            Assert.Equal("Use", HudText(OperationButton.Left));
+            Run("click PhotoItem(Clone)", "wait 0.2");
+            Assert.Null(HudText(OperationButton.Left));
         }
 
         [Fact]

@@ -129,8 +129,9 @@ namespace Cooking.Phone
         private void Start()
         {
             // Start, not Awake, picks the first state, so the OS and views have run Awake before
-            // Hiding_Enter touches them.
+            // Hiding_Enter touches them; then it follows a view entered by an earlier Start.
             phoneState.Start(PhoneState.Hiding);
+            HandleViewChange(false);
         }
 
         private void OnEnable()
@@ -214,6 +215,11 @@ namespace Cooking.Phone
         {
             handTrans.localRotation = handOriginLocalRotation;
             graphicRaycaster.enabled = false;
+            // Every way out drops both hints, so neither stays once the phone is no longer watched.
+            CursorUIController.Instance.ExitInteractable(this.phoneInteractable);
+            CursorUIController.Instance.ExitInteractable(this.backgroundInteractable);
+            this.isHoverPhone.Change(false);
+            this.isHoverBackground.Change(false);
             InteractionManager.Instance.allBlocker.Unset(this);
             Cooking.Audio.AudioManager.Play(FMODConstants.Events.Phone.MoveDown, transform);
             Cameras.EffectController.Instance.SetBlurWithFocus(false, 0.1f, Physics.DefaultRaycastLayers);
@@ -243,7 +249,6 @@ namespace Cooking.Phone
                 if (CookInput.Player.GetButtonDown(CookAction.Interact))
                 {
                     CursorUIController.Instance.ExitInteractable(this.backgroundInteractable);
-                    this.isHoverBackground.Change(false);
                     phoneState.ChangeState(PhoneState.Folding);
                 }
             }
