@@ -60,8 +60,6 @@ namespace Cooking.Tests
             Assert.False(GameObject.Find("Option2"));
             Run("click Option1", "wait 1.5");
             Assert.Equal(new[] { "MessageRight: I know what to make.", "MessageLeft: Good. Show me when it is done." }, Chat().TakeLast(2));
-            Assert.False(GameObject.Find("NewMessageButton"));
-            Assert.InRange(Scroll.verticalNormalizedPosition, 0, 0.001f);
 
             GameManager.Events.onCloseFridge();
             Run("wait 1.5");
@@ -92,6 +90,13 @@ namespace Cooking.Tests
             {
                 Assert.Equal(rows[i - 1].anchoredPosition.y - rows[i - 1].sizeDelta.y - 10, rows[i].anchoredPosition.y);
             }
+
+            // Her reply after an option, in a chat shorter than its view, shows at the bottom.
+            Watch();
+            Run("click ReplyButton", "click Option1", "wait 1.5");
+            Assert.Equal("MessageLeft: Good. Show me when it is done.", Chat().Last());
+            Assert.False(GameObject.Find("NewMessageButton"));
+            Assert.Equal(0, Scroll.verticalNormalizedPosition);
         }
 
         [Fact]
