@@ -22,6 +22,10 @@ namespace GamePlayer
             ReInput.Reset();
             Quit = false;
             Input.SetMousePosition(new Vector2(UnityEngine.Screen.width / 2f, UnityEngine.Screen.height / 2f));
+            // The project's collision matrix: food passes through the drag planes and the wok's
+            // own colliders, and rests on the wok's collider for food.
+            Physics.IgnoreLayerCollision(Layers.Food, Layers.DragPlane);
+            Physics.IgnoreLayerCollision(Layers.Food, Layers.FryPan);
             Register();
             foreach (var f in typeof(RewiredConsts.Action).GetFields(BindingFlags.Public | BindingFlags.Static))
             {

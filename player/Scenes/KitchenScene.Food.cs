@@ -123,6 +123,8 @@ namespace GamePlayer
             var ready = Wire.Object("KnifeReadyPoint", world).transform;
             ready.position = new Vector3(-0.5f, 0.95f, 0.35f);
             var knifeGo = Wire.Object("Knife", world, typeof(Rigidbody));
+            // Held in the hand, it does not fall.
+            knifeGo.GetComponent<Rigidbody>().useGravity = false;
             knifeGo.layer = Layers.Knife;
             knifeGo.transform.SetPositionAndRotation(waiting.position, waiting.rotation);
             // The knife is only within reach in the cutting view.
@@ -165,16 +167,18 @@ namespace GamePlayer
             worldButtons.Add(button);
         }
 
-        /// <summary>The tray: a placer in its slot that slides along a rail and tilts to pour.</summary>
+        /// <summary>The tray: a placer in its slot that slides on a rail up to the wok and tilts to pour.</summary>
         static FoodPlacer Tray()
         {
             var home = new Vector3(-0.15f, 0.8f, -0.05f);
             var rail = Wire.Add<CinemachinePath>("TrayRail", world);
-            rail.m_Waypoints = new[] { -0.15f, 0.2f, 0.55f }
-                .Select(x => new CinemachinePath.Waypoint { position = new Vector3(x, home.y, home.z) }).ToArray();
-            // The slot's collider stands above the drag plane, so it can be pointed at to put the tray back.
+            rail.m_Waypoints = new[] { home, new Vector3(0, 0.97f, 0.15f) }
+                .Select(p => new CinemachinePath.Waypoint { position = p }).ToArray();
+            // The slot's collider stands above the drag plane, so it can be pointed at to put the tray
+            // back; food passes through it.
             var slotBox = Box("TraySlot", world, home, new Vector3(0.22f, 0.1f, 0.16f));
             slotBox.GetComponent<BoxCollider>().center = new Vector3(0, 0.05f, 0);
+            slotBox.GetComponent<BoxCollider>().isTrigger = true;
             var slot = slotBox.AddComponent<FoodPlacerPlacer>();
             slot.draggingPath = rail;
             slot.outline = slot.gameObject.AddComponent<Rectangle>();
@@ -185,7 +189,8 @@ namespace GamePlayer
             var rig = tray.GetComponent<Rigidbody>();
             rig.isKinematic = true;
             var edge = Wire.Object("PourEdge", tray.transform).transform;
-            edge.localPosition = new Vector3(0.1f, 0.02f, 0);
+            edge.localPosition = new Vector3(0, 0.02f, 0.07f);
+            edge.localRotation = Quaternion.Euler(0, -90, 0);
             var focus = Wire.Add<CinemachineVirtualCamera>("TrayFocusCam", tray.transform);
             focus.transform.localPosition = new Vector3(0, 0.35f, -0.3f);
             focus.transform.localRotation = Quaternion.Euler(45, 0, 0);

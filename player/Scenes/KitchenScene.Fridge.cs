@@ -74,7 +74,7 @@ namespace GamePlayer
             stomach.localPosition = new Vector3(0.2f, -0.15f, 0.5f);
             stomach.localScale = new Vector3(0, 1, 1);
 
-            // Copies are lifted 0.1 to drop onto the plate; nothing falls here, so the targets sit lower.
+            // Copies are lifted 0.1 above these targets on the plate and fall onto it.
             var plate = world.Find("Plate").GetComponent<FoodPlacer>();
             var slots = new[] { SlotType.LargeSquare, SlotType.Small, SlotType.LongThin, SlotType.LongFat }.Select((type, i) => new HandSlot
             {
@@ -83,7 +83,7 @@ namespace GamePlayer
                 localPosition = new Vector3(-0.09f + 0.06f * i, 0, 0),
                 localRotation = Quaternion.identity,
                 targetFoodPlacer = plate,
-                targetLocalPosition = new Vector3(-0.06f + 0.04f * i, -0.08f, 0.05f - 0.1f * (i % 2)),
+                targetLocalPosition = new Vector3(-0.06f + 0.04f * i, 0.03f, 0.05f - 0.1f * (i % 2)),
                 targetLocalRotation = Quaternion.identity,
             }).ToArray();
 

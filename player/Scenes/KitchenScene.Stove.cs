@@ -10,8 +10,8 @@ using UnityEngine;
 namespace GamePlayer
 {
     /// <summary>
-    /// The stove part: the wok over the fire with its liquid, the firing and tossing views, the
-    /// seasoning bottles on their stands, and the taste effect.
+    /// The stove part: the wok (a bottom and four sides) over the fire with its liquid, the firing
+    /// and tossing views, the seasoning bottles on their stands, and the taste effect.
     /// </summary>
     public static partial class KitchenScene
     {
@@ -29,6 +29,13 @@ namespace GamePlayer
             var wok = Box("Wok", rest, WokPosition, new Vector3(0.36f, 0.02f, 0.36f), Layers.PanColliderForFood);
             wok.GetComponent<BoxCollider>().center = new Vector3(0, -0.01f, 0);
             wok.AddComponent<Rigidbody>().isKinematic = true;
+            // Its sides keep the food in when it is tossed.
+            for (int i = 0; i < 4; i++)
+            {
+                var side = Quaternion.Euler(0, 90 * i, 0);
+                Box("WokSide", wok.transform, WokPosition + side * new Vector3(0, 0.03f, 0.17f), new Vector3(0.36f, 0.06f, 0.02f), Layers.PanColliderForFood)
+                    .transform.rotation = side;
+            }
             var handle = Box("WokHandle", wok.transform, WokPosition + new Vector3(-0.3f, 0.04f, 0), new Vector3(0.2f, 0.03f, 0.04f), Layers.FryPan);
             var lid = Box("VirtualLid", wok.transform, WokPosition + Vector3.up * 0.2f, new Vector3(0.36f, 0.02f, 0.36f), Layers.PanColliderForFood);
             lid.SetActive(false);

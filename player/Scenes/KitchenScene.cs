@@ -23,8 +23,8 @@ namespace GamePlayer
 {
     /// <summary>
     /// Build index 1: the kitchen, where each level is played. This part holds the level, the
-    /// cameras and views, the cursor, the HUD, the world clicks, the stove knob and the calendar;
-    /// each other part of the game adds its objects in its own file.
+    /// cameras and views, the counter, the cursor, the HUD, the world clicks, the stove knob and the
+    /// calendar; each other part of the game adds its objects in its own file.
     /// </summary>
     public static partial class KitchenScene
     {
@@ -152,6 +152,7 @@ namespace GamePlayer
 
             Level(fader);
             Views();
+            Box("Counter", world, new Vector3(0, 0.75f, 0.3f), new Vector3(2, 0.1f, 1.2f));
             Stovetop();
             Calendar();
         }

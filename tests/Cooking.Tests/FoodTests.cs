@@ -32,7 +32,8 @@ namespace Cooking.Tests
 
         void EnterCuttingView()
         {
-            PointAt("CuttingBoard");
+            // At the board's corner, beside any food on it.
+            PointAt(GameObject.Find("CuttingBoard").transform.position + new Vector3(0.15f, 0.015f, -0.1f));
             Run("wait 0.2", "press Pick", "release Pick", "wait 0.2");
             Assert.Equal("CuttingView", ViewsManager.Instance.CurrentView.name);
         }
@@ -157,33 +158,31 @@ namespace Cooking.Tests
         }
 
         [Fact]
-        public void TheTraySlidesOnItsRailTiltsPushesAndGoesBack()
+        public void TheTraySlidesOnItsRailPushesTiltsToPourIntoTheWokAndGoesBack()
         {
             Boot("Kitchen");
             VisitFridge();
             var tray = Placer("Tray");
             var home = tray.transform.position;
             var beef = Put(Tags.Beef, tray, new Vector3(0, 0.045f, 0));
-            PointAt(home + new Vector3(0.05f, 0.03f, 0));
+            // Picked up and put down again, as carried food the beef may move to another placer.
+            PointAt(beef.transform.position);
+            Run("wait 0.2", "press Pick", "release Pick", "wait 0.2", "press Pick", "release Pick", "wait 0.5");
+            Assert.Same(tray, beef.currentPlacer);
+            PointAt(home + new Vector3(0.07f, 0.03f, 0));
             Run("wait 0.2");
             Assert.Equal("Pick up", HudText(OperationButton.Left));
             RuntimeManager.TakePlayed();
             Run("press Pick", "release Pick");
             Assert.Contains(RuntimeManager.TakePlayed(), p => p.Path == "event:/Wok/PickUp");
 
-            PointAt(new Vector3(0.8f, 0.845f, -0.05f));
+            // Past the rail's end the tray stands over the wok's front.
+            var end = new Vector3(0.3f, 0.845f, -0.05f);
+            PointAt(end);
             Run("wait 0.2");
-            Assert.Equal(new Vector3(0.55f, home.y, home.z), tray.transform.position);
-            PointAt(new Vector3(0.1f, 0.845f, -0.05f));
-            Run("wait 0.2");
-            Assert.Equal(0.1f, tray.transform.position.x, 1);
+            Assert.Equal(new Vector3(0, 0.97f, 0.15f), tray.transform.position);
             Assert.Equal("Pour", HudText(OperationButton.Left));
-
-            Run("press Pick", "release Pick", "axis MouseX 1", "wait 1", "axis MouseX 0");
-            Assert.Equal(-10, Mathf.DeltaAngle(0, tray.transform.eulerAngles.z), 1);
-            Assert.Same(tray, beef.currentPlacer);
-
-            Run("press Pick", "release Pick");
+            Run("press Pick", "release Pick", "press Pick", "release Pick");
             PointAt(beef.transform.position);
             Run("press Pick", "frames 2");
             var p0 = beef.transform.position;
@@ -191,8 +190,16 @@ namespace Cooking.Tests
             Run(System.FormattableString.Invariant($"mouse {screen.x + 30} {screen.y}"), "frames 3", "release Pick");
             Assert.True(beef.transform.position.x > p0.x);
 
+            // Tilted, the tray pours the beef into the wok, whose collector takes it.
+            Run("press Unfocus", "release Unfocus", "frames 2");
+            PointAt(end);
+            Run("wait 0.2", "press Pick", "release Pick", "axis MouseX 1", "wait 1", "axis MouseX 0", "wait 1");
+            Assert.Equal(10, Mathf.DeltaAngle(0, tray.transform.eulerAngles.x), 1);
+            Assert.Same(KitchenScene.wokPlacer, beef.currentPlacer);
+            Assert.InRange(beef.transform.position.y, 0.9f, 0.92f);
+
             Run("press Unfocus", "release Unfocus", "wait 1");
-            Assert.Equal(0, Mathf.DeltaAngle(0, tray.transform.eulerAngles.z), 1);
+            Assert.Equal(0, Mathf.DeltaAngle(0, tray.transform.eulerAngles.x), 1);
             Run("press Unfocus", "release Unfocus", "frames 2");
             Assert.Equal(0, (home - tray.transform.position).magnitude, 4);
             Assert.Contains(tray, GameObject.Find("TraySlot").GetComponent<FoodPlacerPlacer>().currentItems);
@@ -302,10 +309,10 @@ namespace Cooking.Tests
             var config = KitchenScene.FoodPrefab(Tags.GreenPepper).foodConfig;
             var beef = Foods("Beef")[0];
             var maskParent = label.annotation.transform.Find("MaskParent");
+            var bounds = beef.col.bounds;
             label.ShowText(beef.col, $"{config.localizedName}");
             Run("wait 0.4");
             Assert.Equal("Green\n\npepper", label.textComp.text);
-            var bounds = beef.col.bounds;
             Assert.Equal(new Vector3(bounds.center.x + bounds.extents.x * 0.9f, bounds.max.y + 0.06f, bounds.center.z), label.textComp.transform.position);
             var background = label.annotation.transform.Find("Background").localScale.y;
             Assert.Equal(background + 0.2f, maskParent.localScale.y, 4);

@@ -144,7 +144,7 @@ namespace Cooking.Tests
         {
             Boot();
             var serve = (ServingViewManager)Views.serveViewManager;
-            var foods = Enumerable.Range(0, 11).Select(i => Put(Tags.Beef, new Vector3(0.01f * i - 0.05f, 0.02f, 0))).ToList();
+            var foods = Enumerable.Range(0, 11).Select(i => Put(Tags.Beef, new Vector3(0.08f * (i % 3 - 1), 0.03f, 0.06f * (i / 3) - 0.09f))).ToList();
             var chopsticks = (GameObject)serve.Get("chopsticks");
             Run("frames 2");
             Assert.True(GameObject.Find("FoodPlateSteam") && GameObject.Find("RicePotSteam") && chopsticks.activeSelf);

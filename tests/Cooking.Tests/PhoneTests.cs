@@ -166,7 +166,7 @@ namespace Cooking.Tests
             Assert.Equal(phoneCam.fieldOfView, slider.value);
 
             // Targets where the 4x4 scan's rays go: the wok on the left half, the board upper
-            // right, the serve plate lower right, and three foods in front of them.
+            // right, the serve plate lower right, and three foods held in front of them.
             GameObject Target(string name, int layer, float distance, int i0, int j0, int i1, int j1)
             {
                 var bounds = new Bounds(phoneCam.ViewportPointToRay(R(i0, j0)).GetPoint(distance), Vector3.zero);
@@ -189,7 +189,7 @@ namespace Cooking.Tests
             {
                 var go = Target("TestFood", Layers.Food, 0.57f, i, j, i, j);
                 go.GetComponent<BoxCollider>().size = Vector3.one * size;
-                go.AddComponent<Rigidbody>();
+                go.AddComponent<Rigidbody>().isKinematic = true;
                 var food = go.AddComponent<FoodController>();
                 food.col = go.GetComponent<Collider>();
                 food.model = go.transform;

@@ -1,6 +1,6 @@
 // Stand-in for Unity's 3D colliders (UnityEngine.Collider, BoxCollider, SphereCollider,
 // MeshCollider): no physics engine; each collider is a box (or a true sphere) in its transform's
-// space, giving world bounds, closest points and ray tests to Physics.
+// space, giving world bounds, closest points, its reach along a direction and ray tests to Physics.
 using System;
 
 namespace UnityEngine
@@ -118,6 +118,25 @@ namespace UnityEngine
             GetLocalBox(out Vector3 c, out Vector3 s);
             center = pose.ToWorld(c);
             radius = 0.5f * Math.Max(s.x, Math.Max(s.y, s.z)) * pose.MaxScale;
+        }
+
+        internal Vector3 Centre(ShapePose pose)
+        {
+            GetLocalBox(out Vector3 c, out _);
+            return pose.ToWorld(IsSphere ? Vector3.zero : c);
+        }
+
+        /// <summary>How far the shape reaches from its centre along a unit direction.</summary>
+        internal float Reach(ShapePose pose, Vector3 direction)
+        {
+            if (IsSphere)
+            {
+                GetWorldSphere(pose, out _, out float radius);
+                return radius;
+            }
+            GetLocalBox(out _, out Vector3 s);
+            Vector3 d = Quaternion.Inverse(pose.rotation) * direction;
+            return 0.5f * (Math.Abs(s.x * pose.scale.x * d.x) + Math.Abs(s.y * pose.scale.y * d.y) + Math.Abs(s.z * pose.scale.z * d.z));
         }
 
         internal Bounds WorldBounds(ShapePose pose)

@@ -1,7 +1,11 @@
 // Stand-in for Unity's physics step (UnityEngine.Physics.Simulate), run by the engine loop after
-// each fixed step: moves non-kinematic rigidbodies by their velocity, then finds the touching
-// collider pairs (world bounds, true spheres) and sends OnTriggerEnter/Stay/Exit and
-// OnCollisionEnter/Stay/Exit as Unity does, by comparison with the previous step.
+// each fixed step: moves non-kinematic rigidbodies by their velocity (gravity included), pushes
+// each out of the solid colliders it came to overlap, along the contact normal, and takes away
+// the part of its velocity into them (no friction, no bounce; kinematic bodies and static
+// colliders are not moved, a moving kinematic body pushes what rests on it); then finds the
+// touching collider pairs (world bounds, true spheres) and sends OnTriggerEnter/Stay/Exit and
+// OnCollisionEnter/Stay/Exit as Unity does, by comparison with the previous step, a collision
+// with the relative velocity of the impact.
 using System;
 using System.Collections.Generic;
 
@@ -49,6 +53,9 @@ namespace UnityEngine
         /// <summary>The pairs that touched at the end of the previous step, with their kind.</summary>
         static readonly Dictionary<ColliderPair, PairKind> touching = new Dictionary<ColliderPair, PairKind>();
 
+        /// <summary>This step's impacts: the collider pushed out and its body's velocity relative to the other's before.</summary>
+        static readonly Dictionary<ColliderPair, (Collider self, Vector3 velocity)> impacts = new Dictionary<ColliderPair, (Collider, Vector3)>();
+
         public static void Simulate(float step)
         {
             foreach (Rigidbody body in Object.FindObjectsOfType<Rigidbody>())
@@ -71,6 +78,18 @@ namespace UnityEngine
             {
                 bodies[i] = live[i].attachedRigidbody;
                 boxes[i] = live[i].bounds;
+            }
+
+            impacts.Clear();
+            for (int i = 0; i < count; i++)
+            {
+                for (int j = 0; j < count; j++)
+                {
+                    if (bodies[i] != null && !bodies[i].isKinematic && i != j)
+                    {
+                        Separate(i, j, live, bodies, boxes);
+                    }
+                }
             }
 
             var now = new Dictionary<ColliderPair, PairKind>();
@@ -126,6 +145,68 @@ namespace UnityEngine
                 Send(m.pair.a, m.pair.b, m.kind, m.phase);
                 Send(m.pair.b, m.pair.a, m.kind, m.phase);
             }
+        }
+
+        /// <summary>Pushes the non-kinematic body of collider i out of collider j along the contact
+        /// normal (each half of the way when j's body moves freely too) and takes away the part of
+        /// their velocity into each other.</summary>
+        static void Separate(int i, int j, List<Collider> live, Rigidbody[] bodies, Bounds[] boxes)
+        {
+            Rigidbody body = bodies[i];
+            Rigidbody other = bodies[j];
+            if (KindOf(live[i], body, live[j], other) != PairKind.Collision
+                || !Overlap(boxes[i].min, boxes[i].max, boxes[j].min, boxes[j].max, 0f)
+                || !Depth(live[i], live[j], out Vector3 normal, out float depth))
+            {
+                return;
+            }
+            bool both = other != null && !other.isKinematic;
+            float share = both ? 0.5f : 1f;
+            Move(body, normal * (depth * share), live, bodies, boxes);
+            if (both)
+            {
+                Move(other, normal * (-depth * share), live, bodies, boxes);
+            }
+            Vector3 relative = body.velocity - (other != null ? other.velocity : Vector3.zero);
+            float into = Vector3.Dot(relative, normal);
+            if (into < 0)
+            {
+                impacts[new ColliderPair(live[i], live[j])] = (live[i], relative);
+                body.velocity -= normal * (into * share);
+                if (both)
+                {
+                    other.velocity += normal * (into * share);
+                }
+            }
+        }
+
+        static void Move(Rigidbody body, Vector3 by, List<Collider> live, Rigidbody[] bodies, Bounds[] boxes)
+        {
+            body.transform.position += by;
+            for (int k = 0; k < bodies.Length; k++)
+            {
+                if (ReferenceEquals(bodies[k], body))
+                {
+                    boxes[k] = live[k].bounds;
+                }
+            }
+        }
+
+        /// <summary>How deep a reaches into b, along the normal from b's surface point nearest a's
+        /// centre (by the bounds when that centre is inside b).</summary>
+        static bool Depth(Collider a, Collider b, out Vector3 normal, out float depth)
+        {
+            ShapePose pose = a.CurrentPose;
+            Vector3 centre = a.Centre(pose);
+            Vector3 away = centre - b.ClosestPoint(centre);
+            float distance = away.magnitude;
+            if (distance < 1e-6f)
+            {
+                return Penetration(a, pose, b, b.CurrentPose, out normal, out depth);
+            }
+            normal = away / distance;
+            depth = a.Reach(pose, normal) - distance;
+            return depth > 0;
         }
 
         /// <summary>Whether the pair reports triggers, collisions or nothing, by Unity's rules.</summary>
@@ -221,13 +302,18 @@ namespace UnityEngine
         }
 
         /// <summary>The report self receives about other: one contact on other's surface, the normal
-        /// pointing from other toward self, and other's velocity relative to self's.</summary>
+        /// pointing from other toward self, and other's velocity relative to self's (at the impact,
+        /// when there was one this step).</summary>
         static Collision MakeCollision(Collider self, Collider other, bool exit)
         {
             Rigidbody selfBody = self.attachedRigidbody;
             Rigidbody otherBody = other.attachedRigidbody;
             Vector3 relative = (otherBody != null ? otherBody.velocity : Vector3.zero)
                 - (selfBody != null ? selfBody.velocity : Vector3.zero);
+            if (impacts.TryGetValue(new ColliderPair(self, other), out var impact))
+            {
+                relative = ReferenceEquals(impact.self, self) ? -impact.velocity : impact.velocity;
+            }
             if (exit)
             {
                 return new Collision(other, relative, new ContactPoint[0]);

@@ -1,6 +1,7 @@
-// Stand-in for Unity's Rigidbody (UnityEngine): no solver; it holds its values, maps position and
-// rotation to the transform, and each physics step moves a non-kinematic body by its velocity and
-// angular velocity (constraints and drag honoured, no gravity).
+// Stand-in for Unity's Rigidbody (UnityEngine): it holds its values, maps position and rotation to
+// the transform, and each physics step moves a non-kinematic body by its velocity, with
+// Physics.gravity added when useGravity, and its angular velocity (constraints and drag honoured);
+// the step then pushes it out of what it overlaps (PhysicsStep.cs).
 using System;
 
 namespace UnityEngine
@@ -139,17 +140,18 @@ namespace UnityEngine
             }
         }
 
-        /// <summary>One physics step: moves by the velocities, then applies drag.</summary>
+        /// <summary>One physics step: falls, moves by the velocities, then applies drag.</summary>
         internal void Integrate(float step)
         {
             if (m_IsKinematic)
             {
                 return;
             }
-            Vector3 v = m_Velocity;
+            Vector3 v = m_UseGravity ? m_Velocity + Physics.gravity * step : m_Velocity;
             if ((m_Constraints & RigidbodyConstraints.FreezePositionX) != 0) v.x = 0;
             if ((m_Constraints & RigidbodyConstraints.FreezePositionY) != 0) v.y = 0;
             if ((m_Constraints & RigidbodyConstraints.FreezePositionZ) != 0) v.z = 0;
+            m_Velocity = v;
             if (v.sqrMagnitude > 0)
             {
                 transform.position += v * step;
