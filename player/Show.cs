@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Linq;
 using System.Text;
 using Cooking;
@@ -12,7 +13,7 @@ namespace GamePlayer
 {
     /// <summary>
     /// Prints what the screen would show: the scene, the live view and camera, the texts on
-    /// screen, the fade, and the sounds that played since the last show.
+    /// screen, the fade, the wok and the foods, and the sounds that played since the last show.
     /// </summary>
     public static class Show
     {
@@ -63,7 +64,15 @@ namespace GamePlayer
             foreach (var pan in Object.FindObjectsOfType<FryPanController>())
             {
                 var l = pan.liquid;
-                sb.AppendLine($"wok: at {pan.transform.position} turned {pan.transform.eulerAngles}, {pan.temperature:F0} °C, liquid {l.Get("liquidSum"):F1} at {l.temperature:F0} °C (oil {l.oilPercent:F2}, soy sauce {l.soySaucePercent:F2}, salt {l.saltPercent:F2})");
+                sb.AppendLine($"wok: at {pan.transform.position} turned {pan.transform.eulerAngles}, {pan.temperature:F0} °C, liquid {l.Get("liquidSum"):F1} at {l.temperature:F0} °C (oil {l.oilPercent:F2}, soy sauce {l.soySaucePercent:F2}, salt {l.saltPercent:F2})"
+                    + $", {((HashSet<FoodController>)l.Get("touchingFoods")).Count} foods in it, fry strength {l.GetComponentInChildren<OilBubbles>().Get("overallStrength"):F2}");
+            }
+            foreach (var food in Object.FindObjectsOfType<FoodController>())
+            {
+                var s = food.foodState;
+                var marks = (List<BurnPointInfo>)food.burnable.Get("burnPoints");
+                sb.AppendLine($"food: {food.name} at {food.transform.position} on {(food.currentPlacer ? food.currentPlacer.name : "nothing")}, {s.temperature:F0} °C, oil {s.oil:F2}, "
+                    + $"{marks.Count} burn marks (deepest {(marks.Count > 0 ? marks.Max(m => m.progress) : 0):F3})");
             }
             foreach (var parameter in RuntimeManager.globalParameters)
             {
