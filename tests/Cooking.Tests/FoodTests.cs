@@ -83,6 +83,8 @@ namespace Cooking.Tests
             var sounds = RuntimeManager.TakePlayed().Select(p => p.Path).ToArray();
             Assert.Equal(2, sounds.Count(p => p == "event:/Foods/Garlic/PickUp"));
             Assert.Contains("event:/Foods/Garlic/Board", sounds);
+            Run("wait 0.5");
+            Assert.All(garlic, g => Assert.Equal(board.transform.position.y + 0.015f + 0.0125f, g.transform.position.y, 3));
 
             // Off the food no hint of the carrying stays.
             PointAt(new Vector3(-0.3f, 0.84f, -0.18f));
@@ -197,6 +199,7 @@ namespace Cooking.Tests
             Assert.Equal(10, Mathf.DeltaAngle(0, tray.transform.eulerAngles.x), 1);
             Assert.Same(KitchenScene.wokPlacer, beef.currentPlacer);
             Assert.InRange(beef.transform.position.y, 0.9f, 0.92f);
+            Assert.Contains(RuntimeManager.TakePlayed(), p => p.Path == "event:/Foods/Beef/Wok" && p.Parameters["CollisionSpeed"] > 0.5f);
 
             Run("press Unfocus", "release Unfocus", "wait 1");
             Assert.Equal(0, Mathf.DeltaAngle(0, tray.transform.eulerAngles.x), 1);

@@ -105,6 +105,8 @@ namespace Cooking.Tests
             Assert.Equal("Level0-Fridge", nodes.Last());
             Run("wait 1");
             Assert.Equal("Level0-Cooking", nodes.Last());
+            // Dropped onto the plate, they rest on it.
+            Assert.All(Plate.Skip(onPlate), f => Assert.InRange(((Component)f).transform.position.y, 0.84f, 0.855f));
         }
 
         [Fact]
@@ -144,13 +146,14 @@ namespace Cooking.Tests
         {
             Boot();
             var serve = (ServingViewManager)Views.serveViewManager;
-            var foods = Enumerable.Range(0, 11).Select(i => Put(Tags.Beef, new Vector3(0.08f * (i % 3 - 1), 0.03f, 0.06f * (i / 3) - 0.09f))).ToList();
+            var foods = Enumerable.Range(0, 11).Select(i => Put(Tags.Beef, new Vector3(0.08f * (i % 3 - 1), 0.05f, 0.06f * (i / 3) - 0.09f))).ToList();
             var chopsticks = (GameObject)serve.Get("chopsticks");
             Run("frames 2");
             Assert.True(GameObject.Find("FoodPlateSteam") && GameObject.Find("RicePotSteam") && chopsticks.activeSelf);
             Assert.True(chopsticks.transform.position.z < 0.65f);
             Run("wait 2");
             Assert.Equal(0.7f, chopsticks.transform.position.z, 3);
+            Assert.All(foods, f => Assert.Equal(0.845f, f.transform.position.y, 3));
             Run("wait 3");
             Assert.Equal("Level0-AfterCooking", nodes.Last());
 

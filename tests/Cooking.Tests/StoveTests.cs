@@ -216,7 +216,7 @@ namespace Cooking.Tests
         }
 
         [Fact]
-        public void FiringViewOutlinesFoodInTheWokAndPickHoldsItAboveTheWok()
+        public void FiringViewOutlinesFoodInTheWokPickHoldsItAboveTheWokAndReleasedItDropsBack()
         {
             Boot("Kitchen");
             PointAt(KitchenScene.WokPosition + new Vector3(0.1f, 0, 0.1f));
@@ -237,36 +237,48 @@ namespace Cooking.Tests
             Assert.True(food.rig.isKinematic && food.col.isTrigger);
             Run("release Pick", "frames 1");
             Assert.False(food.rig.isKinematic || food.col.isTrigger);
+            Run("wait 0.5");
+            Assert.Equal(KitchenScene.WokPosition.y + 0.03f, food.transform.position.y, 3);
         }
 
         [Fact]
-        public void FoodInHotOilWarmsTakesOilAndSauceBubblesSizzlesAndBurnsWhereItTouchesTheWok()
+        public void FoodCarriedIntoHotOilSinksStaysFriesWithBubblesAndBurnMarksThatDeepen()
         {
             Boot("Kitchen");
             VisitFridge();
             Pour("Oil", 1);
             Pour("SoySauce", 1);
             var liquid = Wok.liquid;
-            var food = Food();
             Click("StoveKnob");
-            Run("wait 1");
-            Assert.Contains(food, (System.Collections.Generic.HashSet<FoodController>)liquid.Get("touchingFoods"));
-            Run("wait 30");
-            Assert.InRange(food.foodState.temperature, 50, liquid.temperature);
-            Assert.True(food.foodState.ripe > 0);
-            Assert.True(food.foodState.oil > 0);
-            Assert.True(food.foodState.soySauce > 0);
+            Run("wait 20");
+            var garlic = Object.Instantiate(KitchenScene.FoodPrefab(Tags.Garlic));
+            garlic.AddToPlacer(GameObject.Find("CuttingBoard").GetComponent<FoodPlacer>());
+            garlic.transform.localPosition = new Vector3(0, 0.03f, 0);
+            PointAt(garlic.transform.position);
+            Run("wait 0.2", "press Pick", "release Pick");
+            PointAt("WokDragPlane");
+            RuntimeManager.TakePlayed();
+            Run("wait 0.2", "press Pick", "release Pick", "wait 1");
+            Assert.Contains(RuntimeManager.TakePlayed(), p => p.Path == "event:/Foods/Garlic/Wok" && p.Parameters["CollisionSpeed"] > 0);
+            var touching = (System.Collections.Generic.HashSet<FoodController>)liquid.Get("touchingFoods");
+            Assert.Contains(garlic, touching);
+
+            // The oil's pushes lift it and it falls back: it stays in the liquid and fries.
+            var marks = (System.Collections.Generic.List<BurnPointInfo>)garlic.burnable.Get("burnPoints");
+            Run("wait 20");
+            Assert.Contains(garlic, touching);
+            Assert.InRange(garlic.transform.position.y, KitchenScene.WokPosition.y, KitchenScene.WokPosition.y + 0.05f);
+            Assert.InRange(garlic.foodState.temperature, 100, liquid.temperature);
+            Assert.True(garlic.foodState.oil > 0 && garlic.foodState.soySauce > 0);
             var sizzle = (FMOD.Studio.EventInstance)Find<OilBubbles>().Get("fryingSizzle");
             Assert.True(sizzle.data.Parameters["FryStrength"] > 0);
-
-            var marks = (System.Collections.Generic.List<BurnPointInfo>)food.burnable.Get("burnPoints");
-            Assert.Single(marks);
-            var depth = marks[0].progress;
+            Assert.InRange(marks.Count, 1, 10);
+            var depth = marks.Max(m => m.progress);
             Run("wait 1");
-            Assert.True(marks[0].progress > depth);
+            Assert.True(marks.Max(m => m.progress) > depth);
             var block = new MaterialPropertyBlock();
-            food.renderers[0].GetPropertyBlock(block);
-            Assert.Equal(1, block.GetInt("_BurnPointLength"));
+            garlic.renderers[0].GetPropertyBlock(block);
+            Assert.Equal(marks.Count, block.GetInt("_BurnPointLength"));
         }
 
         [Fact]
