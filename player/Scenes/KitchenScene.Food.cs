@@ -58,12 +58,6 @@ namespace GamePlayer
             Append<Behaviour>(global, "componentToEnable", foodMoving);
 
             var (platePlacer, _) = Placer(Wire.Object("Plate", world), new Vector3(-0.42f, 0.82f, -0.05f), new Vector3(0.24f, 0.02f, 0.24f), Layers.Plate);
-            foreach (var (tag, x) in new[] { (Tags.Beef, -0.06f), (Tags.Garlic, 0.04f), (Tags.Garlic, 0.065f) })
-            {
-                var food = MakeFood(tag, Ingredients.First(i => i.tag == tag).size, null);
-                food.AddToPlacer(platePlacer);
-                food.transform.localPosition = new Vector3(x, 0.04f, 0);
-            }
 
             Cutting(dragPlane);
             var trayPlacer = Tray();

@@ -54,7 +54,7 @@ namespace GamePlayer
                 .Set("vCamAim", Wire.Object("WokAim", wok.transform).transform).Set("virtualLid", lid);
             views.firingViewManager = firing;
             views.Set("allViews", new List<BaseView>((BaseView[])views.Get("allViews")) { firing, tossing }.ToArray());
-            var (wokPlacer, _) = Placer(Wire.Object("WokPlacer", wok.transform), WokPosition + Vector3.up * 0.01f, new Vector3(0.32f, 0.02f, 0.32f), Layers.FryPan, wok.transform);
+            var (wokPlacer, _) = Placer(Wire.Object("WokPlacer", wok.transform), WokPosition, new Vector3(0.32f, 0.002f, 0.32f), Layers.FryPan, wok.transform);
             wokPlacer.tag = Tags.FryPan;
             tossing.foodViewState = FoodViewState.Cooking;
             tossing.Set("activePlacers", new[] { wokPlacer });

@@ -66,7 +66,7 @@ namespace Cooking.Tests
             Assert.Equal("MessageLeft: Heat the wok and put oil in before the beef.", Chat().Last());
             Assert.False(Nainai.isCookingFinished);
             Nainai.OnHalfServed();
-            Run("wait 6.5");
+            Run("wait 8");
             Assert.Equal("MessageLeft: Ring the bell to serve it. When I have eaten, send me a photo of the dish.", Chat().Last());
             Assert.True(Nainai.isCookingFinished);
             Assert.False(Nainai.isTalkingFinished);

@@ -14,19 +14,11 @@ namespace Cooking.Tests
     public class FoodTests : GameTest
     {
         static FoodController[] Foods(string name) =>
-            Object.FindObjectsOfType<FoodController>().Where(f => f.name == name).OrderBy(f => f.transform.position.x).ToArray();
+            Object.FindObjectsOfType<FoodController>().Where(f => f.name == name + "(Clone)").OrderBy(f => f.transform.position.x).ToArray();
 
         static FoodPlacer Placer(string name) => GameObject.Find(name).GetComponentInParent<FoodPlacer>();
 
         static bool Outlined(Component c) => ((List<GameObject>)OutlineCamera.Instance.Get("outlineObjects")).Contains(c.gameObject);
-
-        static FoodController Put(string tag, FoodPlacer placer, Vector3 at)
-        {
-            var food = Object.Instantiate(KitchenScene.FoodPrefab(tag));
-            food.AddToPlacer(placer);
-            food.transform.localPosition = at;
-            return food;
-        }
 
         static PhoneState Phone => ((RedBlueGames.LiteFSM.StateMachine<PhoneState>)PhoneController.Instance.Get("phoneState")).CurrentStateID;
 
@@ -55,6 +47,7 @@ namespace Cooking.Tests
         {
             Boot("Kitchen");
             VisitFridge();
+            FillPlate();
             var garlic = Foods("Garlic");
             var beef = Foods("Beef")[0];
             PointAt(garlic[0].transform.position);
@@ -128,6 +121,7 @@ namespace Cooking.Tests
         {
             Boot("Kitchen");
             VisitFridge();
+            FillPlate();
             var beef = Foods("Beef")[0];
             var start = beef.transform.position;
             PointAt(start);
@@ -214,6 +208,7 @@ namespace Cooking.Tests
         {
             Boot("Kitchen");
             VisitFridge();
+            FillPlate();
             var beef = Foods("Beef")[0];
             var garlic = Foods("Garlic")[0];
             PointAt(beef.transform.position);
@@ -243,6 +238,7 @@ namespace Cooking.Tests
         {
             Boot("Kitchen");
             VisitFridge();
+            FillPlate();
             var beef = Foods("Beef")[0];
             PointAt(beef.transform.position);
             Run("wait 0.1", "press Pick", "release Pick");
@@ -260,6 +256,7 @@ namespace Cooking.Tests
         {
             Boot("Kitchen");
             VisitFridge();
+            FillPlate();
             var beef = Foods("Beef")[0];
             PointAt(beef.transform.position);
             Run("wait 0.1", "press Pick", "release Pick");
@@ -280,7 +277,7 @@ namespace Cooking.Tests
             Run("wait 0.1", "press Pick", "release Pick", "wait 2");
             Assert.False(beef);
             var left = group.GetComponentsInChildren<FoodController>();
-            Assert.Equal(new[] { "Beef-L" }, left.Select(f => f.name));
+            Assert.Equal(new[] { "Beef(Clone)-L" }, left.Select(f => f.name));
             Assert.Equal("Cold Not Spicy Bland Raw Beef", GameObject.Find("descriptionTyper").GetComponent<TMPro.TMP_Text>().text);
 
             Run("press Unfocus", "release Unfocus", "wait 0.5");
@@ -327,6 +324,7 @@ namespace Cooking.Tests
             AnnotationHelper label = null;
             EngineHost.Build(() => label = KitchenScene.Label(null));
             var config = KitchenScene.FoodPrefab(Tags.GreenPepper).foodConfig;
+            FillPlate();
             var beef = Foods("Beef")[0];
             var maskParent = label.annotation.transform.Find("MaskParent");
             var bounds = beef.col.bounds;

@@ -63,8 +63,8 @@ namespace Cooking.Tests
         {
             Boot();
             RuntimeManager.TakePlayed();
+            Assert.Empty(Plate);
             OpenFridge();
-            int onPlate = Plate.Count;
             Assert.True(DoorOpen);
             Assert.Equal("FridgeOpenCam", CinemachineCore.Instance.PickLive().name);
             Assert.Contains(RuntimeManager.TakePlayed(), p => p.Path == "event:/Fridge/Open");
@@ -100,13 +100,13 @@ namespace Cooking.Tests
             Assert.Equal("GlobalView", Views.CurrentView.name);
             Assert.False(DoorOpen);
             Assert.Contains(RuntimeManager.TakePlayed(), p => p.Path == "event:/Fridge/Close");
-            Assert.Equal(new[] { "Garlic(Clone)", "Garlic(Clone)", "GreenPepper(Clone)" }, Plate.Skip(onPlate).Select(f => ((Component)f).name).OrderBy(n => n));
+            Assert.Equal(new[] { "Garlic(Clone)", "Garlic(Clone)", "GreenPepper(Clone)" }, Plate.Select(f => ((Component)f).name).OrderBy(n => n));
             Assert.True(garlic == null);
             Assert.Equal("Level0-Fridge", nodes.Last());
             Run("wait 1");
             Assert.Equal("Level0-Cooking", nodes.Last());
             // Dropped onto the plate, they rest on it.
-            Assert.All(Plate.Skip(onPlate), f => Assert.InRange(((Component)f).transform.position.y, 0.84f, 0.855f));
+            Assert.All(Plate, f => Assert.InRange(((Component)f).transform.position.y, 0.84f, 0.855f));
         }
 
         [Fact]
@@ -208,22 +208,26 @@ namespace Cooking.Tests
         public void EvaluationWeighsThePlateBySizeAndWordsTheDishInTheCurrentLanguage()
         {
             Boot();
-            var beef = Put(Tags.Beef, Vector3.zero);
-            var pepper = Put(Tags.GreenPepper, Vector3.zero);
+            // Two pieces of beef, one of the scene's red pepper: beef is the main ingredient, named once.
+            var beef = new[] { Put(Tags.Beef, Vector3.zero), Put(Tags.Beef, Vector3.zero) };
+            var pepper = Put(Tags.RedPepper, Vector3.zero);
             Run("frames 1");
-            beef.foodState = new FoodState { noRipeSize = 0.3f, temperature = 60, salt = 0.6f, soySauce = 0.4f, oil = 0.5f, blood = 0.2f, ripe = 1 };
+            foreach (var piece in beef)
+            {
+                piece.foodState = new FoodState { noRipeSize = 0.15f, temperature = 60, salt = 0.6f, soySauce = 0.4f, oil = 0.5f, blood = 0.2f, ripe = 1 };
+            }
             pepper.foodState = new FoodState { noRipeSize = 0.1f, temperature = 20, oil = 0.1f, blood = 1, ripe = 1 };
-            pepper.foodConfig.spicyPerSize = 2;
             var e = ServePlate.Evaluate();
+            Assert.Equal(2, e.foodResults.Count);
             Assert.Equal(new[] { 0.4f, 50, 0.6f, 0.5f, 0.3f, 0.4f, 0.4f, 1 }, new[] { e.size, e.temperature, e.salt, e.spicy, e.soySauce, e.oil, e.blood, e.ripe }.Select(v => Mathf.Round(v * 1000) / 1000));
 
             var (left, right) = e.FormatResult();
-            Assert.Equal(new[] { "Spicy", "Salty", "Well-done", "Stir-fried", "Beef with Green pepper", "For 3 People" }, left);
+            Assert.Equal(new[] { "Spicy", "Salty", "Well-done", "Stir-fried", "Beef with Red pepper", "For 3 People" }, left);
             Assert.Equal(new[] { "Mildly Spicy", "Very Salty", "Medium-well", "Roasted", null, "For 2 People" }, right);
             LocalizationManager.CurrentLanguageCode = "zh-CN";
             (left, right) = e.FormatResult();
             LocalizationManager.CurrentLanguageCode = "en-US";
-            Assert.Equal(new[] { "三人份", "辣", "咸", "全熟", "青椒", "炒", "牛肉" }, left);
+            Assert.Equal(new[] { "三人份", "辣", "咸", "全熟", "红椒", "炒", "牛肉" }, left);
             Assert.Equal(new[] { "两人份", "微辣", "很咸", "七分熟", null, "烤", null }, right);
         }
     }

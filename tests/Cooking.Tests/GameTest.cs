@@ -57,6 +57,26 @@ namespace Cooking.Tests
             Run("wait 0.2", "press Pick", "release Pick", "frames 2", "press Unfocus", "release Unfocus", "frames 2");
         }
 
+        /// <summary>Puts a copy of the ingredient on the placer, as the fridge puts its foods on the plate.</summary>
+        protected static FoodController Put(string tag, FoodPlacer placer, Vector3 at)
+        {
+            var food = UnityEngine.Object.Instantiate(KitchenScene.FoodPrefab(tag));
+            food.AddToPlacer(placer);
+            food.transform.localPosition = at;
+            return food;
+        }
+
+        /// <summary>Beef and two touching garlic cloves come to rest on the plate, as from the fridge.</summary>
+        protected void FillPlate()
+        {
+            var plate = GameObject.Find("Plate").GetComponent<FoodPlacer>();
+            foreach (var (tag, x) in new[] { (Tags.Beef, -0.06f), (Tags.Garlic, 0.04f), (Tags.Garlic, 0.065f) })
+            {
+                Put(tag, plate, new Vector3(x, 0.04f, 0));
+            }
+            Run("wait 0.5");
+        }
+
         protected static string HudText(OperationButton button)
         {
             var root = GameObject.Find(button + "Hint");

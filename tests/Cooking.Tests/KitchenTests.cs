@@ -126,7 +126,8 @@ namespace Cooking.Tests
             Assert.True(WorldClickManager.Instance.IsActivated);
 
             // While food is carried, the world clicks, the bottles and the trays are off.
-            PointAt(Object.FindObjectsOfType<FoodController>().First(f => f.name == "Garlic").transform.position);
+            FillPlate();
+            PointAt("Garlic(Clone)");
             Run("wait 0.2", "press Pick", "release Pick", "frames 1");
             Assert.True(interaction.FoodMovingManager.IsDragging);
             Assert.False(WorldClickManager.Instance.IsActivated);

@@ -36,32 +36,8 @@ namespace Cooking.Tests
             Run("frames 1", "press Pick", "release Pick", "frames 1");
         }
 
-        /// <summary>A 6 cm beef cube resting on the wok's bottom, made as the food lab makes one.</summary>
-        static FoodController Food()
-        {
-            var config = ScriptableObject.CreateInstance<FoodConfig>();
-            config.wokSfx = "event:/Foods/Beef/Wok";
-            config.pickSfx = "event:/Foods/Beef/PickUp";
-            config.ripeSpeedAtTemp = AnimationCurve.Linear(20, 0, 200, 1);
-            var root = Wire.Object("Beef", KitchenScene.prefabs, typeof(Rigidbody));
-            root.layer = Layers.Food;
-            var model = Wire.Object("Model", root.transform, typeof(MeshRenderer), typeof(MeshCollider));
-            model.layer = Layers.Food;
-            var col = model.GetComponent<MeshCollider>();
-            col.sharedMesh = new Mesh { bounds = new Bounds(Vector3.zero, Vector3.one * 0.06f) };
-            col.convex = true;
-            var food = root.AddComponent<FoodController>();
-            food.model = model.transform;
-            food.col = col;
-            food.renderers = new Renderer[] { model.GetComponent<MeshRenderer>() };
-            food.foodConfig = config;
-            var outline = model.AddComponent<FoodOutline>();
-            outline.outline = model.AddComponent<OutlineComponent>();
-            outline.linkedFood = food;
-            outline.baked = true;
-            food.outlines.Add(outline);
-            return Object.Instantiate(food, KitchenScene.WokPosition + Vector3.up * 0.03f, Quaternion.identity);
-        }
+        /// <summary>A beef from the kitchen's own, resting on the wok's bottom.</summary>
+        static FoodController Food() => Object.Instantiate(KitchenScene.FoodPrefab(Tags.Beef), KitchenScene.WokPosition + Vector3.up * 0.03f, Quaternion.identity);
 
         [Fact]
         public void FireHeatsTheWokAndTheLiquidUpToItsBoilingPointAndBothCoolWhenOff()
@@ -238,7 +214,7 @@ namespace Cooking.Tests
             Run("release Pick", "frames 1");
             Assert.False(food.rig.isKinematic || food.col.isTrigger);
             Run("wait 0.5");
-            Assert.Equal(KitchenScene.WokPosition.y + 0.03f, food.transform.position.y, 3);
+            Assert.Equal(KitchenScene.WokPosition.y + 0.015f, food.transform.position.y, 3);
         }
 
         [Fact]
@@ -279,6 +255,20 @@ namespace Cooking.Tests
             var block = new MaterialPropertyBlock();
             garlic.renderers[0].GetPropertyBlock(block);
             Assert.Equal(marks.Count, block.GetInt("_BurnPointLength"));
+
+            // Fried, it is no longer raw: not to the taste in the close-up, nor on the serve plate.
+            PointAt(garlic.transform.position);
+
+            Run("wait 0.2", "press Pick", "release Pick", "press Examine", "release Examine", "wait 0.4");
+            PointAt(garlic.transform.position);
+            Run("wait 0.1", "press Pick", "release Pick", "wait 2");
+            var taste = GameObject.Find("descriptionTyper").GetComponent<TMPro.TMP_Text>().text;
+            Assert.EndsWith(" Garlic", taste);
+            Assert.DoesNotContain("Raw", taste);
+            Run("press Unfocus", "release Unfocus", "wait 0.5");
+            PointAt("ServePlate");
+            Run("wait 0.2", "press Pick", "release Pick", "wait 0.5");
+            Assert.InRange(GameObject.Find("ServePlate").GetComponent<FoodPlacer>().Evaluate().ripe, 0.1f, 1);
         }
 
         [Fact]
@@ -364,6 +354,7 @@ namespace Cooking.Tests
         {
             Boot("Kitchen");
             VisitFridge();
+            FillPlate();
             var garlic = Object.FindObjectsOfType<FoodController>().Where(f => f.name.StartsWith("Garlic")).ToArray();
             PointAt(garlic[0].transform.position);
             Run("wait 0.2", "press Pick", "release Pick");
