@@ -148,18 +148,19 @@ namespace GamePlayer
         }
 
         /// <summary>
-        /// The serving plate behind the wok and the bottles with the bell that serves it, the rice
+        /// The serving plate in front of the bottles (behind them it would be hidden and out of reach)
+        /// with the bell that serves it, the rice
         /// pot, and Nainai's table (her plate and rice bowl) in the eating view.
         /// </summary>
         static void Serving()
         {
-            var (placer, surface) = Placer(Wire.Object("ServePlate", world), new Vector3(0.35f, 0.82f, 0.7f), new Vector3(0.24f, 0.02f, 0.24f), Layers.Table);
+            var (placer, surface) = Placer(Wire.Object("ServePlate", world), new Vector3(0.45f, 0.82f, -0.15f), new Vector3(0.24f, 0.02f, 0.24f), Layers.Table);
             placer.tag = surface.tag = Tags.ServePlate;
             Append(global, "activePlacers", placer);
             var plateSteam = Particles("FoodPlateSteam", placer.transform, true).gameObject;
             plateSteam.SetActive(false);
             var chopsticks = Wire.Object("Chopsticks", world, typeof(MeshRenderer));
-            chopsticks.transform.position = new Vector3(0.52f, 0.83f, 0.7f);
+            chopsticks.transform.position = new Vector3(0.62f, 0.83f, -0.15f);
             chopsticks.SetActive(false);
             var pot = Wire.Object("RicePot", world, typeof(MeshRenderer));
             pot.transform.position = new Vector3(0.7f, 0.88f, 0.6f);
@@ -178,7 +179,7 @@ namespace GamePlayer
             bowlSteam.SetActive(false);
             bowl.gameObject.SetActive(false);
 
-            var serve = View<ServingViewManager>("ServeView", global, new Vector3(0.35f, 1.25f, 0.3f), new Vector3(45, 0, 0));
+            var serve = View<ServingViewManager>("ServeView", global, new Vector3(0.45f, 1.25f, -0.55f), new Vector3(45, 0, 0));
             serve.Set("foodPlacer", placer).Set("ricePotSteam", potSteam).Set("riceBowlSteam", bowlSteam)
                 .Set("foodPlateSteam", plateSteam).Set("chopsticks", chopsticks).Set("eatingPlate", eatingPlate)
                 .Set("ricePlate", bowl).Set("rices", rices).Set("nainaiAI", nainai)
@@ -186,7 +187,7 @@ namespace GamePlayer
             views.serveViewManager = serve;
             nainai.Set("servingView", serve).Set("servePlacer", placer);
 
-            var bell = Box("ServeBell", world, new Vector3(0.5f, 0.87f, 0.85f), new Vector3(0.06f, 0.06f, 0.06f)).AddComponent<ServingViewButton>();
+            var bell = Box("ServeBell", world, new Vector3(0.45f, 0.87f, 0.03f), new Vector3(0.06f, 0.06f, 0.06f)).AddComponent<ServingViewButton>();
             bell.targetView = serve;
             bell.interactable = Interactable("Interact/Serve");
             worldButtons.Add(bell);

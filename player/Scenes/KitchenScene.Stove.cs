@@ -56,6 +56,8 @@ namespace GamePlayer
             views.Set("allViews", new List<BaseView>((BaseView[])views.Get("allViews")) { firing, tossing }.ToArray());
             var (wokPlacer, _) = Placer(Wire.Object("WokPlacer", wok.transform), WokPosition, new Vector3(0.32f, 0.002f, 0.32f), Layers.FryPan, wok.transform);
             wokPlacer.tag = Tags.FryPan;
+            // Food in the wok lies beside it, not under it: hovered, it is picked up, not the wok.
+            wokPlacer.foodContainer = rest;
             tossing.foodViewState = FoodViewState.Cooking;
             tossing.Set("activePlacers", new[] { wokPlacer });
             KitchenScene.wokPlacer = wokPlacer;

@@ -149,9 +149,9 @@ namespace Cooking.Tests
             var chopsticks = (GameObject)serve.Get("chopsticks");
             Run("frames 2");
             Assert.True(GameObject.Find("FoodPlateSteam") && GameObject.Find("RicePotSteam") && chopsticks.activeSelf);
-            Assert.True(chopsticks.transform.position.z < 0.65f);
+            Assert.True(chopsticks.transform.position.z < -0.2f);
             Run("wait 2");
-            Assert.Equal(0.7f, chopsticks.transform.position.z, 3);
+            Assert.Equal(-0.15f, chopsticks.transform.position.z, 3);
             Assert.All(foods, f => Assert.Equal(0.845f, f.transform.position.y, 3));
             Run("wait 3");
             Assert.Equal("Level0-AfterCooking", nodes.Last());
