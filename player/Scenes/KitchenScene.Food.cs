@@ -145,6 +145,7 @@ namespace GamePlayer
             cutting.transform.position = new Vector3(-0.5f, 1.35f, -0.05f);
             cutting.foodViewState = FoodViewState.Cutting;
             cutting.shouldShowPhone = true;
+            cutting.vCamForPhoneCam = cutting.vCam;
             cutting.nearestGlobalCamTrackPos = 0.5f;
             cutting.Set("knifeController", knife).Set("cuttingBoardController", boardController)
                 .Set("cuttingBoardRotateInteractable", Interactable("Interact/Rotate", OperationButton.Middle))

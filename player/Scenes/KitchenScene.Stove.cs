@@ -47,6 +47,9 @@ namespace GamePlayer
 
             var firing = View<FiringViewManager>("FiringView", global, WokPosition + new Vector3(0, 0.55f, -0.3f), new Vector3(60, 0, 0));
             firing.fryPanController = pan;
+            // The phone comes along, so the wok can be shown to Nainai close up.
+            firing.shouldShowPhone = true;
+            firing.vCamForPhoneCam = firing.vCam;
             firing.Set("pickUpYOffset", 0.15f);
             var tossing = View<FryPanViewManager>("FryPanView", firing, WokPosition + new Vector3(0, 0.45f, -0.45f), new Vector3(45, 0, 0));
             tossing.fryPanController = pan;

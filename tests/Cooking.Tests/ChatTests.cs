@@ -32,13 +32,6 @@ namespace Cooking.Tests
             Run("wait 0.3", "mouse Phone", "wait 0.3", "press Pick", "release Pick", "wait 0.5");
         }
 
-        /// <summary>Sends a photo as the serving button does: the camera opens, shoot, send.</summary>
-        void SendPhoto()
-        {
-            MonoSingleton<PhoneController>.Instance.SendPhoto();
-            Run("frames 1", "press Shot", "release Shot", "click CameraSend");
-        }
-
         [Fact]
         public void TheLevelStartTheFridgeAndServingRunTheirNodesIntoTheChat()
         {
@@ -99,25 +92,48 @@ namespace Cooking.Tests
             Assert.Equal(0, Scroll.verticalNormalizedPosition);
         }
 
+        /// <summary>Takes a photo with the chat's camera button, zoomed in or out by zoom, and sends it.</summary>
+        void PhotoFromTheChat(int seed, float zoom = 0)
+        {
+            Random.InitState(seed);
+            Run("click CameraButton", "frames 1", $"axis Zoom {zoom}", "frames 1", "axis Zoom 0", "press Shot", "release Shot", "click CameraSend", "wait 2");
+        }
+
         [Fact]
-        public void APhotoSentGetsNainaisReplyAfterItsContentInTheCurrentLanguage()
+        public void PhotosFromTheChatGetTheRepliesTheirContentCallsForInTheCurrentLanguage()
         {
             Boot("Kitchen");
             Run("wait 3");
             Watch();
-            SendPhoto();
-            Run("wait 2");
+            int rows = Rows().Length;
+            Run("click CameraButton", "frames 1", "click CameraClose", "wait 2");
+            Assert.Equal(rows, Rows().Length);
+
+            // Level 0's first photo starts the talk about the tree.
+            PhotoFromTheChat(1);
             var photo = Rows().Last(r => r.name.StartsWith("MessageRight"));
             Assert.True(photo.Find("Photo").gameObject.activeSelf);
             Assert.Equal("MessageLeft: Is that the tree by the window? Your grandpa planted it.", Chat().Last());
             Assert.False(Nainai.isTalkingFinished);
 
             LocalizationManager.CurrentLanguageCode = "zh-CN";
-            Random.InitState(1);
-            MonoSingleton<PhoneController>.Instance.SendPhoto();
-            Run("frames 1", "axis Zoom 40", "frames 1", "axis Zoom 0", "press Shot", "release Shot", "click CameraSend", "wait 1.5");
+            PhotoFromTheChat(1, 40);
             Assert.Contains(Chat().Last(), new[] { "MessageLeft: 这是什么？我什么都看不清。", "MessageLeft: 离近点，奶奶眼睛不好。" });
             LocalizationManager.CurrentLanguageCode = "en-US";
+
+            // Close up on the wok, in the firing view: food without oil, then in soy sauce.
+            var wok = GameObject.Find("WokPlacer").GetComponent<FoodPlacer>();
+            Put(Tags.Beef, wok, new Vector3(-0.05f, 0.05f, 0));
+            Put(Tags.Garlic, wok, new Vector3(0.05f, 0.05f, 0));
+            Run("mouse 700 700", "press Pick", "release Pick", "wait 0.5", "mouse Wok", "wait 0.3", "press Pick", "release Pick", "wait 1");
+            Assert.Equal("FiringView", ViewsManager.Instance.CurrentView.name);
+            Watch();
+            PhotoFromTheChat(1, -40);
+            Assert.Equal("MessageLeft: Put some oil in the wok first.", Chat().Last());
+            Find<Liquid>().AddContent(Seasoning.SeasoningType.SoySauce, 30);
+            Run("wait 25");
+            PhotoFromTheChat(4);
+            Assert.Equal("MessageLeft: That's a lot of soy sauce!", Chat().Last());
         }
 
         [Fact]
