@@ -27,7 +27,7 @@ namespace GamePlayer
             (Tags.GreenPepper, new Vector3(0.04f, 0.04f, 0.08f)),
             (Tags.RedPepper, new Vector3(0.04f, 0.04f, 0.08f)),
             (Tags.Garlic, new Vector3(0.025f, 0.025f, 0.025f)),
-            (Tags.LargeScallion, new Vector3(0.03f, 0.03f, 0.2f)),
+            (Tags.LargeScallion, new Vector3(0.025f, 0.025f, 0.2f)),
         };
 
         static readonly Dictionary<string, FoodController> foodPrefabs = new Dictionary<string, FoodController>();
@@ -49,11 +49,12 @@ namespace GamePlayer
             }
 
             // Food is carried over this plane, in the counter views only (the firing view drags
-            // food its own way); world buttons look through the plane.
+            // food its own way).
             var dragPlane = Box("FoodDragPlane", world, new Vector3(0, 0.84f, 0.275f), new Vector3(1.6f, 0.01f, 0.95f), Layers.DragPlane);
             dragPlane.SetActive(false);
             var dragCollider = dragPlane.GetComponent<Collider>();
-            worldClick.Set("highlightRayIgnoreLayers", (LayerMask)(Layers.Masks.VCam | Layers.Masks.Phone | Layers.Masks.DragPlane));
+            // World buttons look through the drag planes and the wok's liquid (food in it is picked up).
+            worldClick.Set("highlightRayIgnoreLayers", (LayerMask)(Layers.Masks.VCam | Layers.Masks.Phone | Layers.Masks.DragPlane | Layers.Masks.Water));
             Append(global, "ObjectToEnable", dragPlane);
             Append<Behaviour>(global, "componentToEnable", foodMoving);
 
@@ -215,7 +216,8 @@ namespace GamePlayer
             }
             var placer = go.AddComponent<FoodPlacer>().Set("rotateCenter", rotateCenter ?? go.transform);
             placer.foodContainer = go.transform;
-            var target = Box("Surface", go.transform, center, size, layer);
+            // Its top is at size's height; it reaches 4 cm further down, so food does not sink through.
+            var target = Box("Surface", go.transform, center + Vector3.down * 0.02f, size + Vector3.up * 0.04f, layer);
             target.AddComponent<MeshRenderer>();
             target.AddComponent<PlacerOutline>().outline = target.AddComponent<OutlineComponent>();
             var trigger = Box("Collector", go.transform, center + new Vector3(0, 0.05f, 0), new Vector3(size.x, 0.08f, size.z), Layers.IgnoreRaycast);

@@ -26,8 +26,9 @@ namespace GamePlayer
 
             var rest = Wire.Object("WokRest", world).transform;
             rest.position = WokPosition;
-            var wok = Box("Wok", rest, WokPosition, new Vector3(0.36f, 0.02f, 0.36f), Layers.PanColliderForFood);
-            wok.GetComponent<BoxCollider>().center = new Vector3(0, -0.01f, 0);
+            // Its bottom is thick, so food pushed down into it is pushed back up.
+            var wok = Box("Wok", rest, WokPosition, new Vector3(0.36f, 0.1f, 0.36f), Layers.PanColliderForFood);
+            wok.GetComponent<BoxCollider>().center = new Vector3(0, -0.05f, 0);
             wok.AddComponent<Rigidbody>().isKinematic = true;
             // Its sides keep the food in when it is tossed.
             for (int i = 0; i < 4; i++)

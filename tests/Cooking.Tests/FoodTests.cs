@@ -77,7 +77,7 @@ namespace Cooking.Tests
             Assert.Equal(2, sounds.Count(p => p == "event:/Foods/Garlic/PickUp"));
             Assert.Contains("event:/Foods/Garlic/Board", sounds);
             Run("wait 0.5");
-            Assert.All(garlic, g => Assert.Equal(board.transform.position.y + 0.015f + 0.0125f, g.transform.position.y, 3));
+            Assert.All(garlic, g => Assert.Equal(board.transform.position.y + 0.015f + 0.0125f, g.transform.position.y, 0.001f));
 
             // Off the food no hint of the carrying stays.
             PointAt(new Vector3(-0.3f, 0.84f, -0.18f));
