@@ -78,7 +78,8 @@ namespace GamePlayer
             return id;
         }
 
-        /// <summary>Moves the mouse to screen pixels, or onto the named active object as the main camera sees it.</summary>
+        /// <summary>Moves the mouse to screen pixels, or onto the named active object (or a child of it by
+        /// PARENT/CHILD) as the main camera sees it.</summary>
         static string Mouse(string arg, string[] args)
         {
             if (args.Length == 2 && float.TryParse(args[0], NumberStyles.Float, CultureInfo.InvariantCulture, out float x)
@@ -87,7 +88,12 @@ namespace GamePlayer
                 Input.SetMousePosition(new Vector2(x, y));
                 return null;
             }
-            var target = GameObject.Find(arg);
+            var path = arg.Split('/', 2);
+            var target = GameObject.Find(path[0]);
+            if (target != null && path.Length > 1)
+            {
+                target = target.transform.Find(path[1])?.gameObject;
+            }
             if (target == null)
             {
                 return "no active object named " + arg;

@@ -90,7 +90,7 @@ namespace Cooking.Tests
 
             Run("click PhotoItem(Clone)", "wait 3");
             Assert.Equal("FridgeView", ViewsManager.Instance.CurrentView.name);
-            Click("Picture");
+            Click("PhotoHand/Photo(Clone)");
             Click("FridgeDoor");
             Assert.Contains($"\"levelsPlayed\": {level + 1}", File.ReadAllText(Path.Combine(dataPath, "save.json")));
             if (level == 0)
