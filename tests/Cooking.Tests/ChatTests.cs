@@ -84,9 +84,10 @@ namespace Cooking.Tests
                 Assert.Equal(rows[i - 1].anchoredPosition.y - rows[i - 1].sizeDelta.y - 10, rows[i].anchoredPosition.y);
             }
 
-            // Her reply after an option, in a chat shorter than its view, shows at the bottom.
+            // Her reply after an option, in a chat shorter than its view, shows at the bottom
+            // (the phone in the hand turned toward the cursor).
             Watch();
-            Run("click ReplyButton", "click Option1", "wait 1.5");
+            Run("mouse 600 400", "click ReplyButton", "click Option1", "wait 1.5");
             Assert.Equal("MessageLeft: Good. Show me when it is done.", Chat().Last());
             Assert.False(GameObject.Find("NewMessageButton"));
             Assert.Equal(0, Scroll.verticalNormalizedPosition);
