@@ -234,24 +234,6 @@ namespace Cooking.Tests
         }
 
         [Fact]
-        public void ExamineAfterAClickBesideTheCloseUpOpensItAgain()
-        {
-            Boot("Kitchen");
-            VisitFridge();
-            FillPlate();
-            var beef = Foods("Beef")[0];
-            PointAt(beef.transform.position);
-            Run("wait 0.1", "press Pick", "release Pick");
-            PointAt("CuttingBoard");
-            Run("wait 0.2", "press Examine", "release Examine", "wait 0.4");
-            Run("mouse 200 200", "wait 0.1", "press Pick", "release Pick", "wait 0.5");
-            Assert.Equal("FoodMovingManager", beef.transform.parent.parent.name);
-
-            Run("press Examine", "release Examine", "wait 0.4");
-            Assert.Same(GameObject.Find("FocusPoint").transform, beef.transform.parent.parent);
-        }
-
-        [Fact]
         public void ExaminedFoodTurnsWithTheCursorIsBittenAndTastedThenCarriedOn()
         {
             Boot("Kitchen");
@@ -284,6 +266,11 @@ namespace Cooking.Tests
             Assert.Equal("FoodMovingManager", group.parent.name);
             Assert.True(InteractionManager.Instance.FoodMovingManager.IsDragging);
             Assert.Equal("Move", HudText(OperationButton.Left));
+
+            // Examined again, the close-up opens again, and is left.
+            Run("press Examine", "release Examine", "wait 0.4");
+            Assert.Same(GameObject.Find("FocusPoint").transform, group.parent);
+            Run("press Unfocus", "release Unfocus", "wait 0.5");
 
             // Put down, the half leaves no carrying hint behind.
             PointAt(Placer("Tray").transform.position);
