@@ -55,12 +55,12 @@ namespace Cooking.Tests
             Assert.Equal(new[] { "MessageRight: I know what to make.", "MessageLeft: Good. Show me when it is done." }, Chat().TakeLast(2));
 
             GameManager.Events.onCloseFridge();
-            Run("wait 1.5");
-            Assert.Equal("MessageLeft: Heat the wok and put oil in before the beef.", Chat().Last());
+            Run("wait 3");
+            Assert.Equal(new[] { "MessageLeft: Heat the wok and put oil in before the beef.", "MessageLeft: Ring the bell to serve it. When I have eaten, send me a photo of the dish." }, Chat().TakeLast(2));
             Assert.False(Nainai.isCookingFinished);
             Nainai.OnHalfServed();
-            Run("wait 8");
-            Assert.Equal("MessageLeft: Ring the bell to serve it. When I have eaten, send me a photo of the dish.", Chat().Last());
+            Run("wait 6.5");
+            Assert.Equal("MessageLeft: It smells good from here!", Chat().Last());
             Assert.True(Nainai.isCookingFinished);
             Assert.False(Nainai.isTalkingFinished);
         }
