@@ -26,12 +26,6 @@ namespace Cooking.Tests
 
         static string Label(string button) => GameObject.Find(button).GetComponentInChildren<TMP_Text>().text;
 
-        /// <summary>Brings up the folded phone and picks it up to read, as the player does.</summary>
-        void Watch()
-        {
-            Run("wait 0.3", "mouse Phone", "wait 0.3", "press Pick", "release Pick", "wait 0.5");
-        }
-
         [Fact]
         public void TheLevelStartTheFridgeAndServingRunTheirNodesIntoTheChat()
         {

@@ -50,13 +50,7 @@ namespace Cooking.Tests
             Run("wait 0.3");
         }
 
-        static FoodController Put(string tag, Vector3 at)
-        {
-            var food = Object.Instantiate(KitchenScene.FoodPrefab(tag));
-            food.AddToPlacer(ServePlate);
-            food.transform.localPosition = at;
-            return food;
-        }
+        static FoodController Put(string tag, Vector3 at) => Put(tag, ServePlate, at);
 
         [Fact]
         public void OpenedFridgeGivesItsFoodsIntoTheHandAndClosingPutsThemOnThePlate()
@@ -117,7 +111,8 @@ namespace Cooking.Tests
             Assert.Equal(RefrigeratorState.Close, State);
 
             // The first look at the phone lets the door work.
-            Run("wait 0.3", "mouse Phone", "wait 0.3", "press Pick", "release Pick", "wait 0.5", "mouse 700 700", "press Pick", "release Pick", "wait 0.5");
+            Watch();
+            Run("mouse 700 700", "press Pick", "release Pick", "wait 0.5");
             Click(Door.position);
             Run("wait 0.3");
             Assert.Equal(RefrigeratorState.Open, State);

@@ -66,6 +66,9 @@ namespace Cooking.Tests
             return food;
         }
 
+        /// <summary>Brings up the folded phone and picks it up to read, as the player does.</summary>
+        protected void Watch() => Run("wait 0.3", "mouse Phone", "wait 0.3", "press Pick", "release Pick", "wait 0.5");
+
         /// <summary>Beef and two touching garlic cloves come to rest on the plate, as from the fridge.</summary>
         protected void FillPlate()
         {

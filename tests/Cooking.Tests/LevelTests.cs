@@ -41,7 +41,9 @@ namespace Cooking.Tests
                 Run("wait 3");
             }
             Click("FridgeDoor");
-            Run("press Unfocus", "release Unfocus", "wait 0.5", "mouse Phone", "wait 1", "press Pick", "release Pick", "wait 1", "mouse 700 700", "press Pick", "release Pick", "wait 0.5");
+            Run("press Unfocus", "release Unfocus", "wait 0.5");
+            Watch();
+            Run("mouse 700 700", "press Pick", "release Pick", "wait 0.5");
             Click("FridgeDoor");
             Click("FridgeDoor");
             foreach (var food in LevelFoods[level])
@@ -72,7 +74,8 @@ namespace Cooking.Tests
             Run("press Shot", "release Shot", "click CameraSend", "wait 20");
             Assert.Equal("EatingView", ViewsManager.Instance.CurrentView.name);
             Assert.False(serve.HasFood);
-            Run("mouse Phone", "wait 1", "press Pick", "release Pick", "wait 1", "click CameraButton", "frames 1", "press Shot", "release Shot", "click CameraSend", "wait 6");
+            Watch();
+            Run("click CameraButton", "frames 1", "press Shot", "release Shot", "click CameraSend", "wait 6");
             Assert.Contains("Have you finished the dish?", Chat());
             Run("click Option0", "wait 4");
             Assert.Equal(new[] { "Yes", "How does it taste?" }, Chat().TakeLast(2));

@@ -26,9 +26,9 @@ namespace Cooking.Tests
         static bool ScreenOn => ((Canvas)OS.Get("screenCanvas")).enabled;
 
         /// <summary>Picks the folded phone up to watch, as the player does.</summary>
-        void Watch()
+        new void Watch()
         {
-            Run("wait 0.3", OnFoldedPhone, "wait 0.3", "press Pick", "release Pick", "wait 0.5");
+            base.Watch();
             Assert.Equal(PhoneState.Watching, State);
         }
 

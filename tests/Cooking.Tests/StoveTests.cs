@@ -227,9 +227,7 @@ namespace Cooking.Tests
             var liquid = Wok.liquid;
             Click("StoveKnob");
             Run("wait 20");
-            var garlic = Object.Instantiate(KitchenScene.FoodPrefab(Tags.Garlic));
-            garlic.AddToPlacer(GameObject.Find("CuttingBoard").GetComponent<FoodPlacer>());
-            garlic.transform.localPosition = new Vector3(0, 0.03f, 0);
+            var garlic = Put(Tags.Garlic, GameObject.Find("CuttingBoard").GetComponent<FoodPlacer>(), new Vector3(0, 0.03f, 0));
             PointAt(garlic.transform.position);
             Run("wait 0.2", "press Pick", "release Pick");
             PointAt("WokDragPlane");
