@@ -42,6 +42,9 @@ namespace GamePlayer
                 case "mouse":
                     output = Mouse(arg, args);
                     break;
+                case "wheel":
+                    Input.SetMouseScrollDelta(new Vector2(0, F(arg)));
+                    break;
                 case "press":
                     ReInput.SetButton(Action(arg), true);
                     break;

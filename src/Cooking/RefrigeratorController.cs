@@ -139,6 +139,7 @@ namespace Cooking
         private void Open_Exit(RefrigeratorState nextState)
         {
             foodSelectHelper.isActive = false;
+            foodSelectHelper.Update();
             // Ready objects are hidden on leaving Open even when foods stay selected, so they
             // never show outside Open.
             foreach (var go in activeObjectsWhenReady)

@@ -200,8 +200,7 @@ namespace Cooking.Tests
             var newMessage = GameObject.Find("ChatScroll").transform.parent.Find("NewMessageButton").gameObject;
             Assert.False(newMessage.activeSelf);
 
-            Scroll.verticalNormalizedPosition = 1;
-            Run("frames 1");
+            Run("mouse ChatScroll", "wheel 2000", "frames 2");
             var top = Scroll.content.anchoredPosition.y;
             app.SendMessage("Nainai", "Are you there?");
             Run("wait 1.5");

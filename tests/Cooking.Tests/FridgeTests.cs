@@ -118,10 +118,16 @@ namespace Cooking.Tests
             Assert.Equal(RefrigeratorState.Open, State);
             int onPlate = Plate.Count;
             Click(Food(Tags.GreenPepper).position);
-            Run("press Unfocus", "release Unfocus", "frames 2");
+            // Left with the cursor on a food, the fridge lets go of its highlight and hint.
+            var beef = Food(Tags.Beef);
+            PointAt(beef.position);
+            Run("wait 0.2", "press Unfocus", "release Unfocus", "frames 2");
+            Assert.False(((Behaviour)beef.GetComponent<RefrigeratorFood>().Get("outline")).enabled);
             Assert.Equal("GlobalView", Views.CurrentView.name);
             Assert.False(DoorOpen);
             Assert.False(GameObject.Find("FridgeOpenCam"));
+            Run("mouse 1400 1000", "wait 0.3");
+            Assert.Null(HudText(OperationButton.Left));
             Assert.Equal("GreenPepper(Clone)", ((Component)Plate.Last()).name);
             Assert.Equal(onPlate + 1, Plate.Count);
             Run("wait 1");

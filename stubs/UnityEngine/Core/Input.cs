@@ -58,6 +58,9 @@ namespace UnityEngine
 
         public static void SetMousePosition(Vector2 screenPos) => mouse = screenPos;
 
+        /// <summary>The wheel turned by delta (y positive is up), read in the next frame only.</summary>
+        public static void SetMouseScrollDelta(Vector2 delta) => pendingScroll = delta;
+
         internal static void BeginFrame()
         {
             mouseDelta = mouse - lastMouse;
