@@ -37,7 +37,7 @@ namespace GamePlayer
                 Box("WokSide", wok.transform, WokPosition + side * new Vector3(0, 0.03f, 0.17f), new Vector3(0.36f, 0.06f, 0.02f), Layers.PanColliderForFood)
                     .transform.rotation = side;
             }
-            var handle = Box("WokHandle", wok.transform, WokPosition + new Vector3(-0.3f, 0.04f, 0), new Vector3(0.2f, 0.03f, 0.04f), Layers.FryPan);
+            var handle = Box("WokHandle", wok.transform, WokPosition + new Vector3(-0.24f, 0.04f, 0), new Vector3(0.12f, 0.03f, 0.04f), Layers.FryPan);
             var lid = Box("VirtualLid", wok.transform, WokPosition + Vector3.up * 0.2f, new Vector3(0.36f, 0.02f, 0.36f), Layers.PanColliderForFood);
             lid.SetActive(false);
             var center = Wire.Object("WokRotateCenter", rest).transform;

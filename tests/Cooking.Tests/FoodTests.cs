@@ -91,6 +91,7 @@ namespace Cooking.Tests
             Boot("Kitchen");
             var board = Placer("CuttingBoard");
             var beef = Put(Tags.Beef, board, new Vector3(0, 0.033f, 0));
+            var garlic = Put(Tags.Garlic, board, new Vector3(0.16f, 0.028f, 0));
             EnterCuttingView();
             var knife = TakeKnife();
             Assert.Equal(GameObject.Find("KnifeReadyPoint").transform.position, knife.position);
@@ -109,6 +110,10 @@ namespace Cooking.Tests
             Assert.Contains(RuntimeManager.TakePlayed(), p => p.Path == "event:/Foods/Beef/Cut");
             Run("axis KnifeX 10", "wait 1", "axis KnifeX 0");
             Assert.Equal(-0.34f, knife.position.x, 3);
+            // At the board's right end nothing lifts the knife off the food.
+            Assert.Equal(GameObject.Find("KnifeReadyPoint").transform.position.y, knife.position.y, 3);
+            Run("axis KnifeDown 1", "frames 5", "axis KnifeDown 0", "frames 2");
+            Assert.False(garlic);
 
             Run("press Unfocus", "release Unfocus", "wait 0.5");
             Assert.Equal(GameObject.Find("KnifeWaitingPoint").transform.position, knife.position);
