@@ -1,5 +1,5 @@
 // Stand-in for the Unity engine (UnityEngine.Input, KeyCode, Cursor): the keyboard and mouse, fed
-// by the player's commands or a test's calls (SetKey, SetMouseButton, SetMousePosition,
+// by the player's commands or a test's calls (SetKey, SetMousePosition,
 // SetMouseScrollDelta). A change fed between frames is "down" or "up" in the next frame.
 using System.Collections.Generic;
 
