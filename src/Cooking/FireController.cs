@@ -17,6 +17,8 @@ namespace Cooking
 
     protected EventInstance fireAudio;
 
+    protected Timer fireOffTimer;
+
     void Start()
     {
       // silent suppresses only the off sound, so an initial on state still plays the fire-on
@@ -37,7 +39,9 @@ namespace Cooking
       {
         temperature = onTemperature;
 
+        fireOffTimer?.Cancel();
         // Each lighting starts a new event instance, and stop always targets the most recent one.
+        fireAudio.stop(FMOD.Studio.STOP_MODE.ALLOWFADEOUT);
         fireAudio = AudioManager.Play(FMODConstants.Events.Frying.FireOn, transform);
         fire.SetActive(true);
       }
@@ -48,7 +52,7 @@ namespace Cooking
         fireAudio.stop(FMOD.Studio.STOP_MODE.ALLOWFADEOUT);
 
         // Temperature drops immediately, but the flame and the off sound follow 0.12 s later.
-        Timer.Register(0.12f, () =>
+        fireOffTimer = Timer.Register(0.12f, () =>
         {
           if (!silent)
           {

@@ -73,6 +73,25 @@ namespace Cooking.Tests
         }
 
         [Fact]
+        public void FireSwitchedBackOnAtOnceKeepsItsFlameAndOffStopsEveryFireSound()
+        {
+            Boot("Kitchen");
+            var fire = Find<FireController>();
+            RuntimeManager.TakePlayed();
+            fire.ToggleFire();
+            Click("StoveKnob");
+            Run("press Pick", "release Pick", "press Pick", "release Pick", "wait 0.5");
+            Assert.True(fire.isOn && fire.fire.activeSelf);
+
+            Click("StoveKnob");
+            Run("wait 0.5");
+            Assert.False(fire.fire.activeSelf);
+            var fireOn = RuntimeManager.TakePlayed().Where(p => p.Path == "event:/Frying/FireOn").ToArray();
+            Assert.Equal(3, fireOn.Length);
+            Assert.All(fireOn, p => Assert.Equal(FMOD.Studio.PLAYBACK_STATE.STOPPED, p.State));
+        }
+
+        [Fact]
         public void TossingTiltsAndSlidesTheWokTurnsTheCameraAndLeavingEasesItBack()
         {
             Boot("Kitchen");
