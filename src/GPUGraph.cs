@@ -92,7 +92,7 @@ public class GPUGraph : MonoBehaviour
 
     void UpdateFunctionOnGPU()
     {
-        float step = 10f / resolution;
+        float step = 2f / resolution;
 
         computeShader.SetInt(resolutionId, resolution);
         computeShader.SetFloat(stepId, step);

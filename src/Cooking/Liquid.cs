@@ -255,6 +255,7 @@ namespace Cooking
 			Vector2 vector = foamSpeedBase.MMRotate(foamRotation);
 			propertyBlock.SetFloat(_FoamTextureSpeedX, vector.x);
 			propertyBlock.SetFloat(_FoamTextureSpeedY, vector.y);
+			renderer.SetPropertyBlock(propertyBlock);
 		}
 
 		/// <summary>

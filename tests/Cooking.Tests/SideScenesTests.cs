@@ -62,6 +62,8 @@ namespace Cooking.Tests
             Assert.Contains("graph: MultiWave, morphing from Wave", Run("wait 1.5", "show"));
             var shader = (ComputeShader)Find<GPUGraph>().Get("computeShader");
             Assert.InRange(shader.properties.floats[Shader.PropertyToID("_TransitionProgress")], 0.4f, 0.6f);
+            // The points span -1 to 1, inside the draw bounds.
+            Assert.Equal(2, shader.properties.floats[Shader.PropertyToID("_Step")] * (int)Find<GPUGraph>().Get("resolution"), 4);
 
             Assert.EndsWith("graph: MultiWave", Run("wait 0.6", "show"));
             // Five functions of two seconds each: after Torus comes Wave again.

@@ -188,6 +188,12 @@ namespace Cooking.Tests
             surface.GetComponent<MeshRenderer>().GetPropertyBlock(block);
             var manager = SeasoningBoxManager.Instance;
             Assert.Equal(Color.Lerp(manager.oilColor, manager.soySauceColor, liquid.soySaucePercent), block.GetColor("_Color"));
+
+            // With nothing poured, the foam goes on turning.
+            Run("wait 1");
+            var later = new MaterialPropertyBlock();
+            surface.GetComponent<MeshRenderer>().GetPropertyBlock(later);
+            Assert.NotEqual(block.GetFloat("_FoamTextureSpeedX"), later.GetFloat("_FoamTextureSpeedX"));
         }
 
         [Fact]
