@@ -30,7 +30,7 @@ namespace Cooking
         {
           rotation.y = 135;
         }
-        model.DORotate(rotation, 0.4f);
+        model.DOLocalRotate(rotation, 0.4f);
       };
 
       isHighlighting.onChange += SetHighlight;

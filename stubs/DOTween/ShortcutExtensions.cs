@@ -45,6 +45,12 @@ namespace DG.Tweening
             return MakeEuler(target, () => target.rotation, x => target.rotation = x, endValue, duration);
         }
 
+        /// <summary>Local rotation to the given Euler angles, each axis the short way round.</summary>
+        public static Tweener DOLocalRotate(this Transform target, Vector3 endValue, float duration)
+        {
+            return MakeEuler(target, () => target.localRotation, x => target.localRotation = x, endValue, duration);
+        }
+
         public static Tweener DORotateQuaternion(this Transform target, Quaternion endValue, float duration)
         {
             return MakeQuaternion(target, () => target.rotation, x => target.rotation = x, endValue, duration);

@@ -73,15 +73,18 @@ namespace Cooking.Tests
         }
 
         [Fact]
-        public void FireSwitchedBackOnAtOnceKeepsItsFlameAndOffStopsEveryFireSound()
+        public void KnobTurnsInItsOwnFrameFireSwitchedBackOnAtOnceKeepsItsFlameAndOffStopsEveryFireSound()
         {
             Boot("Kitchen");
             var fire = Find<FireController>();
+            var knob = GameObject.Find("StoveKnob").transform;
+            knob.rotation = Quaternion.Euler(-90, 0, 0);
             RuntimeManager.TakePlayed();
             fire.ToggleFire();
             Click("StoveKnob");
             Run("press Pick", "release Pick", "press Pick", "release Pick", "wait 0.5");
             Assert.True(fire.isOn && fire.fire.activeSelf);
+            Assert.InRange(Vector3.Distance(Quaternion.Euler(0, 135, 0) * Vector3.forward, knob.GetChild(0).localRotation * Vector3.forward), 0, 0.01f);
 
             Click("StoveKnob");
             Run("wait 0.5");
