@@ -154,6 +154,8 @@ public class OilBubbles : MonoBehaviour
 		{
 			particleBuffer.Release();
 			particleBuffer = null;
+			Destroy(computeShader);
+			Destroy(material);
 		}
 	}
 

@@ -100,6 +100,9 @@ public class TasteParticle : MonoBehaviour
 		{
 			particleBuffer.Release();
 			particleBuffer = null;
+			Destroy(computeShader);
+			Destroy(material);
+			Destroy(mesh);
 		}
 	}
 

@@ -82,7 +82,7 @@ namespace Cooking.Audio
                 trans = transform;
             }
            
-            instance.set3DAttributes(RuntimeUtils.To3DAttributes(gameObject, rb));
+            instance.set3DAttributes(RuntimeUtils.To3DAttributes(trans.gameObject, rb));
             
             RuntimeManager.AttachInstanceToGameObject(instance, trans, rb);
             
