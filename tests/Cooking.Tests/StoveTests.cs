@@ -73,6 +73,28 @@ namespace Cooking.Tests
         }
 
         [Fact]
+        public void KnobTurnsInItsOwnFrameFireSwitchedBackOnAtOnceKeepsItsFlameAndOffStopsEveryFireSound()
+        {
+            Boot("Kitchen");
+            var fire = Find<FireController>();
+            var knob = GameObject.Find("StoveKnob").transform;
+            knob.rotation = Quaternion.Euler(-90, 0, 0);
+            RuntimeManager.TakePlayed();
+            fire.ToggleFire();
+            Click("StoveKnob");
+            Run("press Pick", "release Pick", "press Pick", "release Pick", "wait 0.5");
+            Assert.True(fire.isOn && fire.fire.activeSelf);
+            Assert.InRange(Vector3.Distance(Quaternion.Euler(0, 135, 0) * Vector3.forward, knob.GetChild(0).localRotation * Vector3.forward), 0, 0.01f);
+
+            Click("StoveKnob");
+            Run("wait 0.5");
+            Assert.False(fire.fire.activeSelf);
+            var fireOn = RuntimeManager.TakePlayed().Where(p => p.Path == "event:/Frying/FireOn").ToArray();
+            Assert.Equal(3, fireOn.Length);
+            Assert.All(fireOn, p => Assert.Equal(FMOD.Studio.PLAYBACK_STATE.STOPPED, p.State));
+        }
+
+        [Fact]
         public void TossingTiltsAndSlidesTheWokTurnsTheCameraAndLeavingEasesItBack()
         {
             Boot("Kitchen");
@@ -169,6 +191,12 @@ namespace Cooking.Tests
             surface.GetComponent<MeshRenderer>().GetPropertyBlock(block);
             var manager = SeasoningBoxManager.Instance;
             Assert.Equal(Color.Lerp(manager.oilColor, manager.soySauceColor, liquid.soySaucePercent), block.GetColor("_Color"));
+
+            // With nothing poured, the foam goes on turning.
+            Run("wait 1");
+            var later = new MaterialPropertyBlock();
+            surface.GetComponent<MeshRenderer>().GetPropertyBlock(later);
+            Assert.NotEqual(block.GetFloat("_FoamTextureSpeedX"), later.GetFloat("_FoamTextureSpeedX"));
         }
 
         [Fact]
