@@ -322,6 +322,7 @@ namespace Cooking
             CursorUIController.Instance.ExitInteractable(foodDragInteractable);
             CursorUIController.Instance.ExitInteractable(foodExamineInteractable);
             CursorUIController.Instance.ExitInteractable(foodRotateInteractable);
+            CursorUIController.Instance.ExitInteractable(foodPutDownInteractable);
         }
         private void Dragging_Update()
         {

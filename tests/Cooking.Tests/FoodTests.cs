@@ -134,12 +134,15 @@ namespace Cooking.Tests
             PointAt("CuttingBoard");
             Run("wait 0.2");
             Assert.NotEqual(start, beef.transform.position);
+            Assert.Equal("Put down", HudText(OperationButton.Left));
 
             InteractionManager.Instance.allBlocker.Set(InteractionManager.Instance);
             Run("wait 0.5");
             Assert.Equal(start, beef.transform.position);
             Assert.Same(Placer("Plate"), beef.currentPlacer);
             Assert.False(beef.rig.isKinematic);
+            // No put-down hint stays once the carrying has ended.
+            Assert.Null(HudText(OperationButton.Left));
         }
 
         [Fact]
