@@ -242,6 +242,7 @@ namespace Cooking
         protected void Dragging_Exit(PlacerMovingStates nextState)
         {
             isPushable.Change(false);
+            isPlaceable.Change(false);
         }
 
         protected void Dragging_Update()
@@ -343,7 +344,11 @@ namespace Cooking
                 {
                     // Pushing works only while the cursor is over the held tray's own model; hits
                     // on other colliders in that layer are ignored.
-                    if (hit.collider.transform != currDragging.Curr.model) return;
+                    if (hit.collider.transform != currDragging.Curr.model)
+                    {
+                        pushStarted = false;
+                        return;
+                    }
 
                     if (!pushStarted)
                     {
@@ -362,6 +367,8 @@ namespace Cooking
                         rh.rigidbody.AddForce(delta * pushForceScale);
                     prevPushPos = hit.point;
                 }
+                else
+                    pushStarted = false;
             }
             else
                 pushStarted = false;

@@ -193,6 +193,14 @@ namespace Cooking.Tests
             var screen = Camera.main.WorldToScreenPoint(beef.transform.position);
             Run(System.FormattableString.Invariant($"mouse {screen.x + 30} {screen.y}"), "frames 3", "release Pick");
             Assert.True(beef.transform.position.x > p0.x);
+            // Off the tray and back onto it at the beef, the push starts there anew.
+            Run("wait 0.5");
+            PointAt(tray.transform.position + new Vector3(-0.08f, 0.01f, -0.05f));
+            Run("press Pick", "frames 2", "mouse 1900 100", "frames 2");
+            var p1 = beef.transform.position;
+            PointAt(p1);
+            Run("frames 3", "release Pick");
+            Assert.Equal(0, (beef.transform.position - p1).magnitude, 3);
 
             // Tilted, the tray pours the beef into the wok, whose collector takes it.
             Run("press Unfocus", "release Unfocus", "frames 2");
