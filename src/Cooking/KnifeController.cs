@@ -561,6 +561,7 @@ namespace Cooking
             }
 
             // 通过射线确定能下到哪
+            topY = minTopY;
             if (Physics.BoxCast(transform.position + Vector3.up * 0.3f, posDetectExtends, Vector3.down, out var hit, transform.localRotation, 0.5f, CutFoodLayerMask, PreviewCondition.Editor))
             {
                 touchingY = hit.point.y;

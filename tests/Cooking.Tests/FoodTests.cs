@@ -114,6 +114,12 @@ namespace Cooking.Tests
             Assert.Equal(GameObject.Find("KnifeReadyPoint").transform.position.y, knife.position.y, 3);
             Run("axis KnifeDown 1", "frames 5", "axis KnifeDown 0", "frames 2");
             Assert.False(garlic);
+            // Past a tall food, over the empty end, the knife comes down to the ready height.
+            var scallion = Put(Tags.LargeScallion, board, new Vector3(-0.12f, 0.115f, 0.11f));
+            scallion.transform.rotation = Quaternion.Euler(90, 0, 0);
+            Run("axis KnifeX -10", "wait 2", "axis KnifeX 0");
+            Assert.Equal(-0.66f, knife.position.x, 3);
+            Assert.Equal(GameObject.Find("KnifeReadyPoint").transform.position.y, knife.position.y, 3);
 
             Run("press Unfocus", "release Unfocus", "wait 0.5");
             Assert.Equal(GameObject.Find("KnifeWaitingPoint").transform.position, knife.position);
