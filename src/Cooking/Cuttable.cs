@@ -102,7 +102,10 @@ namespace Cooking
                     lowFoodController.transform.position -= currentCuttingNormal * 0.0004f;
                 }
                 
-                upFoodController.foodState.hasCut = lowFoodController.foodState.hasCut = true;
+                if (upFoodController)
+                    upFoodController.foodState.hasCut = true;
+                if (lowFoodController)
+                    lowFoodController.foodState.hasCut = true;
                 foodController.enabled = false;
                 // The halves are wrapped before the source is destroyed, because WrapModel copies
                 // from foodController.
