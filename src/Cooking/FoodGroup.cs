@@ -63,8 +63,8 @@ namespace Cooking
                 food.rig.SetActive(true, true);
             }
             currentPlacer = placer;
-            // The ray hit is not forwarded, and a null placer throws here.
-            currentPlacer.OnPlaceFood(this, default);
+            // A null placer throws here.
+            currentPlacer.OnPlaceFood(this, rayHit);
         }
 
         public void SetContainer(Transform container)
@@ -95,7 +95,7 @@ namespace Cooking
 
         public void SetBottomPosition(Vector3 pos)
         {
-            transform.position = pos;
+            transform.position = pos - GetLocalBottom();
         }
 
         public Vector3 GetLocalBottom()

@@ -281,7 +281,7 @@ namespace Cooking
 
             // Still inside the collider but not held: goes through OnFoodEnter and all of its
             // checks, yet returns true even if they refuse it.
-            if (foodCollector.foods.Contains(food))
+            if (foodCollector && foodCollector.foods.Contains(food))
             {
                 OnFoodEnter(food);
                 return true;

@@ -29,7 +29,7 @@ namespace Cooking
             outline.enabled = enable;
         }
 
-        public List<IDraggable> CurrentFoodGroups { get; }
+        public List<IDraggable> CurrentFoodGroups => currentItems;
         public bool CanPlaceFood()
         {
             // The slot holds at most one item.
