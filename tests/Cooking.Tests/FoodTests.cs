@@ -114,6 +114,12 @@ namespace Cooking.Tests
             Assert.Equal(GameObject.Find("KnifeReadyPoint").transform.position.y, knife.position.y, 3);
             Run("axis KnifeDown 1", "frames 5", "axis KnifeDown 0", "frames 2");
             Assert.False(garlic);
+            // Past a tall food, over the empty end, the knife comes down to the ready height.
+            var scallion = Put(Tags.LargeScallion, board, new Vector3(-0.12f, 0.115f, 0.11f));
+            scallion.transform.rotation = Quaternion.Euler(90, 0, 0);
+            Run("axis KnifeX -10", "wait 2", "axis KnifeX 0");
+            Assert.Equal(-0.66f, knife.position.x, 3);
+            Assert.Equal(GameObject.Find("KnifeReadyPoint").transform.position.y, knife.position.y, 3);
 
             Run("press Unfocus", "release Unfocus", "wait 0.5");
             Assert.Equal(GameObject.Find("KnifeWaitingPoint").transform.position, knife.position);
@@ -134,12 +140,15 @@ namespace Cooking.Tests
             PointAt("CuttingBoard");
             Run("wait 0.2");
             Assert.NotEqual(start, beef.transform.position);
+            Assert.Equal("Put down", HudText(OperationButton.Left));
 
             InteractionManager.Instance.allBlocker.Set(InteractionManager.Instance);
             Run("wait 0.5");
             Assert.Equal(start, beef.transform.position);
             Assert.Same(Placer("Plate"), beef.currentPlacer);
             Assert.False(beef.rig.isKinematic);
+            // No put-down hint stays once the carrying has ended.
+            Assert.Null(HudText(OperationButton.Left));
         }
 
         [Fact]
@@ -190,6 +199,14 @@ namespace Cooking.Tests
             var screen = Camera.main.WorldToScreenPoint(beef.transform.position);
             Run(System.FormattableString.Invariant($"mouse {screen.x + 30} {screen.y}"), "frames 3", "release Pick");
             Assert.True(beef.transform.position.x > p0.x);
+            // Off the tray and back onto it at the beef, the push starts there anew.
+            Run("wait 0.5");
+            PointAt(tray.transform.position + new Vector3(-0.08f, 0.01f, -0.05f));
+            Run("press Pick", "frames 2", "mouse 1900 100", "frames 2");
+            var p1 = beef.transform.position;
+            PointAt(p1);
+            Run("frames 3", "release Pick");
+            Assert.Equal(0, (beef.transform.position - p1).magnitude, 3);
 
             // Tilted, the tray pours the beef into the wok, whose collector takes it.
             Run("press Unfocus", "release Unfocus", "frames 2");
