@@ -350,6 +350,10 @@ namespace Cooking{
             if(isExist.buttonType == OperationButton.LeftHold && leftButtonState.IsNow(ButtonState.DownLong)){
                 ChooseToEnterNormalOrHover();
             }
+            // A press still held loses its long press with the hold target it was meant for.
+            if(isExist.buttonType == OperationButton.LeftHold){
+                canLongPress = false;
+            }
             
             UpdateInteractionRenderer(buttonType);
         }

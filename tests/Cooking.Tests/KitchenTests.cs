@@ -206,6 +206,12 @@ namespace Cooking.Tests
             Assert.False(cursor.IsInteractingThisFrame(tap));
             Run("release Pick");
 
+            // The hold target leaves while the button is held: the press ends as a tap.
+            Run("press Pick", "frames 2");
+            cursor.ExitInteractable(hold);
+            Run("wait 0.6", "release Pick");
+            Assert.True(cursor.IsInteractingThisFrame(tap));
+
             cursor.ExitInteractable(hold);
             cursor.EnterInteractable(drag);
             Run("press Pick", "mouse 965 540");
