@@ -211,8 +211,8 @@ namespace Cooking
 
         public static string SaveImageToFile(Texture2D texture)
         {
-            // Photos taken within the same second get the same path.
-            var path = GetPath($"Photo_{DateTime.Now:yyyy-MM-dd_HHmmss}.png");
+            // A unique suffix keeps photos taken within the same second apart.
+            var path = GetPath($"Photo_{DateTime.Now:yyyy-MM-dd_HHmmss}_{Guid.NewGuid():N}.png");
             Screenshot.SaveToFile(texture, path);
             return path;
         }

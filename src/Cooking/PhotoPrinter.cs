@@ -152,6 +152,8 @@ namespace Cooking
             // Moves the photo up within the hand over one second.
             currentPhoto.transform.DOLocalMoveY(0.16f, 1f);
             currentPhotoTexture = photo;
+            // Each print starts over in Printed, so a photo after a placed one can be dragged too.
+            state.ChangeState(PhotoState.Printed);
             isActivated = true;
         }
 

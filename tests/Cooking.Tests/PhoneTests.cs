@@ -275,6 +275,17 @@ namespace Cooking.Tests
             Assert.Single(Directory.GetFiles(dataPath, "*.png"));
             Assert.Contains(".png", save);
 
+            // A second photo is dragged and placed too, in its own file.
+            printer.PrintPhoto(new Texture2D(2, 2));
+            Run("wait 1.1");
+            var second = GameObject.Find("PhotoHand").transform.GetChild(0);
+            PointAt(second.position);
+            Run("press Pick", "release Pick");
+            PointAt(door.position + new Vector3(-0.1f, 0, 0));
+            Run("frames 1", "press Pick", "release Pick");
+            Assert.Same(door, second.parent);
+            Assert.Equal(2, Directory.GetFiles(dataPath, "*.png").Length);
+
             Boot("Kitchen");
             Run("frames 1");
             var stuck = GameObject.Find("FridgeDoor").transform.GetChild(0);
