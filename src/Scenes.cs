@@ -9,7 +9,7 @@ public class Scenes
     /// Indexed by the Enum value, so entries must follow the enum's order. A new enum member
     /// without an entry here throws IndexOutOfRangeException.
     /// </summary>
-    public static string[] sceneNames = { "Test", "Test" };
+    public static string[] sceneNames = { "Test", "Scene1" };
     
     public string GetSceneName(Enum sceneEnum)
     {

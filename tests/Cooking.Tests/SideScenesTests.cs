@@ -37,6 +37,15 @@ namespace Cooking.Tests
         }
 
         [Fact]
+        public void TheToggleSampleSwitchesTheLanguageEveryThreeSeconds()
+        {
+            Boot("Localization");
+            Assert.Contains("text: PlayerColor \"Your color is Red\"", Run("wait 1", "show"));
+            Assert.Contains("text: PlayerColor \"你的颜色是红色\"", Run("wait 2.1", "show"));
+            Assert.Contains("text: PlayerColor \"Your color is Red\"", Run("wait 3", "show"));
+        }
+
+        [Fact]
         public void FoodLabFloatsTheFoodsAndCutsEachInTwoHalvesPartedAlongTheCutter()
         {
             Boot("FoodLab");
