@@ -19,9 +19,10 @@ namespace Cooking.HoverStories {
         public void ShowText(string text, System.Action onCompleted = null) {
             // The -1 is passed as the typer's print delay argument.
             this.textTyper.TypeText(text, -1f);
+            // An interrupted earlier line's callback is dropped here, so it never fires for this one.
+            this.textTyper.PrintCompleted.RemoveAllListeners();
             this.textTyper.PrintCompleted.AddListener(() => {
-                // Removes all listeners when done, so each ShowText callback fires at most once;
-                // an earlier call's callback left pending is also dropped by a newer completion.
+                // Removes all listeners when done, so each ShowText callback fires at most once.
                 this.textTyper.PrintCompleted.RemoveAllListeners();
                 onCompleted?.Invoke();
             });
