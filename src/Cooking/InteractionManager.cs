@@ -64,14 +64,12 @@ namespace Cooking
                 isKnifeClickEnabled = allBlocker.IsBlocked == false && worldClickBlocker.IsBlocked == false && isFoodDragging == false && isSeasoningBoxDragging == false && isFoodPlacerDragging == false;
         }
 
-        /// <summary>
-        /// foodPlacerMovingManager is left out here; LateUpdate still drives it every frame.
-        /// </summary>
         protected void SetActive(bool toActive)
         {
                 seasoningBoxManager.SetActive(toActive);
                 foodMovingManager.SetActive(toActive);
                 worldClickManager.SetActive(toActive);
+                foodPlacerMovingManager.SetActive(toActive);
         }
     }
 }
