@@ -63,6 +63,8 @@ namespace Cooking
 
         public void SetActive(bool toActive, string text = null)
         {
+            // A show still waiting a frame for its text must not run after a later call.
+            StopAllCoroutines();
             StartCoroutine(SetActiveCR(toActive, text));
         }
 
