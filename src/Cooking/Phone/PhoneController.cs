@@ -221,7 +221,11 @@ namespace Cooking.Phone
             this.isHoverPhone.Change(false);
             this.isHoverBackground.Change(false);
             InteractionManager.Instance.allBlocker.Unset(this);
-            Cooking.Audio.AudioManager.Play(FMODConstants.Events.Phone.MoveDown, transform);
+            // Going to the camera, the phone stays raised, so the move-down sound is skipped.
+            if (nextState != PhoneState.Camera)
+            {
+                Cooking.Audio.AudioManager.Play(FMODConstants.Events.Phone.MoveDown, transform);
+            }
             Cameras.EffectController.Instance.SetBlurWithFocus(false, 0.1f, Physics.DefaultRaycastLayers);
         }
 
