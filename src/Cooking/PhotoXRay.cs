@@ -75,6 +75,10 @@ namespace Cooking
                         var food = v.collider.attachedRigidbody.GetComponent<FoodController>();
                         var foodState = food.foodState;
                         info.foodCount++;
+                        if (!foodState.hasCut)
+                        {
+                            info.uncutFoodCount++;
+                        }
                         // Only foods that have been cut can count as small, whatever their size.
                         if (foodState.hasCut && foodState.noRipeSize < smallSize)
                         {

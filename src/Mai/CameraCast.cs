@@ -43,7 +43,7 @@ namespace Mai
         private static Ray[] GetRays(this Camera cam, int resolution = 4, float sizeScale = 1)
         {
             Ray[] rays = new Ray[resolution * resolution];
-            float sideSpacing = 1f / (float)resolution* 0.5f * sizeScale;
+            float sideSpacing = 1f / (float)resolution* 0.5f;
             for (int i = 0; i < resolution; i++)
             {
                 for (int j = 0; j < resolution; j++)
