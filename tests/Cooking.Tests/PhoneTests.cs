@@ -275,7 +275,7 @@ namespace Cooking.Tests
             Assert.Single(Directory.GetFiles(dataPath, "*.png"));
             Assert.Contains(".png", save);
 
-            // A second photo is dragged and placed too, in its own file.
+            // A second photo is dragged and placed too; photos saved within a second keep their own files.
             printer.PrintPhoto(new Texture2D(2, 2));
             Run("wait 1.1");
             var second = GameObject.Find("PhotoHand").transform.GetChild(0);
@@ -284,7 +284,10 @@ namespace Cooking.Tests
             PointAt(door.position + new Vector3(-0.1f, 0, 0));
             Run("frames 1", "press Pick", "release Pick");
             Assert.Same(door, second.parent);
-            Assert.Equal(2, Directory.GetFiles(dataPath, "*.png").Length);
+            var slot = GameManager.DataManager.GetCurrentSlot();
+            slot.AddPhoto(new Texture2D(2, 2), Vector3.zero, Quaternion.identity);
+            slot.AddPhoto(new Texture2D(2, 2), Vector3.zero, Quaternion.identity);
+            Assert.Equal(4, Directory.GetFiles(dataPath, "*.png").Length);
 
             Boot("Kitchen");
             Run("frames 1");
