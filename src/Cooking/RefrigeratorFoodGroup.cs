@@ -99,9 +99,9 @@ namespace Cooking
                 var tt = foods[i].transform;
                 var t = Instantiate(foods[i].targetFood);
                 t.AddToPlacer(f, default);
-                t.transform.localPosition = currentSlot.targetLocalPosition.GetAddY(0.1f) + tt.localPosition;
+                t.transform.localPosition = currentSlot.targetLocalPosition.GetAddY(0.1f) + currentSlot.targetLocalRotation * tt.localPosition;
                 // The member rotation is applied before the slot rotation, so order matters here.
-                t.transform.localRotation = tt.localRotation * currentSlot.targetLocalRotation;
+                t.transform.localRotation = currentSlot.targetLocalRotation * tt.localRotation;
             }
         }
     }

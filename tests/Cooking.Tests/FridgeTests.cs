@@ -58,6 +58,12 @@ namespace Cooking.Tests
             Boot();
             RuntimeManager.TakePlayed();
             Assert.Empty(Plate);
+            // The plate's spots turned a quarter: the garlic's two cloves keep their layout, turned with them.
+            var helper = (RefrigeratorHandHelper)Fridge.Get("refrigeratorHandHelper");
+            foreach (var slot in helper.handSlotsTemplates[0].slots)
+            {
+                slot.targetLocalRotation = Quaternion.Euler(0, 90, 0);
+            }
             OpenFridge();
             Assert.True(DoorOpen);
             Assert.Equal("FridgeOpenCam", CinemachineCore.Instance.PickLive().name);
@@ -96,6 +102,9 @@ namespace Cooking.Tests
             Assert.Contains(RuntimeManager.TakePlayed(), p => p.Path == "event:/Fridge/Close");
             Assert.Equal(new[] { "Garlic(Clone)", "Garlic(Clone)", "GreenPepper(Clone)" }, Plate.Select(f => ((Component)f).name).OrderBy(n => n));
             Assert.True(garlic == null);
+            var cloves = Plate.Select(f => ((Component)f).transform).Where(t => t.name == "Garlic(Clone)").ToArray();
+            var apart = cloves[0].localPosition - cloves[1].localPosition;
+            Assert.Equal((0, 0.04f), (Mathf.Round(apart.x * 100) / 100, Mathf.Round(Mathf.Abs(apart.z) * 100) / 100));
             Assert.Equal("Level0-Fridge", nodes.Last());
             Run("wait 1");
             Assert.Equal("Level0-Cooking", nodes.Last());
