@@ -18,6 +18,7 @@ namespace Cooking
         [SerializeField] protected Vector3 rotationRange;
         protected Vector3 inRefrigeratorPosition;
         protected Quaternion inRefrigeratorRotation;
+        protected Vector3 inRefrigeratorScale;
         protected Transform inRefrigeratorParent;
 
         private void Awake()
@@ -70,6 +71,7 @@ namespace Cooking
             // The fridge pose is saved in world space so MoveBack can restore it exactly.
             inRefrigeratorPosition = transform.position;
             inRefrigeratorRotation = transform.rotation;
+            inRefrigeratorScale = transform.localScale;
             inRefrigeratorParent = transform.parent;
 
             currentSlot = slot;
@@ -91,6 +93,7 @@ namespace Cooking
             transform.SetParent(inRefrigeratorParent, false);
             transform.position = inRefrigeratorPosition;
             transform.rotation = inRefrigeratorRotation;
+            transform.localScale = inRefrigeratorScale;
             model.localRotation = Quaternion.identity;
             model.DOLocalMoveY(0.1f, 0.15f).From();
             model.DOPunchRotation(new Vector3(5, 0, 5), 0.3f, 10).SetDelay(0.05f);

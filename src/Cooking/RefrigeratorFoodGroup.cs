@@ -19,6 +19,7 @@ namespace Cooking
         [SerializeField] protected Vector3 rotationRange;
         protected Vector3 inRefrigeratorPosition;
         protected Quaternion inRefrigeratorRotation;
+        protected Vector3 inRefrigeratorScale;
         protected Transform inRefrigeratorParent;
 
         private void Awake()
@@ -65,6 +66,7 @@ namespace Cooking
             currentSlot = slot;
             inRefrigeratorPosition = transform.position;
             inRefrigeratorRotation = transform.rotation;
+            inRefrigeratorScale = transform.localScale;
             inRefrigeratorParent = transform.parent;
 
             currentSlot = slot;
@@ -83,6 +85,7 @@ namespace Cooking
             transform.SetParent(inRefrigeratorParent, false);
             transform.position = inRefrigeratorPosition;
             transform.rotation = inRefrigeratorRotation;
+            transform.localScale = inRefrigeratorScale;
             model.localRotation = Quaternion.identity;
             model.DOLocalMoveY(0.1f, 0.15f).From();
             model.DOPunchRotation(new Vector3(5, 0, 5), 0.3f, 10).SetDelay(0.05f);

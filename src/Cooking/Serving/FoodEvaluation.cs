@@ -514,7 +514,7 @@ namespace Cooking.Serving
 
       names.Remove(main);
 
-      // Builds "Main with A, B and C". The position test uses the index in the full list, so a
+      // Builds "Main with A, B and C". The "and" test uses the index in the full list, so a
       // skipped ignorable name can leave no "and".
       var result = main;
       var count = names.Count;
@@ -525,7 +525,7 @@ namespace Cooking.Serving
           var str = names[i];
           if (count <= 3 || !ignorableNames.Contains(names[i]))
           {
-            if (i == 0)
+            if (result == main)
             {
               result += $" with {str}";
             }
