@@ -19,6 +19,7 @@ namespace Cooking
         [SerializeField] protected Vector3 rotationRange;
         protected Vector3 inRefrigeratorPosition;
         protected Quaternion inRefrigeratorRotation;
+        protected Vector3 inRefrigeratorScale;
         protected Transform inRefrigeratorParent;
 
         private void Awake()
@@ -65,6 +66,7 @@ namespace Cooking
             currentSlot = slot;
             inRefrigeratorPosition = transform.position;
             inRefrigeratorRotation = transform.rotation;
+            inRefrigeratorScale = transform.localScale;
             inRefrigeratorParent = transform.parent;
 
             currentSlot = slot;
@@ -83,6 +85,7 @@ namespace Cooking
             transform.SetParent(inRefrigeratorParent, false);
             transform.position = inRefrigeratorPosition;
             transform.rotation = inRefrigeratorRotation;
+            transform.localScale = inRefrigeratorScale;
             model.localRotation = Quaternion.identity;
             model.DOLocalMoveY(0.1f, 0.15f).From();
             model.DOPunchRotation(new Vector3(5, 0, 5), 0.3f, 10).SetDelay(0.05f);
@@ -99,9 +102,9 @@ namespace Cooking
                 var tt = foods[i].transform;
                 var t = Instantiate(foods[i].targetFood);
                 t.AddToPlacer(f, default);
-                t.transform.localPosition = currentSlot.targetLocalPosition.GetAddY(0.1f) + tt.localPosition;
+                t.transform.localPosition = currentSlot.targetLocalPosition.GetAddY(0.1f) + currentSlot.targetLocalRotation * tt.localPosition;
                 // The member rotation is applied before the slot rotation, so order matters here.
-                t.transform.localRotation = tt.localRotation * currentSlot.targetLocalRotation;
+                t.transform.localRotation = currentSlot.targetLocalRotation * tt.localRotation;
             }
         }
     }
