@@ -41,7 +41,7 @@ namespace Cameras
 
     void Awake()
     {
-      focusCam.cullingMask = (int)focusDefaultMask;
+      focusCam.cullingMask = focusDefaultMask;
       fovDamper = new SmoothDamper(0.3f);
     }
 
@@ -113,13 +113,13 @@ namespace Cameras
 
         depthOfField.active = true;
 
-        focusCam.cullingMask = (int)LayerMaskHelper.Add(focusDefaultMask, (LayerMask)focusLayerMask);
+        focusCam.cullingMask = LayerMaskHelper.Add(focusDefaultMask, (LayerMask)focusLayerMask);
       }
       else
       {
         blurTween.OnComplete(() =>
         {
-          focusCam.cullingMask = (int)focusDefaultMask;
+          focusCam.cullingMask = focusDefaultMask;
           depthOfField.active = false;
         });
       }
@@ -148,7 +148,7 @@ namespace Cameras
       tasteEffectController.PlayEatEffect();
     }
 
-    public void StartTasting(Cooking.FoodController[] foodControllers, Vector3 tastePos)
+    public void StartTasting(FoodController[] foodControllers, Vector3 tastePos)
     {
       tasteEffectController.PrepareTasteEffect(foodControllers);
       tasteEffectController.PlayEatEffect();
