@@ -96,7 +96,7 @@ namespace Cameras
     /// Enabling applies the mask and depth of field at once, while disabling restores them only
     /// after the fade-out tween completes.
     /// </summary>
-    public void SetBlurWithFocus(bool toEnable, float duration, int focusLayerMask = -5)
+    public void SetBlurWithFocus(bool toEnable, float duration, int focusLayerMask = Physics.DefaultRaycastLayers)
     {
       var toProgress = toEnable ? 1 : 0;
 
