@@ -43,13 +43,13 @@ namespace Mai
         private static Ray[] GetRays(this Camera cam, int resolution = 4, float sizeScale = 1)
         {
             Ray[] rays = new Ray[resolution * resolution];
-            float sideSpacing = 1f / (float)resolution* 0.5f;
+            float sideSpacing = 1f / resolution * 0.5f;
             for (int i = 0; i < resolution; i++)
             {
                 for (int j = 0; j < resolution; j++)
                 {
-                    rays[i * resolution + j] = cam.ViewportPointToRay(new Vector3(scaleViewportAxis((float)i / (float)resolution + sideSpacing, sizeScale),
-                        scaleViewportAxis((float) j / (float) resolution + sideSpacing, sizeScale), 0));
+                    rays[i * resolution + j] = cam.ViewportPointToRay(new Vector3(scaleViewportAxis((float)i / resolution + sideSpacing, sizeScale),
+                        scaleViewportAxis((float) j / resolution + sideSpacing, sizeScale), 0));
                 }
             }
 
@@ -101,7 +101,7 @@ namespace Mai
         {
             Ray[] rays = cam.GetRays(resolution, sizeScale);
             // Half a grid cell in viewport units, e.g. 0.125 for resolution 4 and scale 1.
-            float sideSpacingHalf = 1f / (float)resolution * 0.5f * sizeScale;
+            float sideSpacingHalf = 1f / resolution * 0.5f * sizeScale;
 
             Transform camTransform = cam.transform;
 
@@ -130,7 +130,7 @@ namespace Mai
         public static void CastAll(this Camera cam, Dictionary<GameObject, CameraCastInfo> result, int rayLayerMask, int _targetLayerMask, float maxDistance, float overlayDepth, int resolution = 4, float sizeScale = 1)
         {
             Ray[] rays = cam.GetRays(resolution, sizeScale);
-            float sideSpacingHalf = 1f / (float)resolution * 0.5f * sizeScale;
+            float sideSpacingHalf = 1f / resolution * 0.5f * sizeScale;
             
             Transform camTransform = cam.transform;
 
