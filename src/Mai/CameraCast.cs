@@ -76,10 +76,10 @@ namespace Mai
                 float globalMag = globalVector.magnitude;
                 
                 // The sphere radius comes from the y of this size, computed at the hit's distance.
-                Vector3 screenSpacePoint = cam.viewportToWorldSize(new Vector2(viewportUnitHalfWidth, viewportUnitHalfWidth), globalMag);
+                Vector3 worldSize = cam.viewportToWorldSize(new Vector2(viewportUnitHalfWidth, viewportUnitHalfWidth), globalMag);
 
-                screenSpacePoint.z = overlayDepth;
-                float sphereRadius = screenSpacePoint.y;
+                worldSize.z = overlayDepth;
+                float sphereRadius = worldSize.y;
 
                 // The sweep starts one radius plus 0.1 ahead of the camera. With a hit 10 away and
                 // radius 1, it starts at 1.1 and travels 8, so the sphere's front ends at 10.1.
