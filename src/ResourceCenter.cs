@@ -9,7 +9,7 @@ using UnityEngine;
 public class ResourceCenter : MonoSingleton<ResourceCenter>
 {
     [AssetAssigner(Path = "Assets/4_Prefabs/Dump.prefab")]
-    public UnityEngine.Object DumpPrefab;
+    public Object DumpPrefab;
     [AssetAssigner(Path = "Assets/6_Configs/Editor/ResourceCenterConfig.asset")]
-    public UnityEngine.Object ResourceCenterConfig;
+    public Object ResourceCenterConfig;
 }
