@@ -41,7 +41,7 @@ namespace Cameras
 
     void Awake()
     {
-      focusCam.cullingMask = (int)focusDefaultMask;
+      focusCam.cullingMask = focusDefaultMask;
       fovDamper = new SmoothDamper(0.3f);
     }
 
@@ -96,7 +96,7 @@ namespace Cameras
     /// Enabling applies the mask and depth of field at once, while disabling restores them only
     /// after the fade-out tween completes.
     /// </summary>
-    public void SetBlurWithFocus(bool toEnable, float duration, int focusLayerMask = -5)
+    public void SetBlurWithFocus(bool toEnable, float duration, int focusLayerMask = Physics.DefaultRaycastLayers)
     {
       var toProgress = toEnable ? 1 : 0;
 
@@ -113,13 +113,13 @@ namespace Cameras
 
         depthOfField.active = true;
 
-        focusCam.cullingMask = (int)LayerMaskHelper.Add(focusDefaultMask, (LayerMask)focusLayerMask);
+        focusCam.cullingMask = LayerMaskHelper.Add(focusDefaultMask, (LayerMask)focusLayerMask);
       }
       else
       {
         blurTween.OnComplete(() =>
         {
-          focusCam.cullingMask = (int)focusDefaultMask;
+          focusCam.cullingMask = focusDefaultMask;
           depthOfField.active = false;
         });
       }
@@ -148,7 +148,7 @@ namespace Cameras
       tasteEffectController.PlayEatEffect();
     }
 
-    public void StartTasting(Cooking.FoodController[] foodControllers, Vector3 tastePos)
+    public void StartTasting(FoodController[] foodControllers, Vector3 tastePos)
     {
       tasteEffectController.PrepareTasteEffect(foodControllers);
       tasteEffectController.PlayEatEffect();

@@ -43,13 +43,13 @@ namespace Mai
         private static Ray[] GetRays(this Camera cam, int resolution = 4, float sizeScale = 1)
         {
             Ray[] rays = new Ray[resolution * resolution];
-            float sideSpacing = 1f / (float)resolution* 0.5f;
+            float sideSpacing = 1f / resolution * 0.5f;
             for (int i = 0; i < resolution; i++)
             {
                 for (int j = 0; j < resolution; j++)
                 {
-                    rays[i * resolution + j] = cam.ViewportPointToRay(new Vector3(scaleViewportAxis((float)i / (float)resolution + sideSpacing, sizeScale),
-                        scaleViewportAxis((float) j / (float) resolution + sideSpacing, sizeScale), 0));
+                    rays[i * resolution + j] = cam.ViewportPointToRay(new Vector3(scaleViewportAxis((float)i / resolution + sideSpacing, sizeScale),
+                        scaleViewportAxis((float) j / resolution + sideSpacing, sizeScale), 0));
                 }
             }
 
@@ -76,10 +76,10 @@ namespace Mai
                 float globalMag = globalVector.magnitude;
                 
                 // The sphere radius comes from the y of this size, computed at the hit's distance.
-                Vector3 screenSpacePoint = cam.viewportToWorldSize(new Vector2(viewportUnitHalfWidth, viewportUnitHalfWidth), globalMag);
+                Vector3 worldSize = cam.viewportToWorldSize(new Vector2(viewportUnitHalfWidth, viewportUnitHalfWidth), globalMag);
 
-                screenSpacePoint.z = overlayDepth;
-                float sphereRadius = screenSpacePoint.y;
+                worldSize.z = overlayDepth;
+                float sphereRadius = worldSize.y;
 
                 // The sweep starts one radius plus 0.1 ahead of the camera. With a hit 10 away and
                 // radius 1, it starts at 1.1 and travels 8, so the sphere's front ends at 10.1.
@@ -101,7 +101,7 @@ namespace Mai
         {
             Ray[] rays = cam.GetRays(resolution, sizeScale);
             // Half a grid cell in viewport units, e.g. 0.125 for resolution 4 and scale 1.
-            float sideSpacingHalf = 1f / (float)resolution * 0.5f * sizeScale;
+            float sideSpacingHalf = 1f / resolution * 0.5f * sizeScale;
 
             Transform camTransform = cam.transform;
 
@@ -130,7 +130,7 @@ namespace Mai
         public static void CastAll(this Camera cam, Dictionary<GameObject, CameraCastInfo> result, int rayLayerMask, int _targetLayerMask, float maxDistance, float overlayDepth, int resolution = 4, float sizeScale = 1)
         {
             Ray[] rays = cam.GetRays(resolution, sizeScale);
-            float sideSpacingHalf = 1f / (float)resolution * 0.5f * sizeScale;
+            float sideSpacingHalf = 1f / resolution * 0.5f * sizeScale;
             
             Transform camTransform = cam.transform;
 
