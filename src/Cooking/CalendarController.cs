@@ -34,7 +34,7 @@ namespace Cooking
                 NainaiCursorManager.I.SetHovering(this, isHighlighting.Curr);
             }
 
-            if (isHighlighting.Curr && CookInput.Player.GetButtonDown(12))
+            if (isHighlighting.Curr && CookInput.Player.GetButtonDown(RewiredConsts.Action.Pick))
             {
                 // Each click starts another coroutine; lines that are already on simply stay on.
                 StartCoroutine(CheckDay());

@@ -60,12 +60,12 @@ namespace Cooking
 
             Range noScrollRange = GetNoScrollRange();
             // Stick/axis input wins whenever it is active or edge scrolling is off.
-            bool useAxisInput = !enableMouseScroll || CookInput.Player.GetCurrentInputSources(13).Count > 0;
+            bool useAxisInput = !enableMouseScroll || CookInput.Player.GetCurrentInputSources(RewiredConsts.Action.CameraX).Count > 0;
 
             float scrollSpeed = 0;
             if (useAxisInput)
             {
-                scrollSpeed = CookInput.Player.GetAxis(13) * scrollingSpeedRange.to;
+                scrollSpeed = CookInput.Player.GetAxis(RewiredConsts.Action.CameraX) * scrollingSpeedRange.to;
             }
             else
             {
