@@ -24,7 +24,7 @@ namespace Cooking
         private void Update()
         {
             // Only colliders on layer 24 are tested for posters.
-            if (MonoSingleton<BaseCursorManager>.Instance.Raycast(out var hitInfo, 1 << 24, 0, false))
+            if (BaseCursorManager.Instance.Raycast(out var hitInfo, Layers.Masks.Poster, 0, false))
             {
                 if (hitInfo.collider.TryGetComponent<PosterController>(out var posterController))
                 {

@@ -39,7 +39,7 @@ namespace Cooking{
         /// Raycast mask for layers 4, 13, 10 and 9; DetectTemperature only reads a value from hits
         /// on 4, 13 and 9, so a layer 10 hit shows no heat.
         /// </summary>
-        protected int hasTempLayerMask = Mai.LayerMaskHelper.Add(1 << 4, 1 << 13, 1 << 10, 1 << 9);
+        protected int hasTempLayerMask = LayerMaskHelper.Add(Layers.Masks.Water, Layers.Masks.Food, Layers.Masks.FryPan, Layers.Masks.PanColliderForFood);
 
         /// <summary>
         /// At most one interactable per button: entering a second one for the same button replaces
@@ -278,11 +278,11 @@ namespace Cooking{
                 // Heat display is limited to interactables that allow chopsticks; any other hover
                 // hides the lines and keeps the hand cursor.
                 if(BaseCursorManager.Instance.Raycast(out var hit, hasTempLayerMask)){
-                    if(hit.collider.gameObject.layer == 4){
+                    if(hit.collider.gameObject.layer == Layers.Water){
                         hasTemp = true;
                         temp = hit.collider.GetComponent<Liquid>().temperature;
                     }
-                    else if(hit.collider.gameObject.layer == 13){
+                    else if(hit.collider.gameObject.layer == Layers.Food){
                         var foodController = hit.rigidbody.GetComponent<FoodController>();
                         temp = foodController.foodState.temperature;
                         // Food counts as hot above 30 degrees, when ripeness is above 0.6, or when
@@ -292,7 +292,7 @@ namespace Cooking{
                             hasTemp = foodController.currentPlacer.CompareTag("FryPan");
                         }
                     }
-                    else if(hit.collider.gameObject.layer == 9){
+                    else if(hit.collider.gameObject.layer == Layers.PanColliderForFood){
                         hasTemp = true;
                         temp = hit.rigidbody.GetComponent<FryPanController>().temperature;
                     }

@@ -41,7 +41,7 @@ namespace Cooking{
 		[SerializeField] protected Range tempRange = new Range(10, 250);
 		[SerializeField] protected Range shakeRange = new Range(0, 8);
 		protected Color ringTargetColor = Color.white;
-		protected int hasTempLayerMask = Mai.LayerMaskHelper.Add(1 << 4, 1 << 13, 1 << 10, 1 << 9);
+		protected int hasTempLayerMask = LayerMaskHelper.Add(Layers.Masks.Water, Layers.Masks.Food, Layers.Masks.FryPan, Layers.Masks.PanColliderForFood);
 		
 		#endregion
 
@@ -126,12 +126,12 @@ namespace Cooking{
 			// With no hit, temp stays 0, which is below the default range, so the dot cools and
 			// stops shaking.
 			if(Raycast(out var hit, hasTempLayerMask)){
-				if(hit.collider.gameObject.layer == 4){
+				if(hit.collider.gameObject.layer == Layers.Water){
 					temp = hit.collider.GetComponent<Liquid>().temperature;
-				} else if(hit.collider.gameObject.layer == 13){
+				} else if(hit.collider.gameObject.layer == Layers.Food){
 					var foodController = hit.rigidbody.GetComponent<FoodController>();
 					temp = foodController.foodState.temperature;
-				} else if(hit.collider.gameObject.layer == 9){
+				} else if(hit.collider.gameObject.layer == Layers.PanColliderForFood){
 					temp = hit.rigidbody.GetComponent<FryPanController>().temperature;
 				}
 			}
