@@ -47,7 +47,7 @@ namespace Cooking{
         /// </summary>
         protected System.Collections.Generic.Dictionary<OperationButton, InteractableData> interactables;
         
-        protected RedBlueGames.LiteFSM.StateMachine<ButtonState> leftButtonState;
+        protected StateMachine<ButtonState> leftButtonState;
         protected bool isLongPressThisFrame;
         protected bool isShortPressThisFrame;
         protected bool isDragStartThisFrame;
@@ -72,7 +72,7 @@ namespace Cooking{
             Instance = this;
             interactables = new System.Collections.Generic.Dictionary<OperationButton, InteractableData>();
             
-            leftButtonState = new RedBlueGames.LiteFSM.StateMachine<ButtonState>(new IState<ButtonState>[]{
+            leftButtonState = new StateMachine<ButtonState>(new IState<ButtonState>[]{
                 new State<ButtonState>(ButtonState.Normal, Normal_Enter, null, Normal_Update),
                 new State<ButtonState>(ButtonState.Hover, Hover_Enter, null, Hover_Update),
                 new State<ButtonState>(ButtonState.Down, Down_Enter, null, Down_Update),

@@ -13,7 +13,7 @@ namespace Cooking{
 	/// interactables query them.
 	/// </summary>
 	[DefaultExecutionOrder(-200)]
-	public class NainaiCursorManager : Mai.BaseCursorManager{
+	public class NainaiCursorManager : BaseCursorManager{
 		/// <summary>
 		/// Casts the base class Instance; this fails if the active cursor manager is another
 		/// subclass.

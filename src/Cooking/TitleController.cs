@@ -20,7 +20,7 @@ namespace Cooking
 
         private void HandleStart()
         {
-            MonoSingleton<SceneLoader>.Instance.LoadScene(1, 0.5f);
+            SceneLoader.Instance.LoadScene(1, 0.5f);
         }
 
         private void HandleExit()
