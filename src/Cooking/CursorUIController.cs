@@ -307,11 +307,11 @@ namespace Cooking{
                 tempPercent = tempRange.InverseLerp(temp);
                 Color color = tempToColorGradient.Evaluate(tempPercent);
                 color.a = tempToAlphaCurve.Evaluate(tempPercent);
-                var offset = new Vector3(tempPercent, 1, 1);
+                var scale = new Vector3(tempPercent, 1, 1);
                 foreach(var line in tempLines){
                     line.enabled = true;
                     line.Color = color;
-                    line.transform.localScale = offset;
+                    line.transform.localScale = scale;
                 }
             }
             else{
@@ -331,27 +331,27 @@ namespace Cooking{
         
         public void ExitInteractable(InteractableData interactableData){
             var buttonType = interactableData.buttonType;
-            if(!interactables.TryGetValue(buttonType, out var isExist)){
+            if(!interactables.TryGetValue(buttonType, out var existing)){
                 return;
             }
 
             // A different asset now holds this slot, so this exit must not remove it.
-            if(isExist != interactableData){
+            if(existing != interactableData){
                 return;
             }
 
             interactables.Remove(buttonType);
             // Leaving the Left target cancels a pending press, so release does not fire on an
             // object no longer under the cursor, and ends the hover that it held.
-            if(isExist.buttonType == 0 && (leftButtonState.IsNow(ButtonState.Down) || leftButtonState.IsNow(ButtonState.Hover))){
+            if(existing.buttonType == OperationButton.Left && (leftButtonState.IsNow(ButtonState.Down) || leftButtonState.IsNow(ButtonState.Hover))){
                 leftButtonState.ChangeState(ButtonState.Normal);
             }
             
-            if(isExist.buttonType == OperationButton.LeftHold && leftButtonState.IsNow(ButtonState.DownLong)){
+            if(existing.buttonType == OperationButton.LeftHold && leftButtonState.IsNow(ButtonState.DownLong)){
                 ChooseToEnterNormalOrHover();
             }
             // A press still held loses its long press with the hold target it was meant for.
-            if(isExist.buttonType == OperationButton.LeftHold){
+            if(existing.buttonType == OperationButton.LeftHold){
                 canLongPress = false;
             }
             
@@ -381,8 +381,8 @@ namespace Cooking{
 
         private bool CanInteract(InteractableData interactableData){
             // True only when this exact asset is the current holder of its button slot.
-            if(interactables.TryGetValue(interactableData.buttonType, out var isExist)){
-                if(interactableData != isExist){
+            if(interactables.TryGetValue(interactableData.buttonType, out var existing)){
+                if(interactableData != existing){
                     return false;
                 }
                 return true;
@@ -391,16 +391,16 @@ namespace Cooking{
         }
         
         public bool IsInteractingThisFrame(InteractableData interactableData){
-            if(interactables.TryGetValue(interactableData.buttonType, out var isExist)){
-                if(interactableData != isExist){
+            if(interactables.TryGetValue(interactableData.buttonType, out var existing)){
+                if(interactableData != existing){
                     return false;
                 }
                 
-                switch(isExist.buttonType){
+                switch(existing.buttonType){
                     case OperationButton.Left:
-                        return isExist.isInteractingThisFrame;
+                        return existing.isInteractingThisFrame;
                     case OperationButton.LeftHold:
-                        return isExist.isInteractingThisFrame;
+                        return existing.isInteractingThisFrame;
                     case OperationButton.Right:
                         return CookInput.Player.GetButtonDown(rightButtonActionName);
                 }
