@@ -70,20 +70,20 @@ namespace Cooking
 
             // These are the cursor's fractions of the screen: x 480 on a 1920-wide screen gives
             // 0.25, which becomes -10 + 20*0.25 = -5 degrees of yaw.
-            float t1 = currentScreenPosition.x / screenWidth;
-            float t2 = currentScreenPosition.y / screenHeight;
+            float horizontalT = currentScreenPosition.x / screenWidth;
+            float verticalT = currentScreenPosition.y / screenHeight;
             if (revertHorizontal)
             {
-                t1 = 1 - t1;
+                horizontalT = 1 - horizontalT;
             }
             if (revertVertical)
             {
                 // Screen y grows upward, so the flip puts the cursor at the top at bottom's pitch,
                 // which tilts the view up.
-                t2 = 1 - t2;
+                verticalT = 1 - verticalT;
             }
-            var horizontalAngle = left + horizontalDistance * t1;
-            var verticalAngle = bottom + verticalDistance * t2;
+            var horizontalAngle = left + horizontalDistance * horizontalT;
+            var verticalAngle = bottom + verticalDistance * verticalT;
             this.Watch(nameof(horizontalDistance), horizontalAngle);
             this.Watch(nameof(verticalDistance), verticalAngle);
             var rot = Quaternion.Euler(verticalAngle, horizontalAngle, 0);
