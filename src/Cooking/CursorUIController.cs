@@ -289,7 +289,7 @@ namespace Cooking{
                         // it sits on a placer tagged "FryPan".
                         hasTemp = temp > 30 || foodController.foodState.ripe > 0.6f;
                         if(!hasTemp && foodController.currentPlacer){
-                            hasTemp = foodController.currentPlacer.CompareTag("FryPan");
+                            hasTemp = foodController.currentPlacer.CompareTag(Tags.FryPan);
                         }
                     }
                     else if(hit.collider.gameObject.layer == Layers.PanColliderForFood){
