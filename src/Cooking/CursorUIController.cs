@@ -39,7 +39,7 @@ namespace Cooking{
         /// Raycast mask for layers 4, 13, 10 and 9; DetectTemperature only reads a value from hits
         /// on 4, 13 and 9, so a layer 10 hit shows no heat.
         /// </summary>
-        protected int hasTempLayerMask = Mai.LayerMaskHelper.Add(1 << 4, 1 << 13, 1 << 10, 1 << 9);
+        protected int hasTempLayerMask = LayerMaskHelper.Add(Layers.Masks.Water, Layers.Masks.Food, Layers.Masks.FryPan, Layers.Masks.PanColliderForFood);
 
         /// <summary>
         /// At most one interactable per button: entering a second one for the same button replaces
@@ -47,7 +47,7 @@ namespace Cooking{
         /// </summary>
         protected System.Collections.Generic.Dictionary<OperationButton, InteractableData> interactables;
         
-        protected RedBlueGames.LiteFSM.StateMachine<ButtonState> leftButtonState;
+        protected StateMachine<ButtonState> leftButtonState;
         protected bool isLongPressThisFrame;
         protected bool isShortPressThisFrame;
         protected bool isDragStartThisFrame;
@@ -72,7 +72,7 @@ namespace Cooking{
             Instance = this;
             interactables = new System.Collections.Generic.Dictionary<OperationButton, InteractableData>();
             
-            leftButtonState = new RedBlueGames.LiteFSM.StateMachine<ButtonState>(new IState<ButtonState>[]{
+            leftButtonState = new StateMachine<ButtonState>(new IState<ButtonState>[]{
                 new State<ButtonState>(ButtonState.Normal, Normal_Enter, null, Normal_Update),
                 new State<ButtonState>(ButtonState.Hover, Hover_Enter, null, Hover_Update),
                 new State<ButtonState>(ButtonState.Down, Down_Enter, null, Down_Update),
@@ -278,21 +278,21 @@ namespace Cooking{
                 // Heat display is limited to interactables that allow chopsticks; any other hover
                 // hides the lines and keeps the hand cursor.
                 if(BaseCursorManager.Instance.Raycast(out var hit, hasTempLayerMask)){
-                    if(hit.collider.gameObject.layer == 4){
+                    if(hit.collider.gameObject.layer == Layers.Water){
                         hasTemp = true;
                         temp = hit.collider.GetComponent<Liquid>().temperature;
                     }
-                    else if(hit.collider.gameObject.layer == 13){
+                    else if(hit.collider.gameObject.layer == Layers.Food){
                         var foodController = hit.rigidbody.GetComponent<FoodController>();
                         temp = foodController.foodState.temperature;
                         // Food counts as hot above 30 degrees, when ripeness is above 0.6, or when
                         // it sits on a placer tagged "FryPan".
                         hasTemp = temp > 30 || foodController.foodState.ripe > 0.6f;
                         if(!hasTemp && foodController.currentPlacer){
-                            hasTemp = foodController.currentPlacer.CompareTag("FryPan");
+                            hasTemp = foodController.currentPlacer.CompareTag(Tags.FryPan);
                         }
                     }
-                    else if(hit.collider.gameObject.layer == 9){
+                    else if(hit.collider.gameObject.layer == Layers.PanColliderForFood){
                         hasTemp = true;
                         temp = hit.rigidbody.GetComponent<FryPanController>().temperature;
                     }
@@ -307,11 +307,11 @@ namespace Cooking{
                 tempPercent = tempRange.InverseLerp(temp);
                 Color color = tempToColorGradient.Evaluate(tempPercent);
                 color.a = tempToAlphaCurve.Evaluate(tempPercent);
-                var offset = new Vector3(tempPercent, 1, 1);
+                var scale = new Vector3(tempPercent, 1, 1);
                 foreach(var line in tempLines){
                     line.enabled = true;
                     line.Color = color;
-                    line.transform.localScale = offset;
+                    line.transform.localScale = scale;
                 }
             }
             else{
@@ -331,27 +331,27 @@ namespace Cooking{
         
         public void ExitInteractable(InteractableData interactableData){
             var buttonType = interactableData.buttonType;
-            if(!interactables.TryGetValue(buttonType, out var isExist)){
+            if(!interactables.TryGetValue(buttonType, out var existing)){
                 return;
             }
 
             // A different asset now holds this slot, so this exit must not remove it.
-            if(isExist != interactableData){
+            if(existing != interactableData){
                 return;
             }
 
             interactables.Remove(buttonType);
             // Leaving the Left target cancels a pending press, so release does not fire on an
             // object no longer under the cursor, and ends the hover that it held.
-            if(isExist.buttonType == 0 && (leftButtonState.IsNow(ButtonState.Down) || leftButtonState.IsNow(ButtonState.Hover))){
+            if(existing.buttonType == OperationButton.Left && (leftButtonState.IsNow(ButtonState.Down) || leftButtonState.IsNow(ButtonState.Hover))){
                 leftButtonState.ChangeState(ButtonState.Normal);
             }
             
-            if(isExist.buttonType == OperationButton.LeftHold && leftButtonState.IsNow(ButtonState.DownLong)){
+            if(existing.buttonType == OperationButton.LeftHold && leftButtonState.IsNow(ButtonState.DownLong)){
                 ChooseToEnterNormalOrHover();
             }
             // A press still held loses its long press with the hold target it was meant for.
-            if(isExist.buttonType == OperationButton.LeftHold){
+            if(existing.buttonType == OperationButton.LeftHold){
                 canLongPress = false;
             }
             
@@ -381,8 +381,8 @@ namespace Cooking{
 
         private bool CanInteract(InteractableData interactableData){
             // True only when this exact asset is the current holder of its button slot.
-            if(interactables.TryGetValue(interactableData.buttonType, out var isExist)){
-                if(interactableData != isExist){
+            if(interactables.TryGetValue(interactableData.buttonType, out var existing)){
+                if(interactableData != existing){
                     return false;
                 }
                 return true;
@@ -391,16 +391,16 @@ namespace Cooking{
         }
         
         public bool IsInteractingThisFrame(InteractableData interactableData){
-            if(interactables.TryGetValue(interactableData.buttonType, out var isExist)){
-                if(interactableData != isExist){
+            if(interactables.TryGetValue(interactableData.buttonType, out var existing)){
+                if(interactableData != existing){
                     return false;
                 }
                 
-                switch(isExist.buttonType){
+                switch(existing.buttonType){
                     case OperationButton.Left:
-                        return isExist.isInteractingThisFrame;
+                        return existing.isInteractingThisFrame;
                     case OperationButton.LeftHold:
-                        return isExist.isInteractingThisFrame;
+                        return existing.isInteractingThisFrame;
                     case OperationButton.Right:
                         return CookInput.Player.GetButtonDown(rightButtonActionName);
                 }
