@@ -107,7 +107,7 @@ namespace Cooking
 
 		private void Cutting_Update()
 		{
-			if (CookInput.Player.GetButtonDown(10))
+			if (CookInput.Player.GetButtonDown(RewiredConsts.Action.Unfocus))
 			{
 				// Requests the knife to go back to waiting; this view follows through
 				// HandleKnifeStateChange.

@@ -348,7 +348,7 @@ namespace Cooking
         {
             IFoodPlacer newPlacer = null;
             if (CursorUIController.Instance.IsInteractingThisFrame(foodExamineInteractable) ||
-                CookInput.Player.GetButtonDown(18))
+                CookInput.Player.GetButtonDown(RewiredConsts.Action.Examine))
             {
                 // Examine via cursor or button 18 ends this update early so no placement is
                 // processed in the same frame.
@@ -361,7 +361,7 @@ namespace Cooking
             if (hasDragPos)
                 draggingGroup.position = newPos;
 
-            float rotateDelta = CookInput.Player.GetAxis(4) * rotateSpeedWhileDrag;
+            float rotateDelta = CookInput.Player.GetAxis(RewiredConsts.Action.Rotate) * rotateSpeedWhileDrag;
             draggingGroup.Rotate(0, rotateDelta, 0);
 
             if (hasDragPos)

@@ -289,13 +289,13 @@ namespace Cooking
 
         protected void Lean_Update()
         {
-            if (CookInput.Player.GetButtonDown(12))
+            if (CookInput.Player.GetButtonDown(RewiredConsts.Action.Pick))
             {
                 state.ChangeState(PlacerMovingStates.Push);
                 return;
             }
 
-            if (CookInput.Player.GetButtonDown(10))
+            if (CookInput.Player.GetButtonDown(RewiredConsts.Action.Unfocus))
             {
                 state.ChangeState(PlacerMovingStates.Dragging);
                 return;
@@ -303,7 +303,7 @@ namespace Cooking
 
             // Tilt comes from the difference of two axes, scaled by leanScale; for example (0.4 −
             // 0.1) × 0.5 adds 0.15 of lean.
-            float moveDelta = CookInput.Player.GetAxis(5) - CookInput.Player.GetAxis(6);
+            float moveDelta = CookInput.Player.GetAxis(RewiredConsts.Action.MouseX) - CookInput.Player.GetAxis(RewiredConsts.Action.MouseY);
             moveDelta *= leanScale;
             currDragging.Curr.AddLean(moveDelta);
         }
@@ -330,13 +330,13 @@ namespace Cooking
         private bool    pushStarted;
         protected void Push_Update()
         {
-            if (CookInput.Player.GetButtonDown(10)) 
+            if (CookInput.Player.GetButtonDown(RewiredConsts.Action.Unfocus)) 
             {
                 state.ChangeState(PlacerMovingStates.Dragging);
                 return;
             }
 
-            if (CookInput.Player.GetButton(12))
+            if (CookInput.Player.GetButton(RewiredConsts.Action.Pick))
             {
                 if (BaseCursorManager.Instance.Raycast(
                         out var hit,
@@ -407,8 +407,8 @@ namespace Cooking
         {
             if (currDragging.Curr)
             {
-                if (CookInput.Player.GetButtonDown(10) ||
-                    (isPlaceable.Curr && CookInput.Player.GetButtonDown(12)))
+                if (CookInput.Player.GetButtonDown(RewiredConsts.Action.Unfocus) ||
+                    (isPlaceable.Curr && CookInput.Player.GetButtonDown(RewiredConsts.Action.Pick)))
                 {
                     PutBackToPlacer(currDragging.Curr.placerPlacer);
                     return true;
@@ -416,7 +416,7 @@ namespace Cooking
 
                 if (currHighlightingPlacer.Curr)
                 {
-                    if (CookInput.Player.GetButtonDown(12))
+                    if (CookInput.Player.GetButtonDown(RewiredConsts.Action.Pick))
                     {
                         PutBackToPlacer(currHighlightingPlacer.Curr);
                         return true;
@@ -424,7 +424,7 @@ namespace Cooking
                 }
                 else if (isPushable.Value)
                 {
-                    if (CookInput.Player.GetButtonDown(12))
+                    if (CookInput.Player.GetButtonDown(RewiredConsts.Action.Pick))
                     {
                         state.ChangeState(PlacerMovingStates.Lean);
                         return true;

@@ -44,7 +44,7 @@ namespace Cooking
       }
 
       // A click registers only on a frame where something is highlighted.
-      if (isActive && currComponent != null && CookInput.Player.GetButtonDown(12))
+      if (isActive && currComponent != null && CookInput.Player.GetButtonDown(RewiredConsts.Action.Pick))
       {
         onClick?.Invoke(currComponent);
       }

@@ -26,11 +26,11 @@ namespace Cooking
         #region Const
 
         private const int CutFoodLayerMask = 1 << 13;
-        private const int KnifeDownAxis = 1;
-        private const int KnifeXAxis = 2;
-        private const int KnifeRotationYAxis = 4;
-        private const int DetectKnifeAction = 12;
-        private const int KnifeZAxis = 19;
+        private const int KnifeDownAxis = RewiredConsts.Action.KnifeDown;
+        private const int KnifeXAxis = RewiredConsts.Action.KnifeX;
+        private const int KnifeRotationYAxis = RewiredConsts.Action.Rotate;
+        private const int DetectKnifeAction = RewiredConsts.Action.Pick;
+        private const int KnifeZAxis = RewiredConsts.Action.KnifeZ;
 
         #endregion
 
@@ -445,7 +445,7 @@ namespace Cooking
 
             // Controller sticks give smaller per-frame values than the mouse, so they are scaled
             // up by controllerSensitivity.
-            if (CookInput.IsController(2))
+            if (CookInput.IsController(KnifeXAxis))
             {
                 knifeXV *= controllerSensitivity;
                 knifeZV *= controllerSensitivity;

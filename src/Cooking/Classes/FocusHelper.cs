@@ -153,7 +153,7 @@ namespace Cooking.Classes {
             if (this.isRotating) {
                 // Rotation continues until the drag ends; the last frame still applies input.
                 this.isRotating = !CursorUIController.Instance.IsDragEndThisFrame(this.foodRotateInteractable);
-                var axis = CookInput.Player.GetAxis2D(5, 6);
+                var axis = CookInput.Player.GetAxis2D(RewiredConsts.Action.MouseX, RewiredConsts.Action.MouseY);
                 // Horizontal mouse motion turns the food around its vertical axis, vertical motion
                 // around the horizontal axis.
                 var input = new Vector3(axis.y, -axis.x);
