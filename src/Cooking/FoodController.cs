@@ -186,7 +186,7 @@ namespace Cooking
             // impact sound scaled by collision speed.
             switch (other.collider.gameObject.layer)
             {
-                case 9:
+                case Layers.PanColliderForFood:
                     touchingPan = other.gameObject.GetComponent<FryPanController>();
                     // Only the first contact point is kept, and it is later used as the pan burn
                     // point and normal.
@@ -196,10 +196,10 @@ namespace Cooking
 
                     AudioManager.Play(foodConfig.wokSfx, "CollisionSpeed", speed, transform);
                     break;
-                case 16:
+                case Layers.CuttingBoard:
                     AudioManager.Play(foodConfig.boardSfx, "CollisionSpeed", speed, transform);
                     break;
-                case 17:
+                case Layers.Plate:
                     AudioManager.Play(foodConfig.plateSfx, "CollisionSpeed", speed, transform);
                     break;
                 default:
@@ -209,7 +209,7 @@ namespace Cooking
 
         private void OnCollisionExit(Collision other)
         {
-            if (other.collider.gameObject.layer == 9)
+            if (other.collider.gameObject.layer == Layers.PanColliderForFood)
             {
                 touchingPan = null;
             }
@@ -219,7 +219,7 @@ namespace Cooking
         {
             // Entering a layer 4 trigger gives a one-off dose of oil and seasoning, as if dt were
             // 2.5 and 0.2 seconds.
-            if (other.gameObject.layer == 4)
+            if (other.gameObject.layer == Layers.Water)
             {
                 touchingLiquid = other.GetComponent<Liquid>();
                 AddOil(2.5f);
@@ -231,7 +231,7 @@ namespace Cooking
         {
             // Only clears when leaving the same liquid, so exiting one liquid while inside another
             // keeps the other.
-            if (other.gameObject.layer == 4 && touchingLiquid != null && touchingLiquid.gameObject == other.gameObject)
+            if (other.gameObject.layer == Layers.Water && touchingLiquid != null && touchingLiquid.gameObject == other.gameObject)
             {
                 touchingLiquid = null;
             }
@@ -524,8 +524,8 @@ namespace Cooking
             Transform target = model.transform;
             var obj = new GameObject(model.name)
             {
-                layer = 13,
-                tag = "Food",
+                layer = Layers.Food,
+                tag = Tags.Food,
             };
             var trans = obj.transform;
             trans.SetParent(target.parent, false);

@@ -36,7 +36,7 @@ namespace Cooking
         /// Mask for the downward ray that finds a placer under the dragged group; layers 18, 4 and
         /// 13 are excluded so the ray passes through the carried food itself.
         /// </summary>
-        readonly LayerMask foodPlacerRayMask = LayerMaskHelper.Remove(UnityEngine.Physics.DefaultRaycastLayers, new LayerMask[] { 1 << 18, 1 << 4, 1 << 13 });
+        readonly LayerMask foodPlacerRayMask = LayerMaskHelper.Remove(UnityEngine.Physics.DefaultRaycastLayers, new LayerMask[] { Layers.Masks.DragPlane, Layers.Masks.Water, Layers.Masks.Food });
         [SerializeField] protected float joinerRadius = 0.05f;
         [SerializeField] protected float maxJoinerDistance = 0.15f;
         [SerializeField] protected float foodGroupFakeRadius = 0.08f;
@@ -51,7 +51,7 @@ namespace Cooking
         /// Cursor ray mask for picking food; excludes 18, 4 and 17, so layer 13 food colliders stay
         /// hittable.
         /// </summary>
-        private static readonly LayerMask foodRayLayerMask = LayerMaskHelper.Remove(UnityEngine.Physics.DefaultRaycastLayers, new LayerMask[] { 1 << 18, 1 << 4, 1 << 17 });
+        private static readonly LayerMask foodRayLayerMask = LayerMaskHelper.Remove(UnityEngine.Physics.DefaultRaycastLayers, new LayerMask[] { Layers.Masks.DragPlane, Layers.Masks.Water, Layers.Masks.Plate });
 
         [SerializeField] protected FocusHelper focusHelper;
 
@@ -151,7 +151,7 @@ namespace Cooking
         private void Normal_Update()
         {
             // Cursor radius is 10 screen pixels; food must be on layer 13 to be picked.
-            if (GroupRaycast(13, 10, joinerRadius, maxJoinerDistance, ref currHighlightingFoods))
+            if (GroupRaycast(Layers.Food, 10, joinerRadius, maxJoinerDistance, ref currHighlightingFoods))
             {
                 foreach (FoodController foodController in currHighlightingFoods)
                 {
@@ -428,7 +428,7 @@ namespace Cooking
             {
                 // Cast starts 1 unit above and covers 1 unit down; only food layer 13 counts, and
                 // only hits higher than the plane point raise it.
-                if (Physics.SphereCast(pos + Vector3.up, foodGroupFakeRadius, Vector3.down, out RaycastHit groupRayhit, 1, 1 << 13, QueryTriggerInteraction.Ignore) && groupRayhit.point.y > pos.y)
+                if (Physics.SphereCast(pos + Vector3.up, foodGroupFakeRadius, Vector3.down, out RaycastHit groupRayhit, 1, Layers.Masks.Food, QueryTriggerInteraction.Ignore) && groupRayhit.point.y > pos.y)
                 {
                     pos = groupRayhit.point;
                     pos.y += foodGroupFakeRadius;

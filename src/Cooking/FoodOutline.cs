@@ -45,7 +45,7 @@ namespace Cooking
             }
 
             // Outline objects use layer 13, the same layer WrapModel gives food roots.
-            gameObject.layer = 13;
+            gameObject.layer = Layers.Food;
             baked = true;
         }
 

@@ -361,7 +361,7 @@ namespace Cooking
                     // last frame; with pushForceScale 10000, a move of 0.001 gives a force of 10.
                     var delta = hit.point - prevPushPos;
                     pushingHits.Clear();
-                    BaseCursorManager.Instance.RaycastAll(8192, pushingHits);
+                    BaseCursorManager.Instance.RaycastAll(Layers.Masks.Food, pushingHits);
                     Debug.DrawLine(prevPushPos, hit.point, Color.green);
                     foreach (var rh in pushingHits)
                         rh.rigidbody.AddForce(delta * pushForceScale);

@@ -52,6 +52,6 @@ namespace Cooking
     /// <summary>
     /// The mask starts with every layer but 2 and then removes layers 18, 4, 17 and 22.
     /// </summary>
-    static readonly LayerMask foodRayLayerMask = LayerMaskHelper.Remove(-5, 1 << 18, 1 << 4, 1 << 17, 1 << 22);
+    static readonly LayerMask foodRayLayerMask = LayerMaskHelper.Remove(Physics.DefaultRaycastLayers, Layers.Masks.DragPlane, Layers.Masks.Water, Layers.Masks.Plate, Layers.Masks.Fridge);
   }
 }

@@ -25,7 +25,7 @@ namespace Cooking
     {
         #region Const
 
-        private const int CutFoodLayerMask = 1 << 13;
+        private const int CutFoodLayerMask = Layers.Masks.Food;
         private const int KnifeDownAxis = RewiredConsts.Action.KnifeDown;
         private const int KnifeXAxis = RewiredConsts.Action.KnifeX;
         private const int KnifeRotationYAxis = RewiredConsts.Action.Rotate;

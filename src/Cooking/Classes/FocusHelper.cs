@@ -96,7 +96,7 @@ namespace Cooking.Classes {
             foodTrans.DOLocalMove(adjustPos, focusingTransitionDuration).OnComplete(() => {
             });
             // 8192 is the layer-13 mask, passed with the blur.
-            EffectController.Instance.SetBlurWithFocus(true, focusingTransitionDuration, 8192);
+            EffectController.Instance.SetBlurWithFocus(true, focusingTransitionDuration, Layers.Masks.Food);
             this.onUnfocus = onUnfocus;
         }
 
@@ -121,7 +121,7 @@ namespace Cooking.Classes {
 
         private void Focusing_Update() {
             var hittingFoods = false;
-            if (BaseCursorManager.Instance.Raycast(out var hit, 8192)
+            if (BaseCursorManager.Instance.Raycast(out var hit, Layers.Masks.Food)
                 && hit.rigidbody.transform.parent == this.focusingTrans) {
                 hittingFoods = true;
                 this.cursorHit = hit;

@@ -17,7 +17,7 @@ namespace Cooking.FoodLab {
             }
             // Turns off collisions within layer 13 for the whole physics setup, not just this
             // scene's objects.
-            Physics.IgnoreLayerCollision(13, 13);
+            Physics.IgnoreLayerCollision(Layers.Food, Layers.Food);
         }
 
         private void Setup() {

@@ -15,7 +15,7 @@ namespace Cooking.FoodLab {
         private IEnumerator Start() {
             yield return null;
             // Mask 8192 is bit 13, the same food layer as elsewhere.
-            var cols = Physics.OverlapSphere(this.transform.position, 0.01f, 8192);
+            var cols = Physics.OverlapSphere(this.transform.position, 0.01f, Layers.Masks.Food);
 
             var normal = this.transform.right;
             foreach (var col in cols) {
