@@ -117,7 +117,7 @@ namespace Cooking
 
 		private void CameraFollowCursor()
 		{
-			UnityEngine.Vector3 screenPosition = Mai.BaseCursorManager.screenPosition;
+			Vector3 screenPosition = BaseCursorManager.screenPosition;
 			// Unclamped lerp, so a cursor outside the screen moves the camera past the range ends.
 			float z = vCamZRange.LerpUnclamped(screenPosition.y / Screen.height);
 			float x = vCamXRange.LerpUnclamped(screenPosition.x / Screen.width);
@@ -126,7 +126,7 @@ namespace Cooking
 
 		private void CheckWantLeave()
 		{
-			UnityEngine.Vector3 screenPosition = BaseCursorManager.screenPosition;
+			Vector3 screenPosition = BaseCursorManager.screenPosition;
 			// Exact edge equality: the cursor must sit on a screen border for more than 0.2
 			// seconds straight to leave the view; any frame off the edge resets the timer.
 			if (screenPosition.x == 0f || screenPosition.y == 0f || screenPosition.x == Screen.width || screenPosition.y == Screen.height)

@@ -231,7 +231,7 @@ namespace Cooking
             
             if (!FoodPlacerMovingManager.Instance.AllowFoodTransfer)
                 return;
-            Mai.DebugHelper.DrawMarkLine(transform.position.GetAddY(0.05f), 0.05f, Color.red, 1);
+            DebugHelper.DrawMarkLine(transform.position.GetAddY(0.05f), 0.05f, Color.red, 1);
             // The food is taken off its previous placer before being added here.
             food.RemoveFromPlacer();
             food.AddToPlacer(this);
@@ -245,7 +245,7 @@ namespace Cooking
             
             if (!FoodPlacerMovingManager.Instance.AllowFoodTransfer)
                 return;
-            Mai.DebugHelper.DrawMarkLine(transform.position.GetAddY(0.05f), 0.05f, Color.blue, 1);
+            DebugHelper.DrawMarkLine(transform.position.GetAddY(0.05f), 0.05f, Color.blue, 1);
             food.RemoveFromPlacer();
             // Lets another placer whose collider already holds the food take it back.
             FoodPlacerMovingManager.Instance.PlacersTryReCollectFood(food);
