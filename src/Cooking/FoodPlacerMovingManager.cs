@@ -268,7 +268,7 @@ namespace Cooking
         /// The focus camera is aligned before it is enabled, so the blend never starts from a stale
         /// pose.
         /// </summary>
-        protected void Lean_Enter(PlacerMovingStates state)
+        protected void Lean_Enter(PlacerMovingStates prevState)
         {
             AlignPushVCam();
             pushFocusVCam.gameObject.SetActive(true);

@@ -59,17 +59,17 @@ namespace Cooking
         public float GetPointOnPath(Vector3 pos)
         {
             var target   = pos.x;
-            var im       = 1f;
-            var ic       = 2;
+            var step     = 1f;
+            var passes   = 2;
             var min      = draggingPath.MinPos;
             var max      = draggingPath.MaxPos;
             var lastVal  = 0f;
             var currVal  = 0f;
 
-            for (var i = 0; i < ic; i++)
+            for (var i = 0; i < passes; i++)
             {
-                // The added im / 2 lets float drift in j still reach max itself.
-                for (var j = min; j <= max + im / 2; j += im)
+                // The added step / 2 lets float drift in j still reach max itself.
+                for (var j = min; j <= max + step / 2; j += step)
                 {
                     lastVal = currVal;
                     currVal = draggingPath.EvaluatePosition(j).x;
@@ -80,7 +80,7 @@ namespace Cooking
                     {
                         if (j == min) return min;
 
-                        min = j - im;
+                        min = j - step;
                         max = j;
                         break;
                     }
@@ -90,7 +90,7 @@ namespace Cooking
                     }
                 }
 
-                im /= 5;
+                step /= 5;
             }
 
             prevStart = min;

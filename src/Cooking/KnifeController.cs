@@ -303,12 +303,12 @@ namespace Cooking
             rig.constraints = RigidbodyConstraints.FreezeAll;
 
             // 计算砧板范围
-            var bounds2 = cuttingBoardCollider.bounds;
+            var bounds = cuttingBoardCollider.bounds;
             // The board bounds are inset 0.04 in x and 0.05 in z so the blade cannot slide past
             // the board edge.
-            xRange = new Range(bounds2.min.x + 0.04f, bounds2.max.x - 0.04f);
-            zRange = new Range(bounds2.min.z + 0.05f, bounds2.max.z - 0.05f);
-            groundY = bounds2.max.y;
+            xRange = new Range(bounds.min.x + 0.04f, bounds.max.x - 0.04f);
+            zRange = new Range(bounds.min.z + 0.05f, bounds.max.z - 0.05f);
+            groundY = bounds.max.y;
 
             minTopY = topY = currentPosition.y;
         }
@@ -575,7 +575,7 @@ namespace Cooking
             topY = Mathf.Max(minTopY, topY);
         }
 
-        private void Falling_Enter(CuttingState state)
+        private void Falling_Enter(CuttingState prevState)
         {
             Debug.Log(boundsExtends);
             // Gathers foods under the blade once, at the start of the press; food that slides
@@ -647,7 +647,7 @@ namespace Cooking
             afterCuttingTargets.Clear();
         }
 
-        private void AfterCutting_Enter(CuttingState state)
+        private void AfterCutting_Enter(CuttingState prevState)
         {
             timeSinceCutting = 0;
         }
