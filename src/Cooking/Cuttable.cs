@@ -173,19 +173,18 @@ namespace Cooking
                 {
                     continue;
                 }
-                float maxVelocity = maxVelocitys[i];
-                rigid.maxDepenetrationVelocity = maxVelocity;
+                rigid.maxDepenetrationVelocity = maxVelocitys[i];
             }
         }
 
         public static IEnumerator SmoothDepenetrationCO(Rigidbody rigid)
         {
 
-            float maxVelocitys = 0;
+            float maxVelocity = 0;
             if (rigid == null)
                 yield break;
 
-            maxVelocitys = rigid.maxDepenetrationVelocity;
+            maxVelocity = rigid.maxDepenetrationVelocity;
             rigid.maxDepenetrationVelocity = 0.01f;
 
             yield return new WaitForSeconds(1);
@@ -195,7 +194,6 @@ namespace Cooking
             if (rigid == null)
                 yield break;
 
-            float maxVelocity = maxVelocitys;
             rigid.maxDepenetrationVelocity = maxVelocity;
         }
     }

@@ -199,8 +199,7 @@ namespace Cooking
 
             // The loss is measured against the clamped blood, so blood taken below 0 does not
             // count.
-            float state = foodState.blood;
-            float lossBlood = state - blood;
+            float lossBlood = foodState.blood - blood;
             foodState.blood = blood;
 
             foodState.ripe = ripe;
