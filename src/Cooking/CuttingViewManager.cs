@@ -91,18 +91,18 @@ namespace Cooking
 			targetCamPos = cuttingCamPos;
 			// Cutting holds back navigation and all interactions and shows chop and put-down
 			// prompts; Cutting_Exit releases each of these with the same owner.
-			MonoSingleton<ViewsManager>.Instance.backBlocker.Set(this);
-			MonoSingleton<HudController>.Instance.SetOperation(OperationButton.Left, toEnable: true, this, "Chop");
-			MonoSingleton<HudController>.Instance.SetOperation(OperationButton.Right, toEnable: true, this, "Put down");
-			MonoSingleton<InteractionManager>.Instance.allBlocker.Set(this);
+			ViewsManager.Instance.backBlocker.Set(this);
+			HudController.Instance.SetOperation(OperationButton.Left, toEnable: true, this, "Chop");
+			HudController.Instance.SetOperation(OperationButton.Right, toEnable: true, this, "Put down");
+			InteractionManager.Instance.allBlocker.Set(this);
 		}
 
 		private void Cutting_Exit(CuttingViewState nextState)
 		{
-			MonoSingleton<HudController>.Instance.SetOperation(OperationButton.Left, toEnable: false, this, "Chop");
-			MonoSingleton<HudController>.Instance.SetOperation(OperationButton.Right, toEnable: false, this, "Put down");
-			MonoSingleton<ViewsManager>.Instance.backBlocker.Unset(this);
-			MonoSingleton<InteractionManager>.Instance.allBlocker.Unset(this);
+			HudController.Instance.SetOperation(OperationButton.Left, toEnable: false, this, "Chop");
+			HudController.Instance.SetOperation(OperationButton.Right, toEnable: false, this, "Put down");
+			ViewsManager.Instance.backBlocker.Unset(this);
+			InteractionManager.Instance.allBlocker.Unset(this);
 		}
 
 		private void Cutting_Update()
@@ -139,7 +139,7 @@ namespace Cooking
 			}
 			if (onEdgeTime > 0.2f)
 			{
-				MonoSingleton<ViewsManager>.Instance.TryGoBack();
+				ViewsManager.Instance.TryGoBack();
 			}
 		}
 
@@ -166,7 +166,7 @@ namespace Cooking
 		{
 			base.OnSetActive(toActive);
 			cuttingBoardController.SetActive(toActive);
-			MonoSingleton<InteractionManager>.Instance.foodPlacerBlocker.Toggle(this, toActive);
+			InteractionManager.Instance.foodPlacerBlocker.Toggle(this, toActive);
 			CursorUIController.Instance.ToggleInteractable(cuttingBoardRotateInteractable, toActive);
 			// On deactivation the knife is also sent back to waiting unless already there, so the
 			// view reopens in a consistent state.

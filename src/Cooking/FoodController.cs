@@ -79,7 +79,7 @@ namespace Cooking
         {
             // Cached here because AddForce in FixedUpdateOilMoving pushes along this pan's up
             // vector.
-            fryPanController = MonoSingleton<ViewsManager>.Instance.firingViewManager.fryPanController;
+            fryPanController = ViewsManager.Instance.firingViewManager.fryPanController;
             rig = GetComponent<Rigidbody>();
             matPropBlock = new MaterialPropertyBlock();
 
@@ -274,7 +274,7 @@ namespace Cooking
             // LerpUnclamped lets ripe above 1 extrapolate past fullRipeColor; the sauce blend
             // below is clamped.
             color = Color32.LerpUnclamped(color, foodConfig.fullRipeColor, foodState.ripe);
-            color = Color32.Lerp(color, MonoSingleton<SeasoningBoxManager>.Instance.soySauceColor, foodState.soySauce * 1 * foodConfig.sauceColorInfluence);
+            color = Color32.Lerp(color, SeasoningBoxManager.Instance.soySauceColor, foodState.soySauce * 1 * foodConfig.sauceColorInfluence);
             matPropBlock.SetColor(_Color, color);
 
             // saturation & lightness
