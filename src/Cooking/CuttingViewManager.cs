@@ -43,7 +43,7 @@ namespace Cooking
 
 		private void Start()
 		{
-			state = new StateMachine<CuttingViewState>(new State<CuttingViewState>[3]
+			state = new StateMachine<CuttingViewState>(new State<CuttingViewState>[]
 			{
 				new State<CuttingViewState>(CuttingViewState.Inactive, Inactive_Enter, Inactive_Exit, null, null),
 				new State<CuttingViewState>(CuttingViewState.Waiting, Waiting_Enter, null, Waiting_Update, null),
@@ -68,7 +68,7 @@ namespace Cooking
 
 		private void Inactive_Enter(CuttingViewState prevState)
 		{
-			currentCamPos = (targetCamPos = Vector3.zero);
+			currentCamPos = targetCamPos = Vector3.zero;
 		}
 
 		private void Inactive_Exit(CuttingViewState nextState)
