@@ -43,7 +43,7 @@ namespace Cooking
 
 		private void Start()
 		{
-			state = new StateMachine<CuttingViewState>(new State<CuttingViewState>[3]
+			state = new StateMachine<CuttingViewState>(new State<CuttingViewState>[]
 			{
 				new State<CuttingViewState>(CuttingViewState.Inactive, Inactive_Enter, Inactive_Exit, null, null),
 				new State<CuttingViewState>(CuttingViewState.Waiting, Waiting_Enter, null, Waiting_Update, null),
@@ -68,7 +68,7 @@ namespace Cooking
 
 		private void Inactive_Enter(CuttingViewState prevState)
 		{
-			currentCamPos = (targetCamPos = Vector3.zero);
+			currentCamPos = targetCamPos = Vector3.zero;
 		}
 
 		private void Inactive_Exit(CuttingViewState nextState)
@@ -91,23 +91,23 @@ namespace Cooking
 			targetCamPos = cuttingCamPos;
 			// Cutting holds back navigation and all interactions and shows chop and put-down
 			// prompts; Cutting_Exit releases each of these with the same owner.
-			MonoSingleton<ViewsManager>.Instance.backBlocker.Set(this);
-			MonoSingleton<HudController>.Instance.SetOperation(OperationButton.Left, toEnable: true, this, "Chop");
-			MonoSingleton<HudController>.Instance.SetOperation(OperationButton.Right, toEnable: true, this, "Put down");
-			MonoSingleton<InteractionManager>.Instance.allBlocker.Set(this);
+			ViewsManager.Instance.backBlocker.Set(this);
+			HudController.Instance.SetOperation(OperationButton.Left, toEnable: true, this, "Chop");
+			HudController.Instance.SetOperation(OperationButton.Right, toEnable: true, this, "Put down");
+			InteractionManager.Instance.allBlocker.Set(this);
 		}
 
 		private void Cutting_Exit(CuttingViewState nextState)
 		{
-			MonoSingleton<HudController>.Instance.SetOperation(OperationButton.Left, toEnable: false, this, "Chop");
-			MonoSingleton<HudController>.Instance.SetOperation(OperationButton.Right, toEnable: false, this, "Put down");
-			MonoSingleton<ViewsManager>.Instance.backBlocker.Unset(this);
-			MonoSingleton<InteractionManager>.Instance.allBlocker.Unset(this);
+			HudController.Instance.SetOperation(OperationButton.Left, toEnable: false, this, "Chop");
+			HudController.Instance.SetOperation(OperationButton.Right, toEnable: false, this, "Put down");
+			ViewsManager.Instance.backBlocker.Unset(this);
+			InteractionManager.Instance.allBlocker.Unset(this);
 		}
 
 		private void Cutting_Update()
 		{
-			if (CookInput.Player.GetButtonDown(10))
+			if (CookInput.Player.GetButtonDown(RewiredConsts.Action.Unfocus))
 			{
 				// Requests the knife to go back to waiting; this view follows through
 				// HandleKnifeStateChange.
@@ -117,7 +117,7 @@ namespace Cooking
 
 		private void CameraFollowCursor()
 		{
-			UnityEngine.Vector3 screenPosition = Mai.BaseCursorManager.screenPosition;
+			Vector3 screenPosition = BaseCursorManager.screenPosition;
 			// Unclamped lerp, so a cursor outside the screen moves the camera past the range ends.
 			float z = vCamZRange.LerpUnclamped(screenPosition.y / Screen.height);
 			float x = vCamXRange.LerpUnclamped(screenPosition.x / Screen.width);
@@ -126,7 +126,7 @@ namespace Cooking
 
 		private void CheckWantLeave()
 		{
-			UnityEngine.Vector3 screenPosition = BaseCursorManager.screenPosition;
+			Vector3 screenPosition = BaseCursorManager.screenPosition;
 			// Exact edge equality: the cursor must sit on a screen border for more than 0.2
 			// seconds straight to leave the view; any frame off the edge resets the timer.
 			if (screenPosition.x == 0f || screenPosition.y == 0f || screenPosition.x == Screen.width || screenPosition.y == Screen.height)
@@ -139,7 +139,7 @@ namespace Cooking
 			}
 			if (onEdgeTime > 0.2f)
 			{
-				MonoSingleton<ViewsManager>.Instance.TryGoBack();
+				ViewsManager.Instance.TryGoBack();
 			}
 		}
 
@@ -166,7 +166,7 @@ namespace Cooking
 		{
 			base.OnSetActive(toActive);
 			cuttingBoardController.SetActive(toActive);
-			MonoSingleton<InteractionManager>.Instance.foodPlacerBlocker.Toggle(this, toActive);
+			InteractionManager.Instance.foodPlacerBlocker.Toggle(this, toActive);
 			CursorUIController.Instance.ToggleInteractable(cuttingBoardRotateInteractable, toActive);
 			// On deactivation the knife is also sent back to waiting unless already there, so the
 			// view reopens in a consistent state.

@@ -79,7 +79,7 @@ namespace Cooking
         {
             // Cached here because AddForce in FixedUpdateOilMoving pushes along this pan's up
             // vector.
-            fryPanController = MonoSingleton<ViewsManager>.Instance.firingViewManager.fryPanController;
+            fryPanController = ViewsManager.Instance.firingViewManager.fryPanController;
             rig = GetComponent<Rigidbody>();
             matPropBlock = new MaterialPropertyBlock();
 
@@ -186,7 +186,7 @@ namespace Cooking
             // impact sound scaled by collision speed.
             switch (other.collider.gameObject.layer)
             {
-                case 9:
+                case Layers.PanColliderForFood:
                     touchingPan = other.gameObject.GetComponent<FryPanController>();
                     // Only the first contact point is kept, and it is later used as the pan burn
                     // point and normal.
@@ -196,10 +196,10 @@ namespace Cooking
 
                     AudioManager.Play(foodConfig.wokSfx, "CollisionSpeed", speed, transform);
                     break;
-                case 16:
+                case Layers.CuttingBoard:
                     AudioManager.Play(foodConfig.boardSfx, "CollisionSpeed", speed, transform);
                     break;
-                case 17:
+                case Layers.Plate:
                     AudioManager.Play(foodConfig.plateSfx, "CollisionSpeed", speed, transform);
                     break;
                 default:
@@ -209,7 +209,7 @@ namespace Cooking
 
         private void OnCollisionExit(Collision other)
         {
-            if (other.collider.gameObject.layer == 9)
+            if (other.collider.gameObject.layer == Layers.PanColliderForFood)
             {
                 touchingPan = null;
             }
@@ -219,7 +219,7 @@ namespace Cooking
         {
             // Entering a layer 4 trigger gives a one-off dose of oil and seasoning, as if dt were
             // 2.5 and 0.2 seconds.
-            if (other.gameObject.layer == 4)
+            if (other.gameObject.layer == Layers.Water)
             {
                 touchingLiquid = other.GetComponent<Liquid>();
                 AddOil(2.5f);
@@ -231,7 +231,7 @@ namespace Cooking
         {
             // Only clears when leaving the same liquid, so exiting one liquid while inside another
             // keeps the other.
-            if (other.gameObject.layer == 4 && touchingLiquid != null && touchingLiquid.gameObject == other.gameObject)
+            if (other.gameObject.layer == Layers.Water && touchingLiquid != null && touchingLiquid.gameObject == other.gameObject)
             {
                 touchingLiquid = null;
             }
@@ -274,7 +274,7 @@ namespace Cooking
             // LerpUnclamped lets ripe above 1 extrapolate past fullRipeColor; the sauce blend
             // below is clamped.
             color = Color32.LerpUnclamped(color, foodConfig.fullRipeColor, foodState.ripe);
-            color = Color32.Lerp(color, MonoSingleton<SeasoningBoxManager>.Instance.soySauceColor, foodState.soySauce * 1 * foodConfig.sauceColorInfluence);
+            color = Color32.Lerp(color, SeasoningBoxManager.Instance.soySauceColor, foodState.soySauce * 1 * foodConfig.sauceColorInfluence);
             matPropBlock.SetColor(_Color, color);
 
             // saturation & lightness
@@ -524,8 +524,8 @@ namespace Cooking
             Transform target = model.transform;
             var obj = new GameObject(model.name)
             {
-                layer = 13,
-                tag = "Food",
+                layer = Layers.Food,
+                tag = Tags.Food,
             };
             var trans = obj.transform;
             trans.SetParent(target.parent, false);

@@ -96,7 +96,7 @@ namespace Cooking.Classes {
             foodTrans.DOLocalMove(adjustPos, focusingTransitionDuration).OnComplete(() => {
             });
             // 8192 is the layer-13 mask, passed with the blur.
-            EffectController.Instance.SetBlurWithFocus(true, focusingTransitionDuration, 8192);
+            EffectController.Instance.SetBlurWithFocus(true, focusingTransitionDuration, Layers.Masks.Food);
             this.onUnfocus = onUnfocus;
         }
 
@@ -121,7 +121,7 @@ namespace Cooking.Classes {
 
         private void Focusing_Update() {
             var hittingFoods = false;
-            if (BaseCursorManager.Instance.Raycast(out var hit, 8192)
+            if (BaseCursorManager.Instance.Raycast(out var hit, Layers.Masks.Food)
                 && hit.rigidbody.transform.parent == this.focusingTrans) {
                 hittingFoods = true;
                 this.cursorHit = hit;
@@ -153,7 +153,7 @@ namespace Cooking.Classes {
             if (this.isRotating) {
                 // Rotation continues until the drag ends; the last frame still applies input.
                 this.isRotating = !CursorUIController.Instance.IsDragEndThisFrame(this.foodRotateInteractable);
-                var axis = CookInput.Player.GetAxis2D(5, 6);
+                var axis = CookInput.Player.GetAxis2D(RewiredConsts.Action.MouseX, RewiredConsts.Action.MouseY);
                 // Horizontal mouse motion turns the food around its vertical axis, vertical motion
                 // around the horizontal axis.
                 var input = new Vector3(axis.y, -axis.x);
