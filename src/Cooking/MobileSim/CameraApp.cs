@@ -144,7 +144,7 @@ namespace Cooking.MobileSim
             // Shows black first, then the photo after shotBlackFlashDuration, 0.15 s by default,
             // as a shutter flash.
             photoImage.color = Color.black;
-            Cooking.Audio.AudioManager.Play(FMODConstants.Events.Phone.Camera.Shot, null);
+            AudioManager.Play(FMODConstants.Events.Phone.Camera.Shot, null);
             Timer.Register(shotBlackFlashDuration, () =>
             {
                 photoImage.color = Color.white;

@@ -12,20 +12,20 @@ namespace Cooking.Phone
     [CreateAssetMenu(fileName = nameof(PhoneAPI), menuName = "Cooking/" + nameof(PhoneAPI))]
     public class PhoneAPI : ScriptableObject
     {
-        private Cooking.Phone.PhoneController phoneController;
-        private Cooking.MobileSim.PhoneOS phoneOS;
+        private PhoneController phoneController;
+        private PhoneOS phoneOS;
 
-        public void SetPhoneController(Cooking.Phone.PhoneController phoneController)
+        public void SetPhoneController(PhoneController phoneController)
         {
             this.phoneController = phoneController;
         }
 
-        public void SetPhoneOS(Cooking.MobileSim.PhoneOS phoneOS)
+        public void SetPhoneOS(PhoneOS phoneOS)
         {
             this.phoneOS = phoneOS;
         }
 
-        public void ChangePhoneState(Cooking.Phone.PhoneState phoneState)
+        public void ChangePhoneState(PhoneState phoneState)
         {
             phoneController.ChangePhoneState(phoneState);
         }
@@ -46,7 +46,7 @@ namespace Cooking.Phone
         /// </summary>
         public void MessageRing(bool isReceive)
         {
-            Cooking.Audio.AudioManager.Play(isReceive ? FMODConstants.Events.Phone.Message.ReceiveMessage : FMODConstants.Events.Phone.Message.SendMessage, phoneController.transform);
+            AudioManager.Play(isReceive ? FMODConstants.Events.Phone.Message.ReceiveMessage : FMODConstants.Events.Phone.Message.SendMessage, phoneController.transform);
         }
 
         /// <summary>

@@ -92,7 +92,7 @@ namespace Cooking.Phone
         protected CachedValue<bool> isHoverPhone = new CachedValue<bool>();
         protected CachedValue<bool> isHoverBackground = new CachedValue<bool>();
 
-        protected DG.Tweening.Tweener moveToHandTweener;
+        protected Tweener moveToHandTweener;
 
         private void Awake()
         {
@@ -157,13 +157,13 @@ namespace Cooking.Phone
             transform.localPosition = localPosDamper.Update(transform.localPosition);
         }
 
-        private void Ground_Enter(Cooking.Phone.PhoneState prevState)
+        private void Ground_Enter(PhoneState prevState)
         {
             phoneOS.SetScreenActive(false);
             phoneOS.SetPhoneUnlock(false);
         }
 
-        private void Ground_Exit(Cooking.Phone.PhoneState nextState)
+        private void Ground_Exit(PhoneState nextState)
         {
             phoneOS.SetScreenActive(true);
         }
@@ -183,7 +183,7 @@ namespace Cooking.Phone
             }
         }
 
-        private void Watching_Enter(Cooking.Phone.PhoneState prevState)
+        private void Watching_Enter(PhoneState prevState)
         {
             localPosDamper.SetTarget(Vector3.zero, 0.15f);
             phoneOS.SetPhoneUnlock(true);
@@ -207,11 +207,11 @@ namespace Cooking.Phone
             // skipped.
             if (prevState != PhoneState.Camera)
             {
-                Cooking.Audio.AudioManager.Play(FMODConstants.Events.Phone.MoveUp, transform);
+                AudioManager.Play(FMODConstants.Events.Phone.MoveUp, transform);
             }
         }
 
-        private void Watching_Exit(Cooking.Phone.PhoneState nextState)
+        private void Watching_Exit(PhoneState nextState)
         {
             handTrans.localRotation = handOriginLocalRotation;
             graphicRaycaster.enabled = false;
@@ -224,7 +224,7 @@ namespace Cooking.Phone
             // Going to the camera, the phone stays raised, so the move-down sound is skipped.
             if (nextState != PhoneState.Camera)
             {
-                Cooking.Audio.AudioManager.Play(FMODConstants.Events.Phone.MoveDown, transform);
+                AudioManager.Play(FMODConstants.Events.Phone.MoveDown, transform);
             }
             Cameras.EffectController.Instance.SetBlurWithFocus(false, 0.1f, Physics.DefaultRaycastLayers);
         }
@@ -258,7 +258,7 @@ namespace Cooking.Phone
             }
         }
 
-        private void Folding_Enter(Cooking.Phone.PhoneState prevState)
+        private void Folding_Enter(PhoneState prevState)
         {
             phoneOS.SetPhoneUnlock(false);
 
@@ -266,7 +266,7 @@ namespace Cooking.Phone
             animator.SetBool(IsWatch, false);
         }
 
-        private void Folding_Exit(Cooking.Phone.PhoneState nextState)
+        private void Folding_Exit(PhoneState nextState)
         {
 
         }
@@ -296,15 +296,15 @@ namespace Cooking.Phone
             localPosDamper.target = targetLocalPos;
         }
 
-        private void FoldingHover_Enter(Cooking.Phone.PhoneState prevState)
+        private void FoldingHover_Enter(PhoneState prevState)
         {
             phoneOS.SetPhoneUnlock(false);
-            Cooking.Audio.AudioManager.Play(FMODConstants.Events.Phone.Hover, transform);
+            AudioManager.Play(FMODConstants.Events.Phone.Hover, transform);
             animator.SetBool(IsHover, true);
             localPosDamper.SetTarget(new Vector3(0f, 0f, foldLocalPosZ + foldHoverOffsetZ), .15f);
         }
 
-        private void FoldingHover_Exit(Cooking.Phone.PhoneState nextState)
+        private void FoldingHover_Exit(PhoneState nextState)
         {
             animator.SetBool(IsHover, false);
         }
@@ -332,7 +332,7 @@ namespace Cooking.Phone
             }
         }
 
-        private void Hiding_Enter(Cooking.Phone.PhoneState prevState)
+        private void Hiding_Enter(PhoneState prevState)
         {
             phoneOS.SetScreenActive(false);
             phoneOS.SetPhoneUnlock(false);
@@ -341,13 +341,13 @@ namespace Cooking.Phone
             localPosDamper.SetTarget(new Vector3(0f, 0f, foldLocalPosZ + hidingOffsetZ), .1f);
         }
 
-        private void Hiding_Exit(Cooking.Phone.PhoneState nextState)
+        private void Hiding_Exit(PhoneState nextState)
         {
             phoneOS.SetScreenActive(true);
 
         }
 
-        private void Camera_Enter(Cooking.Phone.PhoneState prevState)
+        private void Camera_Enter(PhoneState prevState)
         {
             graphicRaycaster.enabled = true;
             handTrans.localRotation = Quaternion.identity;
@@ -366,11 +366,11 @@ namespace Cooking.Phone
 
             if (prevState != PhoneState.Watching)
             {
-                Cooking.Audio.AudioManager.Play(FMODConstants.Events.Phone.MoveUp, transform);
+                AudioManager.Play(FMODConstants.Events.Phone.MoveUp, transform);
             }
         }
 
-        private void Camera_Exit(Cooking.Phone.PhoneState nextState)
+        private void Camera_Exit(PhoneState nextState)
         {
             handTrans.localRotation = handOriginLocalRotation;
             // Copies the phone camera's pose back into the view camera. The check below keeps the
@@ -441,7 +441,7 @@ namespace Cooking.Phone
 
         public void Vibrate(float level = 1f)
         {
-            Cooking.Audio.AudioManager.Play(FMODConstants.Events.Phone.Message.Vibrate, transform);
+            AudioManager.Play(FMODConstants.Events.Phone.Message.Vibrate, transform);
             
             // The 0.4 s shake and the folded nudge share this duration.
             const float duration = .4f;
