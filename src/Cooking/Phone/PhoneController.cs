@@ -100,7 +100,7 @@ namespace Cooking.Phone
             // every real change of the exclusive flag.
             isExclusiveWatching = new CachedValue<bool>
             {
-                onChange = (a, b) => Cameras.EffectController.Instance.SetExclusiveFocus(a)
+                onChange = (curr, prev) => Cameras.EffectController.Instance.SetExclusiveFocus(curr)
             };
             // Parented with worldPositionStays false, so the phone starts at the folded depth
             // local to holdingContainer, whatever its scene placement.
@@ -282,8 +282,8 @@ namespace Cooking.Phone
             var targetLocalPos = new Vector3(0f, 0f, foldLocalPosZ);
             // Sideways sway follows view scroll speed. For example, scroll 2 with movingSpeed 0.05
             // gives x = -0.1.
-            var scrollY = ViewsManager.Instance.globalViewManager.ScrollSpeed;
-            targetLocalPos.x += -scrollY * movingSpeed;
+            var scrollSpeed = ViewsManager.Instance.globalViewManager.ScrollSpeed;
+            targetLocalPos.x += -scrollSpeed * movingSpeed;
             // Depth tracking is frozen during camera blends. For example, with screen height 1080,
             // cursor y 540 and range 0 to 0.04, z shifts by about 0.02, assuming Range.Map is
             // linear.
