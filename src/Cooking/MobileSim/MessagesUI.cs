@@ -321,7 +321,7 @@ namespace Cooking.MobileSim
 				isOptionExpanded = false;
 			}
 
-			MonoBehaviourExtensions.Watch(this, "DeltaY", deltaY);
+			this.Watch("DeltaY", deltaY);
 			messageActions.SetSizeDeltaY(actionsFullHeight - deltaY);
 			scrollRect.RectTransform().SetSizeDeltaY(messageViewMinHeight + deltaY);
 			SetOptionsHeight(deltaY);
@@ -377,8 +377,8 @@ namespace Cooking.MobileSim
 			// reaches exactly zero.
 			isAtBottom = normalizedPos.y <= 0.001f;
 			newMessageButtonHelper.HandleScroll(isAtBottom);
-			MonoBehaviourExtensions.Watch(this, "isAtBottom", isAtBottom);
-			MonoBehaviourExtensions.Watch(this, "anchorPos", scrollContent.anchoredPosition);
+			this.Watch("isAtBottom", isAtBottom);
+			this.Watch("anchorPos", scrollContent.anchoredPosition);
 		}
 
 		public void OnClickEmojiOption(GameObject option)
