@@ -287,23 +287,23 @@ namespace Cooking.MobileSim
                 T("It's a little different:")
             });
 
-            // The two result lists are read by the same index, so result1 must be at least as long
-            // as result0.
-            var (result0, result1) = evaluation.FormatResult(FoodEvaluation.FormatType.Dish);
-            for (int i = 0; i < result0.Count; i++)
+            // The two result lists are read by the same index, so right must be at least as long
+            // as left.
+            var (left, right) = evaluation.FormatResult(FoodEvaluation.FormatType.Dish);
+            for (int i = 0; i < left.Count; i++)
             {
                 var options = new string[2];
                 // The order is randomized so the correct name isn't always the same button. Empty
                 // entries are removed.
                 if (RandomHelper.GetRandomRateResult(0.5f))
                 {
-                    options[0] = result0[i];
-                    options[1] = result1[i];
+                    options[0] = left[i];
+                    options[1] = right[i];
                 }
                 else
                 {
-                    options[0] = result1[i];
-                    options[1] = result0[i];
+                    options[0] = right[i];
+                    options[1] = left[i];
                 }
 
                 options = options.Filter(o => !string.IsNullOrEmpty(o)).ToArray();
