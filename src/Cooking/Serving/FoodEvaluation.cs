@@ -166,12 +166,12 @@ namespace Cooking.Serving
     /// </summary>
     private (List<string> left, List<string> right) FormatCNResult(FormatType formatType = FormatType.Dish)
     {
-      var A = new List<string>();
+      var attributes = new List<string>();
       var cooking = new List<string>();
       var food = new List<string>();
       var leftResult = new List<string>();
-      var zqRight = new List<string>();
-      var rawRight = new List<string>();
+      var rightResult = new List<string>();
+      var attributesRight = new List<string>();
       var foodMethodRight = new List<string>();
       var foodRight = new List<string>();
 
@@ -180,114 +180,114 @@ namespace Cooking.Serving
         // Portion tiers by total size: above 0.3, 0.2, 0.1, otherwise Appetizer.
         if (size > 0.3f)
         {
-          A.Add(T("For 3 People"));
-          rawRight.Add(T("For 2 People"));
+          attributes.Add(T("For 3 People"));
+          attributesRight.Add(T("For 2 People"));
         }
         else if (size > 0.2f)
         {
-          A.Add(T("For 2 People"));
-          rawRight.Add(T("For 1 People"));
+          attributes.Add(T("For 2 People"));
+          attributesRight.Add(T("For 1 People"));
         }
         else if (size > 0.1f)
         {
-          A.Add(T("For 1 People"));
-          rawRight.Add(T("For 2 People"));
+          attributes.Add(T("For 1 People"));
+          attributesRight.Add(T("For 2 People"));
         }
         else
         {
-          A.Add(T("Appetizer"));
-          rawRight.Add(T("For 1 People"));
+          attributes.Add(T("Appetizer"));
+          attributesRight.Add(T("For 1 People"));
         }
       }
 
       if (spicy > 1.2f)
       {
-        A.Add(T("Super Spicy"));
-        rawRight.Add(T("Very Spicy"));
+        attributes.Add(T("Super Spicy"));
+        attributesRight.Add(T("Very Spicy"));
       }
       else if (spicy > 0.8f)
       {
-        A.Add(T("Very Spicy"));
-        rawRight.Add(T("Spicy"));
+        attributes.Add(T("Very Spicy"));
+        attributesRight.Add(T("Spicy"));
       }
       else if (spicy > 0.4f)
       {
-        A.Add(T("Spicy"));
-        rawRight.Add(T("Mildly Spicy"));
+        attributes.Add(T("Spicy"));
+        attributesRight.Add(T("Mildly Spicy"));
       }
       else
       {
-        A.Add(T("Not Spicy"));
-        rawRight.Add(T("Mildly Spicy"));
+        attributes.Add(T("Not Spicy"));
+        attributesRight.Add(T("Mildly Spicy"));
       }
 
       if (salt > 0.8f)
       {
-        A.Add(T("Very Salty"));
-        rawRight.Add(T("Salty"));
+        attributes.Add(T("Very Salty"));
+        attributesRight.Add(T("Salty"));
       }
       else if (salt > 0.5f)
       {
-        A.Add(T("Salty"));
-        rawRight.Add(T("Very Salty"));
+        attributes.Add(T("Salty"));
+        attributesRight.Add(T("Very Salty"));
       }
       else if (salt < 0.1f)
       {
-        A.Add(T("Bland"));
-        rawRight.Add(T("Moderately Salty"));
+        attributes.Add(T("Bland"));
+        attributesRight.Add(T("Moderately Salty"));
       }
       else
       {
-        A.Add(T("Moderately Salty"));
-        rawRight.Add(T("Salty"));
+        attributes.Add(T("Moderately Salty"));
+        attributesRight.Add(T("Salty"));
       }
 
       // Well-done needs above 0.99 here, but only above 0.9 in the English builder.
       if (ripe > 0.99f)
       {
-        A.Add(T("Well-done"));
-        rawRight.Add(T("Medium-well"));
+        attributes.Add(T("Well-done"));
+        attributesRight.Add(T("Medium-well"));
       }
       else if (ripe > 0.7f)
       {
-        A.Add(T("Medium-well"));
-        rawRight.Add(T("Medium"));
+        attributes.Add(T("Medium-well"));
+        attributesRight.Add(T("Medium"));
       }
       else if (ripe > 0.5f)
       {
-        A.Add(T("Medium"));
-        rawRight.Add(T("Medium-rare"));
+        attributes.Add(T("Medium"));
+        attributesRight.Add(T("Medium-rare"));
       }
       else if (ripe > 0.3f)
       {
-        A.Add(T("Medium-rare"));
-        rawRight.Add(T("Rare"));
+        attributes.Add(T("Medium-rare"));
+        attributesRight.Add(T("Rare"));
       }
       else if (ripe > 0.1f)
       {
-        A.Add(T("Rare"));
-        rawRight.Add(T("Raw"));
+        attributes.Add(T("Rare"));
+        attributesRight.Add(T("Raw"));
       }
       else
       {
-        A.Add(T("Raw"));
-        rawRight.Add(T("Bloody"));
+        attributes.Add(T("Raw"));
+        attributesRight.Add(T("Bloody"));
       }
 
       string cookMethod = null;
-      string cookMethod2 = null;
+      string cookMethodRight = null;
 
       if (formatType == FormatType.Dish)
       {
         if (ripe > 0.3f)
         {
           cookMethod = T("Stir-fried");
-          cookMethod2 = T("Roasted");
+          cookMethodRight = T("Roasted");
         }
         else
         {
           cookMethod = T("with");
-          cookMethod2 = T("RawCookMethod2");
+          cookMethodRight = T("RawCookMethod2");
           // Low doneness swaps the cooking method and adds a dish-type line in front of the food
           // list.
           food.Insert(0, T("Salad"));
@@ -341,19 +341,19 @@ namespace Cooking.Serving
       if (!string.IsNullOrEmpty(cookMethod))
       {
         cooking.Add(cookMethod);
-        foodMethodRight.Add(cookMethod2);
+        foodMethodRight.Add(cookMethodRight);
       }
 
       cooking.Add(main);
       foodMethodRight.Add(null);
 
-      leftResult.AddRange(A);
+      leftResult.AddRange(attributes);
       leftResult.AddRange(cooking);
       leftResult.AddRange(food);
-      zqRight.AddRange(rawRight);
-      zqRight.AddRange(foodMethodRight);
-      zqRight.AddRange(foodRight);
-      return (leftResult, zqRight);
+      rightResult.AddRange(attributesRight);
+      rightResult.AddRange(foodMethodRight);
+      rightResult.AddRange(foodRight);
+      return (leftResult, rightResult);
     }
 
     /// <summary>
@@ -362,12 +362,12 @@ namespace Cooking.Serving
     /// </summary>
     private (List<string> left, List<string> right) FormatENResult(FormatType formatType = FormatType.Dish)
     {
-      var A = new List<string>();
+      var attributes = new List<string>();
       var cooking = new List<string>();
       var food = new List<string>();
       var leftResult = new List<string>();
-      var zqRight = new List<string>();
-      var rawRight = new List<string>();
+      var rightResult = new List<string>();
+      var attributesRight = new List<string>();
       var foodMethodRight = new List<string>();
       var foodRight = new List<string>();
 
@@ -398,86 +398,86 @@ namespace Cooking.Serving
 
       if (temperature < 20)
       {
-        A.Add("Cold");
-        rawRight.Add("Warm");
+        attributes.Add("Cold");
+        attributesRight.Add("Warm");
       }
       else if (temperature < 40)
       {
-        A.Add("Warm");
-        rawRight.Add("Cold");
+        attributes.Add("Warm");
+        attributesRight.Add("Cold");
       }
 
       if (spicy > 1.2f)
       {
-        A.Add("Super Spicy");
-        rawRight.Add("Very Spicy");
+        attributes.Add("Super Spicy");
+        attributesRight.Add("Very Spicy");
       }
       else if (spicy > 0.8f)
       {
-        A.Add("Very Spicy");
-        rawRight.Add("Spicy");
+        attributes.Add("Very Spicy");
+        attributesRight.Add("Spicy");
       }
       else if (spicy > 0.4f)
       {
-        A.Add("Spicy");
-        rawRight.Add("Mildly Spicy");
+        attributes.Add("Spicy");
+        attributesRight.Add("Mildly Spicy");
       }
       else
       {
-        A.Add("Not Spicy");
-        rawRight.Add("Mildly Spicy");
+        attributes.Add("Not Spicy");
+        attributesRight.Add("Mildly Spicy");
       }
 
       if (salt > 0.8f)
       {
-        A.Add("Very Salty");
-        rawRight.Add("Salty");
+        attributes.Add("Very Salty");
+        attributesRight.Add("Salty");
       }
       else if (salt > 0.5f)
       {
-        A.Add("Salty");
-        rawRight.Add("Very Salty");
+        attributes.Add("Salty");
+        attributesRight.Add("Very Salty");
       }
       else if (salt < 0.1f)
       {
-        A.Add("Bland");
-        rawRight.Add("Moderately Salty");
+        attributes.Add("Bland");
+        attributesRight.Add("Moderately Salty");
       }
       else
       {
-        A.Add("Moderately Salty");
-        rawRight.Add("Salty");
+        attributes.Add("Moderately Salty");
+        attributesRight.Add("Salty");
       }
 
       if (ripe > 0.9f)
       {
-        A.Add("Well-done");
-        rawRight.Add("Medium-well");
+        attributes.Add("Well-done");
+        attributesRight.Add("Medium-well");
       }
       else if (ripe > 0.7f)
       {
-        A.Add("Medium-well");
-        rawRight.Add("Medium");
+        attributes.Add("Medium-well");
+        attributesRight.Add("Medium");
       }
       else if (ripe > 0.5f)
       {
-        A.Add("Medium");
-        rawRight.Add("Medium-rare");
+        attributes.Add("Medium");
+        attributesRight.Add("Medium-rare");
       }
       else if (ripe > 0.3f)
       {
-        A.Add("Medium-rare");
-        rawRight.Add("Rare");
+        attributes.Add("Medium-rare");
+        attributesRight.Add("Rare");
       }
       else if (ripe > 0.1f)
       {
-        A.Add("Rare");
-        rawRight.Add("Raw");
+        attributes.Add("Rare");
+        attributesRight.Add("Raw");
       }
       else
       {
-        A.Add("Raw");
-        rawRight.Add("Bloody");
+        attributes.Add("Raw");
+        attributesRight.Add("Bloody");
       }
 
       if (formatType == FormatType.Dish)
@@ -544,13 +544,13 @@ namespace Cooking.Serving
       cooking.Add(result);
       foodMethodRight.Add(null);
 
-      leftResult.AddRange(A);
+      leftResult.AddRange(attributes);
       leftResult.AddRange(cooking);
       leftResult.AddRange(food);
-      zqRight.AddRange(rawRight);
-      zqRight.AddRange(foodMethodRight);
-      zqRight.AddRange(foodRight);
-      return (leftResult, zqRight);
+      rightResult.AddRange(attributesRight);
+      rightResult.AddRange(foodMethodRight);
+      rightResult.AddRange(foodRight);
+      return (leftResult, rightResult);
     }
   }
 }
