@@ -158,13 +158,13 @@ namespace Cooking.Serving
         yield return null;
       }
       yield return new WaitForSeconds(1f);
-      PhoneController.Instance.OpenPhotoSelectApp((texture2D) =>
+      PhoneController.Instance.OpenPhotoSelectApp((photo) =>
       {
         Debug.Log("Selected");
         ViewsManager.Instance.ChangeView(ViewsManager.Instance.refrigeratorViewManager, false);
         Timer.Register(1f, () =>
         {
-          PhotoPrinter.Instance.PrintPhoto(texture2D);
+          PhotoPrinter.Instance.PrintPhoto(photo);
         });
       });
     }
@@ -174,14 +174,14 @@ namespace Cooking.Serving
       // Blocks all interaction for the whole sequence; the photo callback sets it again before the
       // level changes.
       InteractionManager.Instance.allBlocker.Set(this);
-      var foodMoveCO = foodPlacer.transform.DOBlendableLocalMoveBy(new Vector3(0, 0, -0.5f), 1f).SetEase(Ease.OutSine)
+      var foodMoveTween = foodPlacer.transform.DOBlendableLocalMoveBy(new Vector3(0, 0, -0.5f), 1f).SetEase(Ease.OutSine)
         .OnComplete(() =>
         {
           // Hidden only after the slide ends, then repositioned onto the eating plate while
           // invisible.
           foodPlacer.gameObject.SetActive(false);
         });
-      yield return foodMoveCO.WaitForCompletion();
+      yield return foodMoveTween.WaitForCompletion();
       ViewsManager.Instance.ChangeView(ViewsManager.Instance.eatingViewManager, false);
 
       foodPlacer.transform.position = eatingPlate.position;
@@ -207,10 +207,10 @@ namespace Cooking.Serving
       // Worked example: 12 food items, eatTimes 4, 3 rice pieces gives riceRate 3/7 ≈ 0.43 and 3
       // food items per bite.
       var eatTimes = RandomHelper.Range(foodEatTimesRange);
-      var riceRate = (float)riceLength / (eatTimes + riceLength);
+      var riceRate = riceLength / (eatTimes + riceLength);
       // At least 1 per bite, so fewer items than eatTimes still empties the plate; any remainder
       // is eaten in a final smaller bite.
-      var foodCountPerEat = Mathf.Max(1, Mathf.FloorToInt((float)foodLength / eatTimes));
+      var foodCountPerEat = Mathf.Max(1, Mathf.FloorToInt(foodLength / eatTimes));
       Debug.Log($"Food Count: {foodLength}, eatTimes: {eatTimes}, perEat: {foodCountPerEat}, rice rate: {riceRate}");
 
 
@@ -218,11 +218,11 @@ namespace Cooking.Serving
       // of food.
       while (currentFoodIndex < foodLength || currentRiceIndex < riceLength)
       {
-        var isRandomRate = RandomHelper.GetRandomRateResult(riceRate);
-        bool isRice = currentRiceIndex < riceLength;
+        var isRiceRolled = RandomHelper.GetRandomRateResult(riceRate);
+        bool hasRiceLeft = currentRiceIndex < riceLength;
         // Rice is forced once food runs out; otherwise rice is chosen randomly at riceRate while
         // any remains.
-        if (currentFoodIndex >= foodLength || (isRice && isRandomRate))
+        if (currentFoodIndex >= foodLength || (hasRiceLeft && isRiceRolled))
         {
           EatFood(rices[currentRiceIndex]);
           currentRiceIndex++;
@@ -259,7 +259,7 @@ namespace Cooking.Serving
         return nainaiAI.isTalkingFinished;
       });
       yield return new WaitForSeconds(2f);
-      PhoneController.Instance.OpenPhotoSelectApp((texture2D) =>
+      PhoneController.Instance.OpenPhotoSelectApp((photo) =>
       {
         Debug.Log("Selected");
 
@@ -267,7 +267,7 @@ namespace Cooking.Serving
         ViewsManager.Instance.ChangeView(ViewsManager.Instance.refrigeratorViewManager, false);
         Timer.Register(1f, () =>
         {
-          PhotoPrinter.Instance.PrintPhoto(texture2D);
+          PhotoPrinter.Instance.PrintPhoto(photo);
           // Subscribed after printing; HandlePhotoPlaced unsubscribes itself so the next level is
           // loaded only once.
           PhotoPrinter.Instance.onPhotoPlaced += HandlePhotoPlaced;
@@ -299,8 +299,8 @@ namespace Cooking.Serving
     protected IEnumerator ScreenshotCO()
     {
     
-      var timestamp = $"NainaisRecipe_{DateTime.Now:yyyy-MM-dd_HH-mm-ss}.png";
-      var path = Path.Combine(Application.persistentDataPath, timestamp);
+      var fileName = $"NainaisRecipe_{DateTime.Now:yyyy-MM-dd_HH-mm-ss}.png";
+      var path = Path.Combine(Application.persistentDataPath, fileName);
       // Hides the screenshot UI for a frame so it is not in the capture, and restores it
       // afterwards.
       screenshotUI.SetActive(false);
