@@ -56,23 +56,23 @@ namespace Cooking
             
             // Example: 5 hit samples on a 4 by 4 grid gives 5 / 16 = 0.3125.
             float totalPixel = resolution * resolution;
-            foreach (var v in rayResult.Values)
+            foreach (var castInfo in rayResult.Values)
             {
-                var obj = v.gameObject;
-                switch (v.gameObject.layer)
+                var obj = castInfo.gameObject;
+                switch (castInfo.gameObject.layer)
                 {
                     case Layers.Wok:
                         info.isWokInside = true;
-                        info.wokPercent = (float)v.hitBoxes / totalPixel;
+                        info.wokPercent = castInfo.hitBoxes / totalPixel;
                         break;
                     case Layers.CuttingBoard:
                         info.isCuttingBoardInside = true;
-                        info.cuttingBoardPercent = (float)v.hitBoxes / totalPixel;
+                        info.cuttingBoardPercent = castInfo.hitBoxes / totalPixel;
                         break;
                     case Layers.Food:
                         // Assumes every collider on the Food layer has an attached rigidbody
                         // carrying a FoodController.
-                        var food = v.collider.attachedRigidbody.GetComponent<FoodController>();
+                        var food = castInfo.collider.attachedRigidbody.GetComponent<FoodController>();
                         var foodState = food.foodState;
                         info.foodCount++;
                         if (!foodState.hasCut)
@@ -88,7 +88,7 @@ namespace Cooking
                         if (food.currentPlacer == null)
                         {
                             info.noPlateFoodCount++;
-                        }else if (food.currentPlacer.CompareTag("ServePlate"))
+                        }else if (food.currentPlacer.CompareTag(Tags.ServePlate))
                         {
                             info.foodsInServe++;
                         }
@@ -97,10 +97,10 @@ namespace Cooking
                     case Layers.Table:
                         // The serve plate sits on the Table layer, so only its tag tells it apart
                         // from other table objects.
-                        if (obj.CompareTag("ServePlate"))
+                        if (obj.CompareTag(Tags.ServePlate))
                         {
                             info.isServePlateInside = true;
-                            info.servePlatePercent = (float)v.hitBoxes / totalPixel;
+                            info.servePlatePercent = castInfo.hitBoxes / totalPixel;
                         }
                         break;
                     case Layers.BackgroundTarget:
