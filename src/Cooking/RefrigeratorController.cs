@@ -233,15 +233,14 @@ namespace Cooking
 
         public void ToggleDoor()
         {
-            var tempIsOpen = IsOpen;
             // During ToOpen or ToClose IsOpen is false, so a toggle then starts opening again.
-            state.ChangeState(tempIsOpen ? RefrigeratorState.ToClose : RefrigeratorState.ToOpen);
+            state.ChangeState(IsOpen ? RefrigeratorState.ToClose : RefrigeratorState.ToOpen);
         }
 
         private void ExitFridge()
         {
             // Plate placement runs before the list is cleared; clearing first would place nothing.
-            MonoSingleton<ViewsManager>.Instance.ChangeView(MonoSingleton<ViewsManager>.Instance.globalViewManager, false);
+            ViewsManager.Instance.ChangeView(ViewsManager.Instance.globalViewManager, false);
             foreach (var f in selectedFoods)
             {
                 f.MoveToPlate();
