@@ -104,12 +104,12 @@ namespace Cooking
         /// </summary>
         public void MoveToPlate()
         {
-            var f = currentSlot.targetFoodPlacer;
-            var t = Instantiate(targetFood);
-            t.AddToPlacer(f, default);
+            var placer = currentSlot.targetFoodPlacer;
+            var food = Instantiate(targetFood);
+            food.AddToPlacer(placer, default);
             // Lifted 0.1 above the slot target so the copy lands on the plate surface.
-            t.transform.localPosition = currentSlot.targetLocalPosition.GetAddY(0.1f);
-            t.transform.localRotation = currentSlot.targetLocalRotation;
+            food.transform.localPosition = currentSlot.targetLocalPosition.GetAddY(0.1f);
+            food.transform.localRotation = currentSlot.targetLocalRotation;
         }
     }
 }

@@ -98,13 +98,13 @@ namespace Cooking
             // the group layout on the plate.
             for (var i = 0; i < foods.Length; i++)
             {
-                var f = currentSlot.targetFoodPlacer;
-                var tt = foods[i].transform;
-                var t = Instantiate(foods[i].targetFood);
-                t.AddToPlacer(f, default);
-                t.transform.localPosition = currentSlot.targetLocalPosition.GetAddY(0.1f) + currentSlot.targetLocalRotation * tt.localPosition;
+                var placer = currentSlot.targetFoodPlacer;
+                var memberTrans = foods[i].transform;
+                var food = Instantiate(foods[i].targetFood);
+                food.AddToPlacer(placer, default);
+                food.transform.localPosition = currentSlot.targetLocalPosition.GetAddY(0.1f) + currentSlot.targetLocalRotation * memberTrans.localPosition;
                 // The member rotation is applied before the slot rotation, so order matters here.
-                t.transform.localRotation = currentSlot.targetLocalRotation * tt.localRotation;
+                food.transform.localRotation = currentSlot.targetLocalRotation * memberTrans.localRotation;
             }
         }
     }
