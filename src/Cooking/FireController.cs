@@ -41,7 +41,7 @@ namespace Cooking
 
         fireOffTimer?.Cancel();
         // Each lighting starts a new event instance, and stop always targets the most recent one.
-        fireAudio.stop(FMOD.Studio.STOP_MODE.ALLOWFADEOUT);
+        fireAudio.stop(STOP_MODE.ALLOWFADEOUT);
         fireAudio = AudioManager.Play(FMODConstants.Events.Frying.FireOn, transform);
         fire.SetActive(true);
       }
@@ -49,7 +49,7 @@ namespace Cooking
       {
         temperature = 0;
 
-        fireAudio.stop(FMOD.Studio.STOP_MODE.ALLOWFADEOUT);
+        fireAudio.stop(STOP_MODE.ALLOWFADEOUT);
 
         // Temperature drops immediately, but the flame and the off sound follow 0.12 s later.
         fireOffTimer = Timer.Register(0.12f, () =>
@@ -68,7 +68,7 @@ namespace Cooking
 
     void OnDestroy()
     {
-      fireAudio.stop(FMOD.Studio.STOP_MODE.IMMEDIATE);
+      fireAudio.stop(STOP_MODE.IMMEDIATE);
     }
   }
 }
