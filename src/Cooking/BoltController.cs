@@ -47,7 +47,7 @@ namespace Cooking
         isHighlighting.Change(true);
 
         // A click counts only while the knob is hovered.
-        if (CookInput.Player.GetButtonDown(12))
+        if (CookInput.Player.GetButtonDown(RewiredConsts.Action.Pick))
         {
           HandleClick();
         }
