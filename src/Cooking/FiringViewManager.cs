@@ -52,7 +52,7 @@ namespace Cooking
       FoodController currComponent = null;
       // Only hits on layer 13 whose collider has a FoodOutline with a linked food become the
       // highlight.
-      if (isActivated && MonoSingleton<BaseCursorManager>.Instance.Raycast(out var hit, -5, 16) && hit.collider.gameObject.layer == 13)
+      if (isActivated && MonoSingleton<BaseCursorManager>.Instance.Raycast(out var hit, Physics.DefaultRaycastLayers, Layers.Masks.Water) && hit.collider.gameObject.layer == Layers.Food)
       {
         var foodOutline = hit.collider.GetComponent<FoodOutline>();
         var food = foodOutline ? foodOutline.linkedFood : null;
@@ -83,7 +83,7 @@ namespace Cooking
       // of action 12; releasing it ends the drag.
       if (isActivated && !currDragging.Value && currHighlightingFood.Value != null)
       {
-        if (CookInput.Player.GetButtonDown(12))
+        if (CookInput.Player.GetButtonDown(RewiredConsts.Action.Pick))
         {
           var food = currHighlightingFood.Value;
           food.OnStartDragging();
@@ -97,7 +97,7 @@ namespace Cooking
       if (isActivated && currDragging.Value)
       {
         DragToMouse(currDragging.Value);
-        if (CookInput.Player.GetButtonUp(12))
+        if (CookInput.Player.GetButtonUp(RewiredConsts.Action.Pick))
         {
           currDragging.Value.OnEndDragging();
           currDragging.Change(null);
