@@ -38,16 +38,16 @@ namespace Cooking
 		protected Transform foodGroup;
 
 		[SerializeField]
-		protected UnityEngine.GameObject virtualLid;
+		protected GameObject virtualLid;
 
 		[SerializeField]
 		protected Transform rotateCenter;
 
 		[SerializeField]
-		protected UnityEngine.Vector3 rotationMin = new UnityEngine.Vector3(-10f, 0f, -10f);
+		protected Vector3 rotationMin = new Vector3(-10f, 0f, -10f);
 
 		[SerializeField]
-		protected UnityEngine.Vector3 rotationMax = new UnityEngine.Vector3(10f, 0f, 10f);
+		protected Vector3 rotationMax = new Vector3(10f, 0f, 10f);
 
 		[SerializeField]
 		protected float controllerSensitivity = 5f;
@@ -80,22 +80,22 @@ namespace Cooking
 		protected QuickOutline.Outline outline;
 
 		[SerializeField]
-		protected UnityEngine.Transform vCamTrans;
+		protected Transform vCamTrans;
 
 		[SerializeField]
-		protected UnityEngine.Transform vCamAim;
+		protected Transform vCamAim;
 
 		[SerializeField]
 		protected float camAimSmoothSpeed = 2f;
 
 		[SerializeField]
-		protected UnityEngine.Vector3 currentSmoothedVCamAimPos;
+		protected Vector3 currentSmoothedVCamAimPos;
 
 		public StateMachine<FryPanState> state;
 
-		protected UnityEngine.Vector2 screenPositionV;
+		protected Vector2 screenPositionV;
 
-		protected UnityEngine.Vector3 initialDirection;
+		protected Vector3 initialDirection;
 
 		protected float initialDistance;
 
@@ -103,7 +103,7 @@ namespace Cooking
 
 		protected Quaternion rotation;
 
-		protected UnityEngine.Vector3 initialRotateCenterPos;
+		protected Vector3 initialRotateCenterPos;
 
 		protected float rotateCenterRelativeZ;
 
@@ -212,14 +212,14 @@ namespace Cooking
 
 		private void Rotating_FixedUpdate()
 		{
-			UnityEngine.Vector2 vector = screenPositionV * Time.fixedDeltaTime;
+			Vector2 vector = screenPositionV * Time.fixedDeltaTime;
 			virtualScreenPosition += vector;
 			// Vertical cursor motion also slides the pan along z, clamped to zMovingRange; for
 			// example 0.5 units of y with scale 0.1 adds 0.05.
 			rotateCenterRelativeZ = zMovingRange.Clamp(rotateCenterRelativeZ + vector.y * zMovingScale);
-			UnityEngine.Vector3 vector2 = initialRotateCenterPos;
+			Vector3 vector2 = initialRotateCenterPos;
 			vector2.z += rotateCenterRelativeZ;
-			Debug.DrawLine(base.transform.position, base.transform.position + UnityEngine.Vector3.right, Color.yellow, 10f);
+			Debug.DrawLine(base.transform.position, base.transform.position + Vector3.right, Color.yellow, 10f);
 			// Vertical movement tilts about x and horizontal about z, each scaled by rotateScale,
 			// applied on top of the current Rigidbody rotation.
 			Quaternion quaternion = Quaternion.Euler(-vector.y * rotateScale, 0f, vector.x * rotateScale);
@@ -228,7 +228,7 @@ namespace Cooking
 			// its limits.
 			rotation = rotation.ClampRotation(rotationMin, rotationMax);
 			// Pan position orbits the z-shifted rotation centre at the fixed initial distance.
-			UnityEngine.Vector3 vector3 = rotation * initialDirection * distance + vector2;
+			Vector3 vector3 = rotation * initialDirection * distance + vector2;
 			this.Watch("rotate position", vector3);
 			rig.MovePosition(vector3);
 			rig.MoveRotation(rotation);
@@ -248,7 +248,7 @@ namespace Cooking
 		/// Seasoning particles hitting the pan add the dragged box's flow per frame to the liquid;
 		/// nothing is added when no box is being dragged.
 		/// </summary>
-		private void OnParticleCollision(UnityEngine.GameObject other)
+		private void OnParticleCollision(GameObject other)
         {
 			var seasoningBox = SeasoningBoxManager.Instance.currDragging.Curr;
 			if (seasoningBox)
