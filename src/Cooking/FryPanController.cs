@@ -212,25 +212,25 @@ namespace Cooking
 
 		private void Rotating_FixedUpdate()
 		{
-			Vector2 vector = screenPositionV * Time.fixedDeltaTime;
-			virtualScreenPosition += vector;
+			Vector2 screenDelta = screenPositionV * Time.fixedDeltaTime;
+			virtualScreenPosition += screenDelta;
 			// Vertical cursor motion also slides the pan along z, clamped to zMovingRange; for
 			// example 0.5 units of y with scale 0.1 adds 0.05.
-			rotateCenterRelativeZ = zMovingRange.Clamp(rotateCenterRelativeZ + vector.y * zMovingScale);
-			Vector3 vector2 = initialRotateCenterPos;
-			vector2.z += rotateCenterRelativeZ;
+			rotateCenterRelativeZ = zMovingRange.Clamp(rotateCenterRelativeZ + screenDelta.y * zMovingScale);
+			Vector3 rotateCenterPos = initialRotateCenterPos;
+			rotateCenterPos.z += rotateCenterRelativeZ;
 			Debug.DrawLine(base.transform.position, base.transform.position + Vector3.right, Color.yellow, 10f);
 			// Vertical movement tilts about x and horizontal about z, each scaled by rotateScale,
 			// applied on top of the current Rigidbody rotation.
-			Quaternion quaternion = Quaternion.Euler(-vector.y * rotateScale, 0f, vector.x * rotateScale);
-			rotation = rig.rotation * quaternion;
+			Quaternion tilt = Quaternion.Euler(-screenDelta.y * rotateScale, 0f, screenDelta.x * rotateScale);
+			rotation = rig.rotation * tilt;
 			// Clamped to rotationMin..rotationMax so accumulated deltas cannot tip the pan past
 			// its limits.
 			rotation = rotation.ClampRotation(rotationMin, rotationMax);
 			// Pan position orbits the z-shifted rotation centre at the fixed initial distance.
-			Vector3 vector3 = rotation * initialDirection * distance + vector2;
-			this.Watch("rotate position", vector3);
-			rig.MovePosition(vector3);
+			Vector3 position = rotation * initialDirection * distance + rotateCenterPos;
+			this.Watch("rotate position", position);
+			rig.MovePosition(position);
 			rig.MoveRotation(rotation);
 		}
 
