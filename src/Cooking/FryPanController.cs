@@ -194,12 +194,12 @@ namespace Cooking
 
 		private void Rotating_Update()
 		{
-			screenPositionV = CookInput.Player.GetAxis2D(7, 8);
+			screenPositionV = CookInput.Player.GetAxis2D(RewiredConsts.Action.PanX, RewiredConsts.Action.PanY);
 			// The axis delta is turned into a per-second speed here and multiplied back by
 			// fixedDeltaTime in FixedUpdate, so motion is frame-rate independent across Update and
 			// FixedUpdate.
 			screenPositionV /= Time.deltaTime;
-			if (CookInput.IsController(7) || CookInput.IsController(8))
+			if (CookInput.IsController(RewiredConsts.Action.PanX) || CookInput.IsController(RewiredConsts.Action.PanY))
 			{
 				screenPositionV *= controllerSensitivity;
 			}
