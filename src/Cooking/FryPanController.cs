@@ -126,7 +126,7 @@ namespace Cooking
 			});
 			// The offset from rotateCenter to the pan is captured once here; every later position
 			// is this unit direction rotated and scaled by distance, plus the shifted centre.
-			initialDirection = base.transform.position - rotateCenter.position;
+			initialDirection = transform.position - rotateCenter.position;
 			distance = initialDistance = initialDirection.magnitude;
 			rotation = Quaternion.FromToRotation(-rotateCenter.up, initialDirection);
 			// Normalised only after its length and the FromToRotation are taken, so distance keeps
@@ -189,7 +189,7 @@ namespace Cooking
 			// Tweens back to zero rotation and the parent position over half a second after
 			// leaving rotation.
 			rig.DORotate(Vector3.zero, 0.5f);
-			rig.DOMove(base.transform.parent.position, 0.5f);
+			rig.DOMove(transform.parent.position, 0.5f);
 		}
 
 		private void Rotating_Update()
@@ -219,7 +219,7 @@ namespace Cooking
 			rotateCenterRelativeZ = zMovingRange.Clamp(rotateCenterRelativeZ + screenDelta.y * zMovingScale);
 			Vector3 rotateCenterPos = initialRotateCenterPos;
 			rotateCenterPos.z += rotateCenterRelativeZ;
-			Debug.DrawLine(base.transform.position, base.transform.position + Vector3.right, Color.yellow, 10f);
+			Debug.DrawLine(transform.position, transform.position + Vector3.right, Color.yellow, 10f);
 			// Vertical movement tilts about x and horizontal about z, each scaled by rotateScale,
 			// applied on top of the current Rigidbody rotation.
 			Quaternion tilt = Quaternion.Euler(-screenDelta.y * rotateScale, 0f, screenDelta.x * rotateScale);
