@@ -195,16 +195,16 @@ namespace Cooking
 			// liquid; with an empty pan the last set is kept.
 			if (collectorCheckInterval.Check(Time.deltaTime) && liquidSum > 0f)
 			{
-				float num = renderer.transform.localScale.x * 0.2f;
+				float searchRadius = renderer.transform.localScale.x * 0.2f;
 				Bounds bounds = col.bounds;
 				// Search radius is a fifth of the rendered liquid's x scale, centred on the
 				// collider bounds.
-				int num2 = RotaryHeart.Lib.PhysicsExtension.Physics.OverlapSphereNonAlloc(bounds.center, num, touchingFoodCols, 8192, PreviewCondition.Editor, 0.1f, Color.cyan);
+				int overlapCount = RotaryHeart.Lib.PhysicsExtension.Physics.OverlapSphereNonAlloc(bounds.center, searchRadius, touchingFoodCols, 8192, PreviewCondition.Editor, 0.1f, Color.cyan);
 				touchingFoods.Clear();
-				for (int i = 0; i < num2; i++)
+				for (int i = 0; i < overlapCount; i++)
 				{
-					FoodController component = touchingFoodCols[i].attachedRigidbody.GetComponent<FoodController>();
-					touchingFoods.Add(component);
+					FoodController food = touchingFoodCols[i].attachedRigidbody.GetComponent<FoodController>();
+					touchingFoods.Add(food);
 				}
 			}
 		}
@@ -252,9 +252,9 @@ namespace Cooking
 			steamPSEmit.rateOverTimeMultiplier = (Mathf.Max(0f, temperature - boilingTemperature * 0.6f) / 20f + steamCountdown) * waterInTotalPercent;
 			propertyBlock.SetFloat(_FoamThreshold, tempToFoam.Evaluate(temperature));
 			foamRotation += Time.deltaTime * 10f;
-			Vector2 vector = foamSpeedBase.MMRotate(foamRotation);
-			propertyBlock.SetFloat(_FoamTextureSpeedX, vector.x);
-			propertyBlock.SetFloat(_FoamTextureSpeedY, vector.y);
+			Vector2 foamSpeed = foamSpeedBase.MMRotate(foamRotation);
+			propertyBlock.SetFloat(_FoamTextureSpeedX, foamSpeed.x);
+			propertyBlock.SetFloat(_FoamTextureSpeedY, foamSpeed.y);
 			renderer.SetPropertyBlock(propertyBlock);
 		}
 
@@ -271,7 +271,7 @@ namespace Cooking
 			// Salt counts toward salt concentration but not toward liquid volume.
 			if (type != SeasoningType.Salt)
 			{
-				float num = liquidSum;
+				float oldLiquidSum = liquidSum;
 				liquidSum += value;
 				if (liquidSum != 0f)
 				{
@@ -281,11 +281,11 @@ namespace Cooking
 					// Boiling point blends from 80 for pure water-like liquid to 230 for pure oil;
 					// half oil gives 155.
 					boilingTemperature = oilPercent * 230f + (1f - oilPercent) * 80f;
-					float num2 = temperature;
+					float oldTemperature = temperature;
 					// Adding liquid cools it in proportion to the old share: doubling the volume
 					// halves the temperature, which feeds the steam burst below.
-					temperature *= num / liquidSum;
-					steamCountdown += Mathf.Clamp((num2 - temperature) / 2f, 0f, 3f);
+					temperature *= oldLiquidSum / liquidSum;
+					steamCountdown += Mathf.Clamp((oldTemperature - temperature) / 2f, 0f, 3f);
 					// Each pour adds up to 3 seconds of steam, half the temperature drop, and the
 					// total is capped at 4.
 					steamCountdown = Mathf.Clamp(steamCountdown, 0f, 4f);
@@ -320,19 +320,19 @@ namespace Cooking
 
 		private void UpdateY()
 		{
-			float num = yByContent.Evaluate(liquidSum);
+			float y = yByContent.Evaluate(liquidSum);
 			// Liquid surface is raised by lowering the joint anchor, so the visual height follows
 			// total volume.
-			hingeJoint.anchor = hingeJoint.anchor.GetSetY(originalLocalY - num);
-			particlesContainer.transform.SetLocalPositionY(originParticleContainerLocalY + num * base.transform.localScale.y);
-			float num2 = radiusByY.Evaluate(num);
-			renderer.transform.localScale = new Vector3(num2, 1f, num2);
+			hingeJoint.anchor = hingeJoint.anchor.GetSetY(originalLocalY - y);
+			particlesContainer.transform.SetLocalPositionY(originParticleContainerLocalY + y * base.transform.localScale.y);
+			float radius = radiusByY.Evaluate(y);
+			renderer.transform.localScale = new Vector3(radius, 1f, radius);
 			// Collider radius is a fifth of the surface scale, matching the ratio used for the
 			// food search.
-			col.radius = 0.2f * num2;
+			col.radius = 0.2f * radius;
 			// Woken so the joint change takes effect even while the body sleeps.
 			rig.WakeUp();
-			propertyBlock.SetFloat(_FoamMaskIntensity, yToFoamIntensity.Evaluate(num));
+			propertyBlock.SetFloat(_FoamMaskIntensity, yToFoamIntensity.Evaluate(y));
 		}
 	}
 }
