@@ -199,7 +199,7 @@ namespace Cooking
 				Bounds bounds = col.bounds;
 				// Search radius is a fifth of the rendered liquid's x scale, centred on the
 				// collider bounds.
-				int overlapCount = RotaryHeart.Lib.PhysicsExtension.Physics.OverlapSphereNonAlloc(bounds.center, searchRadius, touchingFoodCols, 8192, PreviewCondition.Editor, 0.1f, Color.cyan);
+				int overlapCount = RotaryHeart.Lib.PhysicsExtension.Physics.OverlapSphereNonAlloc(bounds.center, searchRadius, touchingFoodCols, Layers.Masks.Food, PreviewCondition.Editor, 0.1f, Color.cyan);
 				touchingFoods.Clear();
 				for (int i = 0; i < overlapCount; i++)
 				{
