@@ -244,8 +244,7 @@ namespace Cooking
 			}
 			bubblePSMain.startSizeMultiplier = boilBubbleSizeByTemperature.Get(temperature);
 			bubblePSEmit.rateOverTimeMultiplier = boilBubbleEmitByTemperature.Get(temperature);
-			float countMultiplier = oilBubblesCountByTemperature.Evaluate(temperature);
-			oilBubbles.countMultiplier = countMultiplier;
+			oilBubbles.countMultiplier = oilBubblesCountByTemperature.Evaluate(temperature);
 			steamCountdown = Mathf.Max(0f, steamCountdown - deltaTime);
 			// Steam starts at 60% of boiling point and grows 1 per 20 degrees above it, plus the
 			// cold-pour countdown, scaled by the water share; with no water there is no steam.
