@@ -158,7 +158,7 @@ namespace Cooking
 
 		public float OilForce => oilForceAtTemp.Evaluate(temperature);
 
-		public Vector3 Up => base.transform.up;
+		public Vector3 Up => transform.up;
 
 		private void Awake()
 		{
@@ -323,7 +323,7 @@ namespace Cooking
 			// Liquid surface is raised by lowering the joint anchor, so the visual height follows
 			// total volume.
 			hingeJoint.anchor = hingeJoint.anchor.GetSetY(originalLocalY - y);
-			particlesContainer.transform.SetLocalPositionY(originParticleContainerLocalY + y * base.transform.localScale.y);
+			particlesContainer.transform.SetLocalPositionY(originParticleContainerLocalY + y * transform.localScale.y);
 			float radius = radiusByY.Evaluate(y);
 			renderer.transform.localScale = new Vector3(radius, 1f, radius);
 			// Collider radius is a fifth of the surface scale, matching the ratio used for the
