@@ -37,7 +37,7 @@ namespace Cooking.Seasoning
     /// <summary>
     /// Flags the Update methods react to only when their value changes.
     /// </summary>
-    protected Mai.CachedValue<bool> isEmiting = new Mai.CachedValue<bool>();
+    protected CachedValue<bool> isEmiting = new CachedValue<bool>();
     protected float minLean;
     protected float currLean;
     [SerializeField]
@@ -59,7 +59,7 @@ namespace Cooking.Seasoning
     string pourStartSound;
     [SerializeField, EventRef]
     string pourEndSound;
-    protected Mai.CachedValue<bool> isLeaning = new Mai.CachedValue<bool>();
+    protected CachedValue<bool> isLeaning = new CachedValue<bool>();
     [SerializeField]
     protected TextTyper enTextTyper;
     [SerializeField]

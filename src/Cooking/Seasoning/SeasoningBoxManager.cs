@@ -28,9 +28,9 @@ namespace Cooking.Seasoning
     public Color soySauceColor = Color.red;
     public Color waterColor = Color.grey;
 
-    protected Mai.CachedValue<SeasoningBox> currHighlighting = new Mai.CachedValue<SeasoningBox>();
-    public Mai.CachedValue<SeasoningBox> currDragging = new Mai.CachedValue<SeasoningBox>();
-    protected Mai.CachedValue<SeasoningBoxPlacer> currHighlightingPlacer = new Mai.CachedValue<SeasoningBoxPlacer>();
+    protected CachedValue<SeasoningBox> currHighlighting = new CachedValue<SeasoningBox>();
+    public CachedValue<SeasoningBox> currDragging = new CachedValue<SeasoningBox>();
+    protected CachedValue<SeasoningBoxPlacer> currHighlightingPlacer = new CachedValue<SeasoningBoxPlacer>();
     protected RaycastHit placerRayHit;
 
 		protected StateMachine<MovingState> movingState;
