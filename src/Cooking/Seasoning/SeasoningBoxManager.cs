@@ -102,8 +102,7 @@ namespace Cooking.Seasoning
         {
           currHighlighting.Curr.SetHighlight(true);
         }
-        var flag = currHighlighting.Curr != null;
-        CursorUIController.Instance.ToggleInteractable(seasoningPickInteractable, flag);
+        CursorUIController.Instance.ToggleInteractable(seasoningPickInteractable, currHighlighting.Curr != null);
       }
       if (currHighlightingPlacer.HasUnhandledChangeThenHandleIt)
       {
@@ -133,8 +132,7 @@ namespace Cooking.Seasoning
       {
         ViewsManager.Instance.highlightBlocker.Toggle(this, currDragging.Curr != null);
         ViewsManager.Instance.backBlocker.Toggle(this, currDragging.Curr != null);
-        var flag = currDragging.Curr != null;
-        CursorUIController.Instance.ToggleInteractable(seasoningPourInteractable, flag);
+        CursorUIController.Instance.ToggleInteractable(seasoningPourInteractable, currDragging.Curr != null);
       }
 		}
 
