@@ -140,7 +140,7 @@ namespace Cooking.Seasoning
 		{
 			SeasoningBox box = null;
 			// Layer 19 holds bottle colliders; the SeasoningBox sits on the collider's parent.
-			if (BaseCursorManager.Instance.Raycast(out var hit, 1 << 19))
+			if (BaseCursorManager.Instance.Raycast(out var hit, Layers.Masks.SeasoningBox))
 			{
 				box = hit.collider.gameObject.transform.parent.GetComponent<SeasoningBox>();
         BaseCursorManager.Instance.SetHoveringThisFrame();
@@ -171,7 +171,7 @@ namespace Cooking.Seasoning
 
       // Searches 0.5 units below the bottle on layer 20 for a stand; its collider's parent carries
       // the placer.
-      if (Physics.Raycast(pos, Vector3.down, out placerRayHit, .5f, 1 << 20))
+      if (Physics.Raycast(pos, Vector3.down, out placerRayHit, .5f, Layers.Masks.SeasoningBoxPlacer))
       {
         placer = placerRayHit.collider.transform.parent.GetComponent<SeasoningBoxPlacer>();
         placeHinter.forward = placerRayHit.normal;
