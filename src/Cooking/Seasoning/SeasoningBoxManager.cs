@@ -146,7 +146,7 @@ namespace Cooking.Seasoning
         BaseCursorManager.Instance.SetHoveringThisFrame();
 			}
 			currHighlighting.Change(box);
-			if (currHighlighting.Curr && CookInput.Player.GetButtonDown(12))
+			if (currHighlighting.Curr && CookInput.Player.GetButtonDown(RewiredConsts.Action.Pick))
 			{
         // Moves the bottle from highlighted to dragged before changing state, so the highlight is
         // cleared next frame.
@@ -181,7 +181,7 @@ namespace Cooking.Seasoning
 
 			currHighlightingPlacer.Change(placer);
 
-      if (currHighlightingPlacer.Curr != null && CookInput.Player.GetButtonDown(12))
+      if (currHighlightingPlacer.Curr != null && CookInput.Player.GetButtonDown(RewiredConsts.Action.Pick))
 			{
 				box.OnEndDragging(currHighlightingPlacer.Curr, placerRayHit);
 
@@ -198,21 +198,21 @@ namespace Cooking.Seasoning
         box.MinLean = 20;
 				// A joystick axis sets the lean directly, while the mouse wheel adds to it; the
 				// button path is used otherwise.
-				if (CookInput.Player.IsCurrentInputSource(14, ControllerType.Joystick))
+				if (CookInput.Player.IsCurrentInputSource(RewiredConsts.Action.Lean, ControllerType.Joystick))
 				{
 					box.isButtonLeaning = false;
 					box.isAxisLeaning = true;
-					box.axisLean = CookInput.Player.GetAxis(14);
+					box.axisLean = CookInput.Player.GetAxis(RewiredConsts.Action.Lean);
 				}
-				else if (CookInput.Player.GetAxis(15) != 0)
+				else if (CookInput.Player.GetAxis(RewiredConsts.Action.LeanDelta) != 0)
 				{
 					box.isButtonLeaning = false;
 					box.isAxisLeaning = true;
-					box.axisLean += CookInput.Player.GetAxis(15) * mouseWheelSensitivity;
+					box.axisLean += CookInput.Player.GetAxis(RewiredConsts.Action.LeanDelta) * mouseWheelSensitivity;
 				}
 				else
 				{
-					if (CookInput.Player.GetButton(14))
+					if (CookInput.Player.GetButton(RewiredConsts.Action.Lean))
 					{
 						box.isButtonLeaning = true;
 						box.isAxisLeaning = false;
