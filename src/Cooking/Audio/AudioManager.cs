@@ -120,9 +120,9 @@ namespace Cooking.Audio
             return PlayInstance(GetInstance(eventRef, trans), parameterName, value);
         }
 
-        public EventInstance PlayClip (Guid eventRef, string parameterName, float value, Transform trans = null)
+        public EventInstance PlayClip (Guid guid, string parameterName, float value, Transform trans = null)
         {
-            return PlayInstance(GetInstance(eventRef, trans), parameterName, value);
+            return PlayInstance(GetInstance(guid, trans), parameterName, value);
         }
         
         public static EventInstance Play(string eventUrl, Transform trans = null)
@@ -135,17 +135,17 @@ namespace Cooking.Audio
             return Instance.PlayInstance(Instance.GetInstance(eventUrl, trans), parameterName, value);
         }
 
-        public static EventInstance Play(Guid eventUrl, Transform trans = null)
+        public static EventInstance Play(Guid guid, Transform trans = null)
         {
-            return Instance.PlayInstance(Instance.GetInstance(eventUrl, trans));
+            return Instance.PlayInstance(Instance.GetInstance(guid, trans));
         }
 
         /// <summary>
         /// Unlike the other overloads, trans has no default here and must be passed.
         /// </summary>
-        public static EventInstance Play(Guid eventUrl, string parameterName, float value, Transform trans)
+        public static EventInstance Play(Guid guid, string parameterName, float value, Transform trans)
         {
-            return Instance.PlayInstance(Instance.GetInstance(eventUrl, trans), parameterName, value);
+            return Instance.PlayInstance(Instance.GetInstance(guid, trans), parameterName, value);
         }
 
         public void SetGlobalParameter(string parameterName, float value)
