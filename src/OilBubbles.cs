@@ -206,7 +206,7 @@ public class OilBubbles : MonoBehaviour
 					{
 						var overlapCount = Physics.OverlapSphereNonAlloc(
 							center + testPoint, 0.006f,
-							overlapResults, 1 << 13,
+							overlapResults, Layers.Masks.Food,
 							PreviewCondition.Editor, 0.05f, Color.magenta
 						);
 
