@@ -171,9 +171,9 @@ public class OilBubbles : MonoBehaviour
 		checkedCollider.Clear();
 
 		// touchingFoods must be assigned before the first check.
-		foreach (var key in touchingFoods)
+		foreach (var food in touchingFoods)
 		{
-			Collider childCollider = key.col;
+			Collider childCollider = food.col;
 			// A collider already taken as a neighbour joins that earlier cluster and gets no
 			// cluster of its own.
 			if (!checkedCollider.ContainsKey(childCollider))
