@@ -167,7 +167,7 @@ namespace Swarm
         public void PlayEatEffect()
         {
             GeneratorHelper.GenFromPrefab(eatParticle, eatParticleContainer, Vector3.zero, true);
-            Cooking.Audio.AudioManager.Play(FMODConstants.Events.Taste.Eat);
+            AudioManager.Play(FMODConstants.Events.Taste.Eat);
         }
 
         public void ShowEatTasteSwarms(System.Action onCompleted)
