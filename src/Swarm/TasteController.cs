@@ -144,8 +144,8 @@ namespace Swarm
 
                 // Each food's share is rounded up, so realLineCount can exceed lineCount by up to
                 // one per food.
-                var c = Mathf.CeilToInt(state.noRipeSize / totalSize * lineCount);
-                for (int i = 0; i < c; i++)
+                var foodLineCount = Mathf.CeilToInt(state.noRipeSize / totalSize * lineCount);
+                for (int i = 0; i < foodLineCount; i++)
                 {
                     // Ripeness is jittered by ±0.1 and clamped to 0..1, so lines from one food
                     // vary slightly in colour.
@@ -158,7 +158,7 @@ namespace Swarm
                     });
                 }
 
-                realLineCount += c;
+                realLineCount += foodLineCount;
             }
             Debug.Log($"Total count particle: {realLineCount}"); 
             cameraFader.FadeTo(1, 0.12f);
