@@ -171,9 +171,9 @@ public class OilBubbles : MonoBehaviour
 		checkedCollider.Clear();
 
 		// touchingFoods must be assigned before the first check.
-		foreach (var key in touchingFoods)
+		foreach (var food in touchingFoods)
 		{
-			Collider childCollider = key.col;
+			Collider childCollider = food.col;
 			// A collider already taken as a neighbour joins that earlier cluster and gets no
 			// cluster of its own.
 			if (!checkedCollider.ContainsKey(childCollider))
@@ -206,7 +206,7 @@ public class OilBubbles : MonoBehaviour
 					{
 						var overlapCount = Physics.OverlapSphereNonAlloc(
 							center + testPoint, 0.006f,
-							overlapResults, 1 << 13,
+							overlapResults, Layers.Masks.Food,
 							PreviewCondition.Editor, 0.05f, Color.magenta
 						);
 

@@ -28,9 +28,9 @@ namespace Cooking.Seasoning
     public Color soySauceColor = Color.red;
     public Color waterColor = Color.grey;
 
-    protected Mai.CachedValue<SeasoningBox> currHighlighting = new Mai.CachedValue<SeasoningBox>();
-    public Mai.CachedValue<SeasoningBox> currDragging = new Mai.CachedValue<SeasoningBox>();
-    protected Mai.CachedValue<SeasoningBoxPlacer> currHighlightingPlacer = new Mai.CachedValue<SeasoningBoxPlacer>();
+    protected CachedValue<SeasoningBox> currHighlighting = new CachedValue<SeasoningBox>();
+    public CachedValue<SeasoningBox> currDragging = new CachedValue<SeasoningBox>();
+    protected CachedValue<SeasoningBoxPlacer> currHighlightingPlacer = new CachedValue<SeasoningBoxPlacer>();
     protected RaycastHit placerRayHit;
 
 		protected StateMachine<MovingState> movingState;
@@ -102,8 +102,7 @@ namespace Cooking.Seasoning
         {
           currHighlighting.Curr.SetHighlight(true);
         }
-        var flag = currHighlighting.Curr != null;
-        CursorUIController.Instance.ToggleInteractable(seasoningPickInteractable, flag);
+        CursorUIController.Instance.ToggleInteractable(seasoningPickInteractable, currHighlighting.Curr != null);
       }
       if (currHighlightingPlacer.HasUnhandledChangeThenHandleIt)
       {
@@ -133,8 +132,7 @@ namespace Cooking.Seasoning
       {
         ViewsManager.Instance.highlightBlocker.Toggle(this, currDragging.Curr != null);
         ViewsManager.Instance.backBlocker.Toggle(this, currDragging.Curr != null);
-        var flag = currDragging.Curr != null;
-        CursorUIController.Instance.ToggleInteractable(seasoningPourInteractable, flag);
+        CursorUIController.Instance.ToggleInteractable(seasoningPourInteractable, currDragging.Curr != null);
       }
 		}
 
@@ -142,13 +140,13 @@ namespace Cooking.Seasoning
 		{
 			SeasoningBox box = null;
 			// Layer 19 holds bottle colliders; the SeasoningBox sits on the collider's parent.
-			if (BaseCursorManager.Instance.Raycast(out var hit, 1 << 19))
+			if (BaseCursorManager.Instance.Raycast(out var hit, Layers.Masks.SeasoningBox))
 			{
 				box = hit.collider.gameObject.transform.parent.GetComponent<SeasoningBox>();
         BaseCursorManager.Instance.SetHoveringThisFrame();
 			}
 			currHighlighting.Change(box);
-			if (currHighlighting.Curr && CookInput.Player.GetButtonDown(12))
+			if (currHighlighting.Curr && CookInput.Player.GetButtonDown(RewiredConsts.Action.Pick))
 			{
         // Moves the bottle from highlighted to dragged before changing state, so the highlight is
         // cleared next frame.
@@ -173,7 +171,7 @@ namespace Cooking.Seasoning
 
       // Searches 0.5 units below the bottle on layer 20 for a stand; its collider's parent carries
       // the placer.
-      if (Physics.Raycast(pos, Vector3.down, out placerRayHit, .5f, 1 << 20))
+      if (Physics.Raycast(pos, Vector3.down, out placerRayHit, .5f, Layers.Masks.SeasoningBoxPlacer))
       {
         placer = placerRayHit.collider.transform.parent.GetComponent<SeasoningBoxPlacer>();
         placeHinter.forward = placerRayHit.normal;
@@ -183,7 +181,7 @@ namespace Cooking.Seasoning
 
 			currHighlightingPlacer.Change(placer);
 
-      if (currHighlightingPlacer.Curr != null && CookInput.Player.GetButtonDown(12))
+      if (currHighlightingPlacer.Curr != null && CookInput.Player.GetButtonDown(RewiredConsts.Action.Pick))
 			{
 				box.OnEndDragging(currHighlightingPlacer.Curr, placerRayHit);
 
@@ -200,21 +198,21 @@ namespace Cooking.Seasoning
         box.MinLean = 20;
 				// A joystick axis sets the lean directly, while the mouse wheel adds to it; the
 				// button path is used otherwise.
-				if (CookInput.Player.IsCurrentInputSource(14, ControllerType.Joystick))
+				if (CookInput.Player.IsCurrentInputSource(RewiredConsts.Action.Lean, ControllerType.Joystick))
 				{
 					box.isButtonLeaning = false;
 					box.isAxisLeaning = true;
-					box.axisLean = CookInput.Player.GetAxis(14);
+					box.axisLean = CookInput.Player.GetAxis(RewiredConsts.Action.Lean);
 				}
-				else if (CookInput.Player.GetAxis(15) != 0)
+				else if (CookInput.Player.GetAxis(RewiredConsts.Action.LeanDelta) != 0)
 				{
 					box.isButtonLeaning = false;
 					box.isAxisLeaning = true;
-					box.axisLean += CookInput.Player.GetAxis(15) * mouseWheelSensitivity;
+					box.axisLean += CookInput.Player.GetAxis(RewiredConsts.Action.LeanDelta) * mouseWheelSensitivity;
 				}
 				else
 				{
-					if (CookInput.Player.GetButton(14))
+					if (CookInput.Player.GetButton(RewiredConsts.Action.Lean))
 					{
 						box.isButtonLeaning = true;
 						box.isAxisLeaning = false;
