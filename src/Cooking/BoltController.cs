@@ -42,7 +42,7 @@ namespace Cooking
 
     void Update()
     {
-      if (MonoSingleton<BaseCursorManager>.Instance.CheckIsHovering(gameObject))
+      if (BaseCursorManager.Instance.CheckIsHovering(gameObject))
       {
         isHighlighting.Change(true);
 
@@ -72,7 +72,7 @@ namespace Cooking
     {
       // The label names the next action, "Off" while lit and "Ignite" while out, and it shows only
       // while highlighted.
-      MonoSingleton<HudController>.Instance.SetOperation(OperationButton.Left, isHighlighting.Curr, this, isOn.Value ? "Off" : "Ignite");
+      HudController.Instance.SetOperation(OperationButton.Left, isHighlighting.Curr, this, isOn.Value ? "Off" : "Ignite");
     }
 
     void HandleClick()

@@ -52,7 +52,7 @@ namespace Cooking
       FoodController currComponent = null;
       // Only hits on layer 13 whose collider has a FoodOutline with a linked food become the
       // highlight.
-      if (isActivated && MonoSingleton<BaseCursorManager>.Instance.Raycast(out var hit, Physics.DefaultRaycastLayers, Layers.Masks.Water) && hit.collider.gameObject.layer == Layers.Food)
+      if (isActivated && BaseCursorManager.Instance.Raycast(out var hit, Physics.DefaultRaycastLayers, Layers.Masks.Water) && hit.collider.gameObject.layer == Layers.Food)
       {
         var foodOutline = hit.collider.GetComponent<FoodOutline>();
         var food = foodOutline ? foodOutline.linkedFood : null;
@@ -119,7 +119,7 @@ namespace Cooking
     void HandleDraggingChange(FoodController curr, FoodController prev)
     {
       // Receives the dragged food on pickup and null on release.
-      MonoSingleton<ViewsManager>.Instance.highlightBlocker.Toggle(this, curr);
+      ViewsManager.Instance.highlightBlocker.Toggle(this, curr);
     }
   }
 }

@@ -14,7 +14,7 @@ namespace Cooking
 		{
 			base.OnSetActive(toActive);
 			fryPanController.SetActive(toActive);
-			MonoSingleton<InteractionManager>.Instance.allBlocker.Toggle(this, toActive);
+			InteractionManager.Instance.allBlocker.Toggle(this, toActive);
 		}
 	}
 }
