@@ -4,7 +4,7 @@ using Cooking.BetterOutline;
 using Mai;
 using Mai.TriInspector;
 using UnityEngine;
-using YarnSpinner;
+using Yarn.Unity;
 
 namespace Cooking
 {
